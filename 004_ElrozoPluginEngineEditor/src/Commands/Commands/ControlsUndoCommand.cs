@@ -1,0 +1,187 @@
+using System;
+using ESRI.ArcGIS.ADF.CATIDs;
+using ESRI.ArcGIS.Controls;
+using ESRI.ArcGIS.SystemUI;
+using ESRI.ArcGIS.Geodatabase;
+using KGIS.Framework.Utils.Interface;
+using KGIS.Framework.Platform;
+using KGIS.Framework.Utils;
+
+namespace Elrozo.Plugin.EngineEditor.Commands.Commands
+{
+    /// <summary>
+    /// 撤销上次操作
+    /// </summary>
+    public class ControlsUndoCommand : ControlsUndoCommandClass
+    {
+        private string m_strMsg;
+        private bool m_checked;
+        private IHookHelper m_Hook;
+        private string m_caption = "";
+        private string m_category = "";
+        private string m_name = "";
+        private string m_tooltip = "";
+        public ControlsUndoCommand()
+            : base()
+        {
+            m_strMsg = "撤销操作";
+            m_name = "ControlsUndoCommand";
+            m_caption = m_strMsg;
+            m_tooltip = m_strMsg;
+            m_category = "ControlsUndoCommand";
+        }
+
+
+        public override int Bitmap
+        {
+            get
+            {
+                return base.Bitmap;
+            }
+        }
+
+        public override string Caption
+        {
+            get
+            {
+                return m_caption;
+            }
+        }
+
+        public override string Category
+        {
+            get
+            {
+                return m_category;
+            }
+        }
+
+        public override bool Checked
+        {
+            get
+            {
+                return m_checked;
+            }
+        }
+
+        /// <summary>
+        /// Enabled only while the edit workspace reports an undo step; with no edit workspace it is
+        /// always disabled.
+        /// </summary>
+        public override bool Enabled
+        {
+            get
+            {
+                IEngineEditor pEditor = new EngineEditorClass();
+                var workspace = pEditor.EditWorkspace;
+                if (workspace == null)
+                    return false;
+                IWorkspaceEdit ws = workspace as IWorkspaceEdit;
+                bool hasUndo = false;
+                ws.HasUndos(ref hasUndo);
+                return hasUndo;
+            }
+        }
+
+        public override int HelpContextID
+        {
+            get
+            {
+                return base.HelpContextID;
+            }
+        }
+
+        public override string HelpFile
+        {
+            get
+            {
+                return base.HelpFile;
+            }
+        }
+
+        public override string Message
+        {
+            get
+            {
+                return this.m_strMsg;
+            }
+        }
+
+        public override string Name
+        {
+            get
+            {
+                return this.m_name;
+            }
+        }
+
+        /// <summary>
+        /// Failures are only logged, so a failed undo leaves the view and the detail panels
+        /// unrefreshed.
+        /// </summary>
+        public override void OnClick()
+        {
+            try
+            {
+                IEngineEditor pEditor = new EngineEditorClass();
+                if (pEditor.EditState != esriEngineEditState.esriEngineStateEditing)
+                    return;
+                pEditor.EnableUndoRedo(true);
+                IWorkspace workspace = pEditor.EditWorkspace;
+                IWorkspaceEdit ws = workspace as IWorkspaceEdit;
+                bool hasUndo = false;
+                ws.HasUndos(ref hasUndo);
+                if (hasUndo)
+                {
+                    ws.UndoEditOperation();
+                    var mapControl = m_Hook.Hook as IMapControlDefault;
+                    if (mapControl != null)
+                    {
+                        if (mapControl.Map.SelectionCount > 0)
+                        {
+                            // The selection is cleared after undo because the selected features
+                            // may no longer match the restored state.
+                            mapControl.Map.ClearSelection();
+                        }
+                        mapControl.ActiveView.Refresh();
+                    }
+                }
+                // The base command runs as well after the manual undo, and the refresh message is
+                // sent even when nothing was undone.
+                base.OnClick();
+                KGIS.Framework.Platform.Platform.Instance.SendMsg(new NotifyMsgPackage { Content = "RefreshTBBGDetail", MsgType = "RefreshTBBGDetail" });
+            }
+            catch (Exception ex)
+            {
+                LogAPI.Debug(ex.Message);
+            }
+        }
+
+        public override void OnCreate(object hook)
+        {
+            try
+            {
+                if (m_Hook == null)
+                {
+                    m_Hook = new HookHelperClass();
+                    m_Hook.Hook = hook;
+                }
+                base.OnCreate(hook);
+            }
+            catch (Exception ex)
+            {
+                LogAPI.Debug("初始化 恢复上次撤销操作 时异常，异常信息如下：");
+                LogAPI.Debug(ex);
+                LogAPI.Debug("初始化 恢复上次撤销操作 时异常信息结束");
+            }
+        }
+
+        public override string Tooltip
+        {
+            get
+            {
+                return m_tooltip;
+            }
+        }
+    }
+}

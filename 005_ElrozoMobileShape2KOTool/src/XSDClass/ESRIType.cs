@@ -1,0 +1,6 @@
+namespace Elrozo.Mobile.Shape2KOTool.XSDClass
+{
+    public class ESRIType
+    {
+    }
+}
