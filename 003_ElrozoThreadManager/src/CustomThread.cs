@@ -70,7 +70,6 @@ namespace Elrozo.ThreadManager
                         lock (c)
                         {
                             c?.Invoke(o);
-                            IsActive = false;
                         }
                     }
                     // Resets before marking the task complete, so the loop blocks again on the

@@ -1,0 +1,7 @@
+#!/bin/sh
+# Test worker for ProcessManager: reads the parameter line and "TaskStart", reports one
+# bracketed progress text, then the parameter and the end marker.
+while read -r parm && read -r start; do
+  echo "[50%]"
+  printf '%s\nEND!\n' "$parm"
+done
