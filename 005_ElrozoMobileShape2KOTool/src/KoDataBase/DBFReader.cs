@@ -171,7 +171,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
         {
             // The +1 skips the first record's flag byte, matching the position Open leaves.
             fileStream.Position = FileInfo.HeaderLength + 1;
-            EOF = false;
+            EOF = FileInfo.RecordCount == 0;
         }
         /// <summary>
         /// 关闭文件，必须调用
@@ -275,7 +275,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
             fileStream.Read(recordBytes, 0, recordBytes.Length);
 
             // 判断是否已经读取完成
-            if (fileStream.Position + FileInfo.RecordLength > fileStream.Length)
+            if ((fileStream.Position - FileInfo.HeaderLength - 1) / FileInfo.RecordLength >= FileInfo.RecordCount)
             {
                 EOF = true;
             }
@@ -337,7 +337,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
         /// <param name="fieldName"></param>
         public Dictionary<string, int> Distinct(string fieldName)
         {
-            var offsetStart = FileInfo.HeaderLength;
+            var offsetStart = FileInfo.HeaderLength + 1;
             DBFFieldInfo targetFieldInfo = null;
 
             foreach (var fieldInfo in DBFFields)

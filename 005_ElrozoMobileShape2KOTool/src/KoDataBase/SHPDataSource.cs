@@ -143,7 +143,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
                 DataTable.Columns.Add("OBJECTID", typeof(int));
                 DataTable.Columns.Add("SHAPE", typeof(string));
 
-                EOF = false;
+                EOF = RecordCount == 0;
             }
             else
             {
@@ -242,7 +242,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
             // Both cursors go back together so shape and attribute records stay paired.
             shapeFile.MoveFirst();
             dbfReader.Reset();
-            EOF = false;
+            EOF = RecordCount == 0;
         }
     }
 }

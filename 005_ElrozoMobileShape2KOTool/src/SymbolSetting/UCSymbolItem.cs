@@ -124,6 +124,7 @@ namespace Elrozo.Mobile.Shape2KOTool.SymbolSetting
                     re = new XSDClass.PFSymbol()
                     {
                         ImageData = XSDClass.CommonMethod.GetBase64FromImage(this.FillImage),
+                        ContentType = "image/png",
                         Height = this.FillImage.Height,
                         Width = this.FillImage.Width,
                         Url = string.IsNullOrEmpty(url) ? Guid.NewGuid().ToString().Replace("-", "") : url

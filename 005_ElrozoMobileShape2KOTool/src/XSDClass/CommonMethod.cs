@@ -149,7 +149,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
         /// </summary>
         /// <param name="field"></param>
         /// <returns></returns>
-        public static string GetCreateSqlTypeFormShapeField(ArcShapeFileDLL.ShapeFieldInfo field)
+        public static string GetCreateSqlTypeFormShapeField(ShapeFieldInfo field)
         {
             // A field named objectid in any letter case becomes integer, whatever its shapefile
             // type.
@@ -159,26 +159,26 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
             }
             switch (field.FieldType)
             {
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpBoolean:
+                case eFieldType.shpBoolean:
                     return "int16";
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpInteger:
+                case eFieldType.shpInteger:
                 // Single maps to int32 here even though the other type maps send it to a double
                 // type.
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpSingle:
+                case eFieldType.shpSingle:
                     return "int32";
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpLong:
+                case eFieldType.shpLong:
                     return "int64";
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpDouble:
+                case eFieldType.shpDouble:
                     return "float64";
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpDate:
+                case eFieldType.shpDate:
                     return "realdate";
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpText:
+                case eFieldType.shpText:
                     // The text length comes from the shapefile field size, for example text(50).
                     return $"text({field.FieldSize})";
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpMemo:
+                case eFieldType.shpMemo:
                     return "text(100000000)";
                 default:
-                    if (field.FieldType == ArcShapeFileDLL.ShapeFiles.eFieldType.shpNumeric)
+                    if (field.FieldType == eFieldType.shpNumeric)
                     {
                         // Numeric fields with no decimals become integers; any decimals make them
                         // float64.
@@ -188,7 +188,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                         }
                         return "float64";
                     }
-                    if (field.FieldType == ArcShapeFileDLL.ShapeFiles.eFieldType.shpFloat)
+                    if (field.FieldType == eFieldType.shpFloat)
                     {
                         return "float64";
                     }
@@ -217,28 +217,28 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
         /// </summary>
         /// <param name="field"></param>
         /// <returns></returns>
-        public static int GetFieldSDE_Type(ArcShapeFileDLL.ShapeFieldInfo field)
+        public static int GetFieldSDE_Type(ShapeFieldInfo field)
         {
             // The codes follow the table in the summary; for example, Long maps to 11, BIGINTEGER.
             switch (field.FieldType)
             {
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpBoolean:
+                case eFieldType.shpBoolean:
                     return 1;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpInteger:
+                case eFieldType.shpInteger:
                     return 2;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpLong:
+                case eFieldType.shpLong:
                     return 11;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpSingle:
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpDouble:
+                case eFieldType.shpSingle:
+                case eFieldType.shpDouble:
                     return 4;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpDate:
+                case eFieldType.shpDate:
                     return 7;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpText:
+                case eFieldType.shpText:
                     return 5;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpMemo:
+                case eFieldType.shpMemo:
                     return 13;
                 default:
-                    if (field.FieldType == ArcShapeFileDLL.ShapeFiles.eFieldType.shpNumeric)
+                    if (field.FieldType == eFieldType.shpNumeric)
                     {
                         if (field.FieldDecimal == 0)
                         {
@@ -246,7 +246,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                         }
                         return 4;
                     }
-                    if (field.FieldType == ArcShapeFileDLL.ShapeFiles.eFieldType.shpFloat)
+                    if (field.FieldType == eFieldType.shpFloat)
                     {
                         return 4;
                     }
@@ -269,15 +269,24 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                 return "MULTIPOLYGON EMPTY";
             }
             StringBuilder sb = new StringBuilder("MULTIPOLYGON ((");
-            // Every part is written as a ring of one single polygon, for example "MULTIPOLYGON
-            // (((0 0,1 0,1 1,0 0),(…)))". Ends is inclusive.
+            // Shapefile outer rings run clockwise and holes counter-clockwise: a clockwise part
+            // after the first closes the polygon before it and opens a new one, for example
+            // "MULTIPOLYGON (((0 0,0 1,1 1,0 0),(…)),((…)))". Ends is inclusive.
             foreach (Part item in shapeFile.Parts)
             {
+                double turn = 0;
+                for (int i = item.Begins; i < item.Ends; i++)
+                {
+                    turn += (shapeFile.Vertices[i + 1].X_Cord - shapeFile.Vertices[i].X_Cord) * (shapeFile.Vertices[i + 1].Y_Cord + shapeFile.Vertices[i].Y_Cord);
+                }
+                if (turn > 0 && sb.Length > "MULTIPOLYGON ((".Length)
+                {
+                    sb.Remove(sb.Length - 1, 1).Append("),(");
+                }
                 sb.Append("(");
                 for (int i = item.Begins; i <= item.Ends; i++)
                 {
-                    // Coordinates use the current culture's number format.
-                    sb.AppendFormat("{0} {1},", shapeFile.Vertices[i].X_Cord, shapeFile.Vertices[i].Y_Cord);
+                    sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0} {1},", shapeFile.Vertices[i].X_Cord, shapeFile.Vertices[i].Y_Cord);
                 }
                 // Drops the trailing comma after the last vertex of the ring.
                 sb.Remove(sb.Length - 1, 1);
@@ -293,27 +302,27 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
         /// </summary>
         /// <param name="field"></param>
         /// <returns></returns>
-        public static esriFieldType ConvertFromShpFieldType(ArcShapeFileDLL.ShapeFieldInfo field)
+        public static esriFieldType ConvertFromShpFieldType(ShapeFieldInfo field)
         {
             switch (field.FieldType)
             {
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpBoolean:
+                case eFieldType.shpBoolean:
                     return esriFieldType.esriFieldTypeSmallInteger;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpInteger:
+                case eFieldType.shpInteger:
                 // Long becomes Integer here, while the SDE mapping gives it BIGINTEGER.
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpLong:
+                case eFieldType.shpLong:
                     return esriFieldType.esriFieldTypeInteger;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpSingle:
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpDouble:
+                case eFieldType.shpSingle:
+                case eFieldType.shpDouble:
                     return esriFieldType.esriFieldTypeDouble;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpDate:
+                case eFieldType.shpDate:
                     return esriFieldType.esriFieldTypeDate;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpText:
+                case eFieldType.shpText:
                     return esriFieldType.esriFieldTypeString;
-                case ArcShapeFileDLL.ShapeFiles.eFieldType.shpMemo:
+                case eFieldType.shpMemo:
                     return esriFieldType.esriFieldTypeString;
                 default:
-                    if (field.FieldType == ArcShapeFileDLL.ShapeFiles.eFieldType.shpNumeric)
+                    if (field.FieldType == eFieldType.shpNumeric)
                     {
                         if (field.FieldDecimal == 0)
                         {
@@ -321,7 +330,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                         }
                         return esriFieldType.esriFieldTypeDouble;
                     }
-                    if (field.FieldType == ArcShapeFileDLL.ShapeFiles.eFieldType.shpFloat)
+                    if (field.FieldType == eFieldType.shpFloat)
                     {
                         return esriFieldType.esriFieldTypeDouble;
                     }
@@ -329,7 +338,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
             }
             return esriFieldType.esriFieldTypeString;
         }
-        public static object GetShpFieldTypeDefaultValue(ArcShapeFileDLL.ShapeFiles.eFieldType type)
+        public static object GetShpFieldTypeDefaultValue(eFieldType type)
         {
             return "";
         }

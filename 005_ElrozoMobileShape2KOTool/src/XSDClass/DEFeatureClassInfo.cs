@@ -123,7 +123,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
 
             // Works on the edited document, not the input string, so the removed attributes never
             // reach the serializer.
-            DEFeatureClassInfo ret = Elrozo.Common.CommonMethod.DeSerializerFromXml<DEFeatureClassInfo>(doc.OuterXml);
+            DEFeatureClassInfo ret = CommonMethod.DeSerializerFromXml<DEFeatureClassInfo>(doc.OuterXml);
             return ret;
         }
 
@@ -133,7 +133,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
         /// </summary>
         public string ToXml()
         {
-            string xml = Elrozo.Common.CommonMethod.SerializerToXmlNoHeder<DEFeatureClassInfo>(this);
+            string xml = CommonMethod.SerializerToXmlNoHeder<DEFeatureClassInfo>(this);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xml);
             string s = "";

@@ -217,7 +217,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
         /// </summary>
         public string ToJson()
         {
-            return Elrozo.Common.CommonMethod.SerializerToJson<ItemInfo>(this);
+            return CommonMethod.SerializerToJson(this);
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
         /// </summary>
         public static ItemInfo FromJson(string json)
         {
-            return Elrozo.Common.CommonMethod.DeSerializerFromJson<ItemInfo>(json);
+            return CommonMethod.DeSerializerFromJson<ItemInfo>(json);
         }
     }
 }

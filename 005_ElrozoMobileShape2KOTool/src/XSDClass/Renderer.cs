@@ -13,10 +13,10 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                 Label = "默认样式",
                 Symbol = new XSDClass.SFSymbol()
                 {
-                    Color = Elrozo.Common.CommonMethod.GetInt4ColorFromColor(System.Drawing.Color.AliceBlue),
+                    Color = CommonMethod.GetInt4ColorFromColor(System.Drawing.Color.AliceBlue),
                     Outline = new SLSymbol()
                     {
-                        Color = Elrozo.Common.CommonMethod.GetInt4ColorFromColor(System.Drawing.Color.Black),
+                        Color = CommonMethod.GetInt4ColorFromColor(System.Drawing.Color.Black),
                         Width = 0.4,
                     },
                 }

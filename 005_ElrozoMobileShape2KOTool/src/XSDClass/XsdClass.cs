@@ -106,6 +106,11 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                 {
                     var type = typeValue.Value;
                     Type newTp = GetNewType(type.ToString());
+                    // Hash and marker lines share one tag; only the hash line has a rotation.
+                    if (newTp == typeof(CIMPlacedPointSymbolsHashLine) && jo.GetValue("rotation", StringComparison.OrdinalIgnoreCase) == null)
+                    {
+                        newTp = typeof(CIMPlacedPointSymbolsMarkerLine);
+                    }
 
                     if (newTp == null)
                     {
@@ -204,6 +209,20 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                     return typeof(CIMSymbolReference);
                 case "CIMPolygonSymbol":
                     return typeof(CIMPolygonSymbol);
+                case "CIMLineSymbol":
+                    return typeof(CIMLineSymbol);
+                case "CIMPointSymbol":
+                    return typeof(CIMPointSymbol);
+                case "CIMHatchPattern":
+                    return typeof(CIMHatchPattern);
+                case "CIMSimpleMarker":
+                    return typeof(CIMSimpleMarker);
+                case "CIMPictureMarker":
+                    return typeof(CIMPictureMarker);
+                case "CIMVectorMarker":
+                    return typeof(CIMVectorMarker);
+                case "CIMPlacedPointSymbols":
+                    return typeof(CIMPlacedPointSymbolsHashLine);
                 case "CIMFill":
                     return typeof(CIMFill);
                 case "CIMFilledStroke":
