@@ -275,7 +275,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
             fileStream.Read(recordBytes, 0, recordBytes.Length);
 
             // 判断是否已经读取完成
-            if ((fileStream.Position - FileInfo.HeaderLength - 1) / FileInfo.RecordLength >= FileInfo.RecordCount)
+            if ((fileStream.Position - FileInfo.HeaderLength) / FileInfo.RecordLength >= FileInfo.RecordCount)
             {
                 EOF = true;
             }

@@ -12,18 +12,24 @@ namespace Elrozo.Mobile.Shape2KOTool.SymbolSetting
 
         public frmSymbolSelector()
         {
-            Button btnOk = new Button { Text = "确定", DialogResult = DialogResult.OK, Location = new Point(12, 347), Size = new Size(60, 25) };
-            Button btnCancel = new Button { Text = "取消", DialogResult = DialogResult.Cancel, Location = new Point(88, 347), Size = new Size(60, 25) };
-            ucSymbolItemConfig = new UCSymbolItemConfig { Location = new Point(4, 4), Size = new Size(152, 337) };
-            Controls.AddRange(new Control[] { ucSymbolItemConfig, btnOk, btnCancel });
+            SuspendLayout();
+            Button btnOk = new Button { Text = "确定", DialogResult = DialogResult.OK, Dock = DockStyle.Right, Width = 75 };
+            Button btnCancel = new Button { Text = "取消", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right, Width = 75 };
+            Panel panel = new Panel { Dock = DockStyle.Bottom, Height = 31, Padding = new Padding(3) };
+            panel.Controls.AddRange(new Control[] { btnOk, btnCancel });
+            ucSymbolItemConfig = new UCSymbolItemConfig { Dock = DockStyle.Fill };
+            AutoScaleDimensions = new SizeF(6F, 12F);
+            AutoScaleMode = AutoScaleMode.Font;
+            ClientSize = new Size(160, 370);
+            Controls.AddRange(new Control[] { ucSymbolItemConfig, panel });
             AcceptButton = btnOk;
             CancelButton = btnCancel;
-            ClientSize = new Size(160, 380);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterParent;
             MaximizeBox = false;
             MinimizeBox = false;
             Text = "样式选择";
+            ResumeLayout(false);
         }
 
         public XSDClass.FSymbol FSymbol
