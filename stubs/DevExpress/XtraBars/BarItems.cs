@@ -259,7 +259,7 @@ namespace DevExpress.XtraBars
 
         protected override ToolStripItem NewLink(bool inMenu)
         {
-            var link = new ToolStripControlHost(new Panel()) { AutoSize = false };
+            var link = new EditorHost();
             SetEditor(link);
             return link;
         }
@@ -297,6 +297,20 @@ namespace DevExpress.XtraBars
                 if (panel.Controls.Count > 0 && panel.Controls[0] != except)
                     Show(panel.Controls[0]);
             }
+        }
+
+        /// <summary>
+        /// Holds the editor in a panel, at the size the item sets (Mono's ToolStrip lays items
+        /// out by their preferred size).
+        /// </summary>
+        private class EditorHost : ToolStripControlHost
+        {
+            public EditorHost() : base(new Panel())
+            {
+                AutoSize = false;
+            }
+
+            public override Size GetPreferredSize(Size constrainingSize) => Size;
         }
 
         private void Show(Control editor)
