@@ -1,6 +1,6 @@
-using TALDAVEL.Framework.Platform;
-using TALDAVEL.Framework.Utils;
-using TALDAVEL.Framework.Utils.Helper;
+using KGIS.Framework.Platform;
+using KGIS.Framework.Utils;
+using KGIS.Framework.Utils.Helper;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,10 +1,10 @@
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
-using TALDAVEL.Framework.AE.ExtensionMethod;
-using TALDAVEL.Framework.Platform.Helper;
-using TALDAVEL.Framework.Utils;
-using TALDAVEL.Framework.Utils.ExtensionMethod;
-using TALDAVEL.Framework.Utils.Helper;
+using KGIS.Framework.AE.ExtensionMethod;
+using KGIS.Framework.Platform.Helper;
+using KGIS.Framework.Utils;
+using KGIS.Framework.Utils.ExtensionMethod;
+using KGIS.Framework.Utils.Helper;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;

@@ -9,14 +9,14 @@ using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.ADF;
-using TALDAVEL.Framework.Platform;
-using TALDAVEL.Framework.Maps;
-using TALDAVEL.Framework.Utils;
+using KGIS.Framework.Platform;
+using KGIS.Framework.Maps;
+using KGIS.Framework.Utils;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using Elrozo.Plugin.EngineEditor.Views;
-using TALDAVEL.Framework.Utils.Interface;
-using TALDAVEL.Framework.EngineEditor;
+using KGIS.Framework.Utils.Interface;
+using KGIS.Framework.EngineEditor;
 using Elrozo.PluginServiceInterface;
 
 namespace Elrozo.Plugin.EngineEditor.Commands.Tools
@@ -169,7 +169,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         {
             try
             {
-                _MapService = TALDAVEL.Framework.Maps.MapsManager.Instance.MapService;
+                _MapService = KGIS.Framework.Maps.MapsManager.Instance.MapService;
 
 
                 editorTool.OnClick();
@@ -198,7 +198,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
                 // One snap agent is added per visible feature layer on each activation. Deactivate
                 // clears them all, so repeated activations do not pile up agents.
-                IList<IFeatureLayer> ls = TALDAVEL.Framework.Maps.MapsManager.Instance.MapService.GetAllVisibleLayerInMap<IFeatureLayer>();
+                IList<IFeatureLayer> ls = KGIS.Framework.Maps.MapsManager.Instance.MapService.GetAllVisibleLayerInMap<IFeatureLayer>();
 
                 if (ls != null)
                     foreach (var l in ls)
@@ -662,7 +662,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
                     string strSnapDescription = "";
                     IPoint pTemp = null;
-                    if (m_pSnappingEnv != null && m_pSnappingEnv.Enabled && TALDAVEL.Framework.EngineEditor.SnappingSketchFeedback.Enabled)
+                    if (m_pSnappingEnv != null && m_pSnappingEnv.Enabled && KGIS.Framework.EngineEditor.SnappingSketchFeedback.Enabled)
                     {
                         // Clears the previous foreground snapping feedback before the next snap is
                         // drawn.
@@ -693,7 +693,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
                     string strSnapDescription = "";
                     IPoint pTemp = null;
-                    if (m_pSnappingEnv != null && m_pSnappingEnv.Enabled && TALDAVEL.Framework.EngineEditor.SnappingSketchFeedback.Enabled)
+                    if (m_pSnappingEnv != null && m_pSnappingEnv.Enabled && KGIS.Framework.EngineEditor.SnappingSketchFeedback.Enabled)
                     {
                         m_hookHelper.ActiveView.PartialRefresh(esriViewDrawPhase.esriViewForeground, null, null);
                         pTemp = SnappingSketch(m_pPointCatched, ref strSnapDescription);
@@ -843,7 +843,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             {
                 return;
             }
-            var Ls = TALDAVEL.Framework.Maps.MapsManager.Instance.MapService.GetAllVisibleLayerInMap<IFeatureLayer>();
+            var Ls = KGIS.Framework.Maps.MapsManager.Instance.MapService.GetAllVisibleLayerInMap<IFeatureLayer>();
 
             var layer = _MapService.GetFeatureLayerByName(((IDataset)(pFeature.Class as FeatureClass)).BrowseName);
             if (layer == null)
