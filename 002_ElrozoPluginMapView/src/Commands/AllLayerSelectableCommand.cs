@@ -9,7 +9,6 @@ namespace Elrozo.Plugin.MapView.Commands
     using System.Collections.Generic;
     using ESRI.ArcGIS.Carto;
     using ESRI.ArcGIS.Geodatabase;
-    using KGIS.Framework.ViewController;
     using KGIS.Framework.Utils;
     using KGIS.Framework.Utils.Helper;
     using DevExpress.XtraBars;

@@ -1,5 +1,6 @@
 namespace Elrozo.Plugin.MapView.Commands
 {
+    using ESRI.ArcGIS.ADF;
     using ESRI.ArcGIS.ADF.BaseClasses;
     using ESRI.ArcGIS.Carto;
     using ESRI.ArcGIS.Controls;
@@ -8,7 +9,6 @@ namespace Elrozo.Plugin.MapView.Commands
     using KGIS.Framework.Platform.Helper;
     using KGIS.Framework.Utils;
     using KGIS.Framework.Utils.Helper;
-    using KGIS.Framework.ViewController;
     using Elrozo.Plugin.MapView.Models;
     using Elrozo.Plugin.MapView.Views;
     using System;
@@ -165,10 +165,10 @@ namespace Elrozo.Plugin.MapView.Commands
             {
                 // All the COM references, including the map's own layer object, are released on
                 // every exit path.
-                if (selectedLayer != null) Marshal.ReleaseComObject(selectedLayer);
-                if (copyfc != null) Marshal.ReleaseComObject(copyfc);
-                if (ws != null) Marshal.ReleaseComObject(ws);
-                if (table != null) Marshal.ReleaseComObject(table);
+                if (selectedLayer != null) ComReleaser.ReleaseCOMObject(selectedLayer);
+                if (copyfc != null) ComReleaser.ReleaseCOMObject(copyfc);
+                if (ws != null) ComReleaser.ReleaseCOMObject(ws);
+                if (table != null) ComReleaser.ReleaseCOMObject(table);
             }
         }
         public override bool Enabled

@@ -4,10 +4,8 @@ namespace Elrozo.Plugin.MapView.Commands
     using ESRI.ArcGIS.Controls;
     using KGIS.Framework.AE.ExtensionMethod;
     using KGIS.Framework.Maps;
-    using KGIS.Framework.Platform.Services;
     using KGIS.Framework.Utils;
     using KGIS.Framework.Utils.Helper;
-    using KGIS.Framework.ViewController;
     using Elrozo.Plugin.MapView.Views;
     using System;
     using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Display;
@@ -259,12 +260,12 @@ namespace Elrozo.Plugin.MapView.Model
             
             if (this.Line != null)
             {
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(Line);
+                ComReleaser.ReleaseCOMObject(Line);
                 this.Line = null;
             }
             if (this.FollowLine != null)
             {
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(FollowLine);
+                ComReleaser.ReleaseCOMObject(FollowLine);
                 this.FollowLine = null;
             }
             DrawLine(); this.ActiveView.PartialRefresh(esriViewDrawPhase.esriViewGraphics, null, this.ActiveView.Extent);

@@ -1,7 +1,6 @@
 using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.DataSourcesRaster;
 using ESRI.ArcGIS.Geodatabase;
-using KGIS.Framework.Core.Attr.Entity;
 using KGIS.Framework.Maps;
 using KGIS.Framework.Platform;
 using KGIS.Framework.Utils;

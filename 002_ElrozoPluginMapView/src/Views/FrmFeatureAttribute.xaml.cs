@@ -1,3 +1,4 @@
+using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.esriSystem;
@@ -324,7 +325,7 @@ namespace Elrozo.Plugin.MapView.Views
                     {
                         // Group Tags hold COM feature classes; they are released before the items
                         // are dropped so the references are not left to the garbage collector.
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(parent.Tag as IFeatureClass);
+                        ComReleaser.ReleaseCOMObject(parent.Tag as IFeatureClass);
                     }
                 }
                 tvDataList.Items.Clear();
@@ -663,15 +664,15 @@ namespace Elrozo.Plugin.MapView.Views
                 {
                     // The feature class is released here even though the group item's Tag still
                     // holds it; a later ClearData then releases the same object a second time.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(fc);
+                    ComReleaser.ReleaseCOMObject(fc);
                 }
                 if (pDataset != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(pDataset);
+                    ComReleaser.ReleaseCOMObject(pDataset);
                 }
                 if (workspace != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workspace);
+                    ComReleaser.ReleaseCOMObject(workspace);
                 }
                 // The view is refreshed even when the user cancels, so the map always redraws
                 // after the menu closes.

@@ -1,3 +1,4 @@
+using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
 using KGIS.Framework.AE.ExtensionMethod;
@@ -81,7 +82,7 @@ namespace Elrozo.Plugin.MapView.Views
 
                     fe.set_Value(index, mj.ToDouble(2));
                     fc.UpdateFeature(fe);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(fe);
+                    ComReleaser.ReleaseCOMObject(fe);
                 }
                 ProgressHelper.CloseProcessBar();
                 this.Close();
@@ -96,7 +97,7 @@ namespace Elrozo.Plugin.MapView.Views
             finally
             {
                 // The cursor is released on both success and failure paths.
-                if (fc != null) Marshal.ReleaseComObject(fc);
+                if (fc != null) ComReleaser.ReleaseCOMObject(fc);
             }
         }
 

@@ -16,6 +16,7 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
+using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.Geodatabase;
@@ -28,7 +29,6 @@ using KGIS.Framework.Utils;
 using KGIS.Framework.Utils.Helper;
 using KGIS.Framework.Utils.Interface;
 using KGIS.Framework.Views;
-using KGIS.Framework.Views.Interface;
 using System.Runtime.InteropServices;
 using DockStyle = KGIS.Framework.Views.DockStyle;
 
@@ -393,7 +393,7 @@ namespace Elrozo.Plugin.MapView.Views
                         Data.Columns.Add(dc);
                     }
                     // The COM field object is released as soon as its column is built.
-                    Marshal.ReleaseComObject(field);
+                    ComReleaser.ReleaseCOMObject(field);
                 }
             }
         }
@@ -436,7 +436,7 @@ namespace Elrozo.Plugin.MapView.Views
                 }
                 Data.Rows.Add(pDataRow);
             }
-            Marshal.ReleaseComObject(fc);
+            ComReleaser.ReleaseCOMObject(fc);
             this.currentCount = this.Data.Rows.Count;
         }
 
@@ -892,7 +892,7 @@ namespace Elrozo.Plugin.MapView.Views
                     // SwitchSelectClick and the paging loaders.
                     ids.Add(Convert.ToInt32(pFeature.get_Value(0)));
                 }
-                Marshal.ReleaseComObject(fc);
+                ComReleaser.ReleaseCOMObject(fc);
                 int id = 0;
                 // Each OID found in both the map selection and the layer is selected in the grid
                 // and removed from ids. That leaves ids holding the features that are not selected
@@ -1011,7 +1011,7 @@ namespace Elrozo.Plugin.MapView.Views
             {
                 oids1.Add(Convert.ToInt32(pFeature.get_Value(0)));
             }
-            Marshal.ReleaseComObject(fc);
+            ComReleaser.ReleaseCOMObject(fc);
 
             // After these removals, oids1 holds the layer features that were not selected, which
             // is the complement to select next.
@@ -1135,7 +1135,7 @@ namespace Elrozo.Plugin.MapView.Views
                     pFeature.Delete();
                 }
                 this.engineEditor.StopOperation("删除要素");
-                Marshal.ReleaseComObject(fc);
+                ComReleaser.ReleaseCOMObject(fc);
                 this._hookHelper.ActiveView.Refresh();
                 // After the delete, the table is rebuilt from the layer's definition query, and
                 // listeners are told to refresh.
@@ -1360,7 +1360,7 @@ namespace Elrozo.Plugin.MapView.Views
             {
                 this.objectids.Add(Convert.ToInt32(pFeature.get_Value(0)));
             }
-            Marshal.ReleaseComObject(fc);
+            ComReleaser.ReleaseCOMObject(fc);
         }
 
 
@@ -1414,7 +1414,7 @@ namespace Elrozo.Plugin.MapView.Views
                 }
                 Data.Rows.Add(pDataRow);
             }
-            Marshal.ReleaseComObject(fc);
+            ComReleaser.ReleaseCOMObject(fc);
             gridControl1.DataSource = Data;
             // Position and counter are reset to match the rebuilt table.
             barEditItem1.EditValue = this.gridView1.FocusedRowHandle + 1;
@@ -1510,7 +1510,7 @@ namespace Elrozo.Plugin.MapView.Views
             {
                 i++;
             }
-            Marshal.ReleaseComObject(fc);
+            ComReleaser.ReleaseCOMObject(fc);
             return i;
         }
         #endregion

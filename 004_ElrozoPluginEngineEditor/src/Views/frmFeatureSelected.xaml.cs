@@ -7,6 +7,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Carto;
@@ -158,11 +159,11 @@ namespace Elrozo.Plugin.EngineEditor.Views
             {
                 if (pFeature != null)
                 {
-                    Marshal.ReleaseComObject(pFeature);
+                    ComReleaser.ReleaseCOMObject(pFeature);
                 }
                 if (pFeatureCursor != null)
                 {
-                    Marshal.ReleaseComObject(pFeatureCursor);
+                    ComReleaser.ReleaseCOMObject(pFeatureCursor);
                 }
                 // Forced collection so released COM wrappers and GDI bitmaps are freed promptly.
                 GC.Collect();

@@ -6,7 +6,6 @@ using ESRI.ArcGIS.SystemUI;
 using ESRI.ArcGIS.Geodatabase;
 using Elrozo.Plugin.EngineEditor.Commands.Tools;
 using Elrozo.Plugin.EngineEditor.Unit;
-using KGIS.Framework.Maps.Element;
 using KGIS.Framework.Platform;
 using KGIS.Framework.Maps;
 using ESRI.ArcGIS.Carto;

@@ -1,4 +1,5 @@
 using System;
+using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.esriSystem;
@@ -9,7 +10,6 @@ using KGIS.Framework.Utils;
 using KGIS.Framework.Utils.Helper;
 using KGIS.Framework.Maps;
 using KGIS.Framework.EngineEditor;
-using KGIS.Framework.Core.Model;
 using KGIS.Framework.Utils.Interface;
 using KGIS.Framework.Platform;
 using KGIS.Framework.AE;
@@ -201,7 +201,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         this.JCBH = JCTBFeature.get_Value(JCTBFeature.Fields.FindField("JCBH")).ToString();
                     }
                     if (srcCursor != null)
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(srcCursor);
+                        ComReleaser.ReleaseCOMObject(srcCursor);
 
                     //如果原始图斑选中一个图斑
                     if (seleteFeatureList.Count > 0)

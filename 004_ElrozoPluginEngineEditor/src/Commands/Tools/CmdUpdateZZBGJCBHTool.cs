@@ -3,6 +3,7 @@ using KGIS.Framework.Platform;
 using KGIS.Framework.EngineEditor;
 using KGIS.Framework.Commands;
 using KGIS.Framework.Maps;
+using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Controls;
@@ -99,7 +100,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             {
                 if (pUpdateCursor != null)
                 {
-                    Marshal.ReleaseComObject(pUpdateCursor);
+                    ComReleaser.ReleaseCOMObject(pUpdateCursor);
                 }
             }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
@@ -265,7 +266,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             if (panTool != null)
             {
                 panTool.Deactivate();
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(panTool);
+                ComReleaser.ReleaseCOMObject(panTool);
                 panTool = null;
             }
             if (_MapService != null)

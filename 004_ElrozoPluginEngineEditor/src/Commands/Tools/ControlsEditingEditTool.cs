@@ -955,7 +955,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     {
                         listSelectObjectID.Add(pFeature.OID);
                     }
-                    Marshal.FinalReleaseComObject(pFeature);
+                    ComReleaser.ReleaseCOMObject(pFeature);
                 }
                 // A new picker opens only when none is open or the open one has not returned a
                 // choice yet.

@@ -1,5 +1,4 @@
 using ESRI.ArcGIS.ADF;
-using ESRI.ArcGIS.AxControls;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.SystemUI;
@@ -15,7 +14,6 @@ using KGIS.Framework.Utils;
 using KGIS.Framework.Utils.Helper;
 using DevExpress.Xpf.Core;
 using KGIS.Framework.Menus;
-using KGIS.Framework.EngineEditor.ViewModels;
 using System.Runtime.Remoting;
 
 namespace Elrozo.Plugin.EngineEditor.Commands.Tools

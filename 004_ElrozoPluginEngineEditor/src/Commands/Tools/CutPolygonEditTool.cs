@@ -660,7 +660,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(pFeature);
+                        ComReleaser.ReleaseCOMObject(pFeature);
                         pFeature = pFCursor.NextFeature();
                     }
 
