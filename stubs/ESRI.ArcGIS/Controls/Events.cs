@@ -76,6 +76,14 @@ namespace ESRI.ArcGIS.Controls
         }
     }
 
+    public delegate void IMapControlEvents2_OnExtentUpdatedEventHandler(object displayTransformation, bool sizeChanged, object newEnvelope);
+
+    // The map control object's own events (the hook), beside the Ax control's.
+    public interface IMapControlEvents2_Event
+    {
+        event IMapControlEvents2_OnExtentUpdatedEventHandler OnExtentUpdated;
+    }
+
     public delegate void IMapControlEvents2_Ax_OnMouseDownEventHandler(object sender, IMapControlEvents2_OnMouseDownEvent e);
     public delegate void IMapControlEvents2_Ax_OnMouseMoveEventHandler(object sender, IMapControlEvents2_OnMouseMoveEvent e);
     public delegate void IMapControlEvents2_Ax_OnMouseUpEventHandler(object sender, IMapControlEvents2_OnMouseUpEvent e);

@@ -8,8 +8,10 @@ using ESRI.ArcGIS.SystemUI;
 
 namespace ESRI.ArcGIS.Controls
 {
-    public class MapControlClass : IMapControlDefault
+    public class MapControlClass : IMapControlDefault, IMapControlEvents2_Event
     {
+        public event IMapControlEvents2_OnExtentUpdatedEventHandler OnExtentUpdated;
+
         public object Object => this;
         public IActiveView ActiveView => throw new NotImplementedException("stage 2");
         public IMap Map { get => throw new NotImplementedException("stage 2"); set => throw new NotImplementedException("stage 2"); }
