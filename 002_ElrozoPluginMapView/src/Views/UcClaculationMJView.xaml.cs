@@ -1,10 +1,11 @@
+using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
-using TALDAVEL.Framework.AE.ExtensionMethod;
-using TALDAVEL.Framework.Platform.Helper;
-using TALDAVEL.Framework.Utils;
-using TALDAVEL.Framework.Utils.ExtensionMethod;
-using TALDAVEL.Framework.Utils.Helper;
+using KGIS.Framework.AE.ExtensionMethod;
+using KGIS.Framework.Platform.Helper;
+using KGIS.Framework.Utils;
+using KGIS.Framework.Utils.ExtensionMethod;
+using KGIS.Framework.Utils.Helper;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
@@ -81,7 +82,7 @@ namespace Elrozo.Plugin.MapView.Views
 
                     fe.set_Value(index, mj.ToDouble(2));
                     fc.UpdateFeature(fe);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(fe);
+                    ComReleaser.ReleaseCOMObject(fe);
                 }
                 ProgressHelper.CloseProcessBar();
                 this.Close();
@@ -96,7 +97,7 @@ namespace Elrozo.Plugin.MapView.Views
             finally
             {
                 // The cursor is released on both success and failure paths.
-                if (fc != null) Marshal.ReleaseComObject(fc);
+                if (fc != null) ComReleaser.ReleaseCOMObject(fc);
             }
         }
 
