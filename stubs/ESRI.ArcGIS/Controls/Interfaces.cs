@@ -38,6 +38,11 @@ namespace ESRI.ArcGIS.Controls
         esriSnappingTypeTangent = 64
     }
 
+    public interface ITOCControl
+    {
+        void SetBuddyControl(object pBuddy);
+    }
+
     public interface IHookHelper
     {
         object Hook { get; set; }

@@ -1,6 +1,7 @@
 // Stand-in for ArcGIS Engine (ESRI.ArcGIS.Geodatabase), written for this project: the feature
 // class (the code casts layers' classes to this type).
 using System;
+using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geometry;
 
 namespace ESRI.ArcGIS.Geodatabase
@@ -10,6 +11,7 @@ namespace ESRI.ArcGIS.Geodatabase
         public string Name => throw new NotImplementedException("stage 2");
         public string BrowseName => throw new NotImplementedException("stage 2");
         public IWorkspace Workspace => throw new NotImplementedException("stage 2");
+        public IName FullName => throw new NotImplementedException("stage 2");
         public ISpatialReference SpatialReference => throw new NotImplementedException("stage 2");
 
         public IFields Fields => throw new NotImplementedException("stage 2");

@@ -10,6 +10,7 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface IWorkspace
     {
         string PathName { get; }
+        IEnumDataset get_Datasets(esriDatasetType DatasetType);
         esriWorkspaceType Type { get; }
         void ExecuteSQL(string sqlStmt);
     }
@@ -17,6 +18,7 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface IFeatureWorkspace
     {
         IQueryDef CreateQueryDef();
+        IFeatureClass OpenFeatureClass(string Name);
     }
 
     public interface IWorkspaceEdit
@@ -41,6 +43,13 @@ namespace ESRI.ArcGIS.Geodatabase
         string Name { get; }
         string BrowseName { get; }
         IWorkspace Workspace { get; }
+        IName FullName { get; }
+    }
+
+    public interface IEnumDataset
+    {
+        IDataset Next();
+        void Reset();
     }
 
     public interface IFeatureDataset : IDataset

@@ -9,6 +9,11 @@ namespace ESRI.ArcGIS.Geometry
         void GetDomain(out double XMin, out double XMax, out double YMin, out double YMax);
     }
 
+    public interface IESRISpatialReferenceGEN
+    {
+        void ExportToESRISpatialReference(out string buffer, out int bytes);
+    }
+
     public interface IGeometry
     {
         IEnvelope Envelope { get; }

@@ -39,6 +39,7 @@ namespace ESRI.ArcGIS.esriSystem
 
     public interface IName
     {
+        object Open();
     }
 
     public interface ITrackCancel
