@@ -471,7 +471,7 @@ namespace Elrozo.Plugin.MapView
             T t = default(T);
             try
             {
-                t = (T)Enum.Parse(typeof(T), pStr);
+                t = (T)System.Enum.Parse(typeof(T), pStr);
             }
             catch (Exception ex)
             {
@@ -2134,7 +2134,7 @@ namespace Elrozo.Plugin.MapView
             }
         }
 
-        public Control MapCtrlContainer
+        public System.Windows.Forms.Control MapCtrlContainer
         {
             // Returns whatever control is active inside the map's container, which can be null.
             get { return this.axMapControl.ContainingControl.ActiveControl; }

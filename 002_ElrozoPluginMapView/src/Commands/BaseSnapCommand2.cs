@@ -28,7 +28,7 @@ namespace Elrozo.Plugin.MapView.Commands
         {
             get
             {
-                return esriSnappingType.esriSnappingNone;
+                return esriSnappingType.esriSnappingTypeNone;
             }
         }
         public Boolean Checked
@@ -76,7 +76,7 @@ namespace Elrozo.Plugin.MapView.Commands
                             snapEnv = extension as ISnappingEnvironment;
                             // Endpoint, vertex and edge snapping are forced on each time a command
                             // is created, overwriting any earlier setting.
-                            snapEnv.SnappingType = esriSnappingType.esriSnappingEndpoint | esriSnappingType.esriSnappingVertex | esriSnappingType.esriSnappingEdge;
+                            snapEnv.SnappingType = esriSnappingType.esriSnappingTypeEndpoint | esriSnappingType.esriSnappingTypeVertex | esriSnappingType.esriSnappingTypeEdge;
                         }
                     }
                 }
@@ -114,7 +114,7 @@ namespace Elrozo.Plugin.MapView.Commands
                         // If this was the only type set, the result is reset to none explicitly.
                         if ((snapEnv.SnappingType ^ SnappingType) == 0)
                         {
-                            snapEnv.SnappingType = esriSnappingType.esriSnappingNone;
+                            snapEnv.SnappingType = esriSnappingType.esriSnappingTypeNone;
                         }
                         else
                         {

@@ -15,6 +15,6 @@ namespace Elrozo.Plugin.MapView.Commands
     /// </summary>
     public class BoundarySnapCommand : BaseSnapCommand2
     {
-        public override esriSnappingType SnappingType => esriSnappingType.esriSnappingEdge;
+        public override esriSnappingType SnappingType => esriSnappingType.esriSnappingTypeEdge;
     }
 }

@@ -11,6 +11,11 @@ namespace Elrozo.Plugin.MapView.Enum
         /// </summary>
         None = 0,
 
+        /// <summary>
+        /// A plain row that only sets display and value paths: the default, as None.
+        /// </summary>
+        Normal = 0,
+
         Equal = 1,
 
         KeyValueEqual = 2,

@@ -289,7 +289,7 @@ namespace Elrozo.Plugin.MapView.Views
         {
             // These switches disable WinForms and DevExpress cross-thread checks, because this
             // method runs on a pool thread and writes to Data, which the grid is bound to.
-            Control.CheckForIllegalCrossThreadCalls = false;
+            System.Windows.Forms.Control.CheckForIllegalCrossThreadCalls = false;
             CurrencyDataController.DisableThreadingProblemsDetection = true;
             ITable pTable = _curFeatureLayer.FeatureClass as ITable;
             ICursor Cursor = pTable.Search(null, true);
