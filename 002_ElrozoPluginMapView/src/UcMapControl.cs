@@ -1546,7 +1546,7 @@ namespace Elrozo.Plugin.MapView
         /// <summary>
         /// Clears every selection, then selects the listed features. OIDs is a comma-separated
         /// list, with empty entries dropped. The layer is found by class short name first, then by
-        /// upper-case layer name. A non-numeric id throws, is logged and is rethrown.
+        /// layer name, compared in upper case. A non-numeric id throws, is logged and is rethrown.
         /// </summary>
         public void SelectFeature(string layerName, string OIDs, bool IsMoveToCenter = true)
         {
@@ -1557,7 +1557,7 @@ namespace Elrozo.Plugin.MapView
 
                 string[] oidList = OIDs.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-                ILayer pFLayer = this.GetFeatureLayerByName(layerName) != null ? (ILayer)this.GetFeatureLayerByName(layerName) : (ILayer)this.GetFeatureLayerByLayerName(layerName);
+                ILayer pFLayer = this.GetFeatureLayerByName(layerName) != null ? (ILayer)this.GetFeatureLayerByName(layerName) : (ILayer)this.GetFeatureLayerByLayerName(layerName.ToUpper());
 
                 if (!(pFLayer is IFeatureLayer))
                     return;

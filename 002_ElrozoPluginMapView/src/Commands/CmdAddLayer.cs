@@ -162,19 +162,15 @@ namespace Elrozo.Plugin.MapView.Commands
                                                     {
                                                         //如果坐标系没有定义，，则采用图层的坐标系来定义.与百合的不一致也没问题
                                                         m_hookHelper.FocusMap.SpatialReference = geoDataSet.SpatialReference;
-                                                        // The layer is still added: continue skips the
-                                                        // remaining try body and lands on the add code after
-                                                        // the catch, not on the next layer.
-                                                        continue;
+                                                        // The layer is then added by the add code after
+                                                        // the catch.
                                                     }
                                                 }
                                                 else
                                                 {
                                                     //如果坐标系没有定义，，则采用图层的坐标系来定义.与百合的不一致也没问题
                                                     m_hookHelper.FocusMap.SpatialReference = geoDataSet.SpatialReference;
-                                                    // As above, continue leads to the add code after the
-                                                    // catch.
-                                                    continue;
+                                                    // As above, the layer is then added after the catch.
                                                 }
                                             }
                                             else
@@ -184,10 +180,8 @@ namespace Elrozo.Plugin.MapView.Commands
                                                 if (geoDataSet != null && !GeoDBAPI.SpatialReferenceCompare(geoDataSet.SpatialReference, m_hookHelper.FocusMap.SpatialReference))
                                                 {
                                                     m_Layers.Add(layer);
-                                                    // This continue also falls through to the add code
-                                                    // after the catch, so a queued layer is already on
-                                                    // the map before the prompt and may be added a
-                                                    // second time if the user confirms.
+                                                    // Skips the add code below: a queued layer is
+                                                    // added only if the user confirms.
                                                     continue;
                                                 }
 

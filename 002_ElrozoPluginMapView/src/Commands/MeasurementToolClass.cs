@@ -549,10 +549,8 @@ namespace Elrozo.Plugin.MapView.Commands
                             bDoubleClickMark = false;
                         }
                         sMapUnits = "平方米";
-                        // The checks run in sequence: over 10000 gives hectares, and that value is
-                        // checked again against 1000000. Example: 2.5e10 m² becomes 2500000 ha and
-                        // then 2.5 in 平方千米, which is really 25000 km².
-                        if (dAreaVaule > 10000)
+                        // Over 1000000 m² gives 平方千米, over 10000 m² 公顷.
+                        if (dAreaVaule > 10000 && dAreaVaule <= 1000000)
                         {
                             dAreaVaule = Math.Round((dAreaVaule / 10000).ToDouble(), 6);
                             sMapUnits = "公顷";
@@ -619,7 +617,7 @@ namespace Elrozo.Plugin.MapView.Commands
                             dAreaVaule += Math.Round((feature[i].Shape as IArea).Area.ToDouble(), 3);
                         }
                         sMapUnits = "平方米";
-                        if (dAreaVaule > 10000)
+                        if (dAreaVaule > 10000 && dAreaVaule <= 1000000)
                         {
                             dAreaVaule = Math.Round((dAreaVaule / 10000).ToDouble(), 6);
                             sMapUnits = "公顷";

@@ -791,13 +791,26 @@ namespace Elrozo.Plugin.MapView.Views
                     FrmSelectQS frmQS = new FrmSelectQS(19);
                     frmQS.EditDic += new EditDicHandler(frmQS_EditDic);
                     frmQS.SelectedItemChanged = QS_SelectedItemChanged;
+                    ShowSelectQS(frmQS);
                 }else if (myStruct.Key == "坐落单位代码" || myStruct.Key == "座落单位代码" || myStruct.Key == "ZLDWDM")
                 {
                     FrmSelectQS frmQS = new FrmSelectQS(12);
                     frmQS.EditDic += new EditDicHandler(frmQS_EditDic);
                     frmQS.SelectedItemChanged = QS_SelectedItemChanged;
+                    ShowSelectQS(frmQS);
                 }
             }
+        }
+
+        /// <summary>
+        /// Shows the unit picker as a dialog; a unit picked with OK fills the rows and closes it.
+        /// </summary>
+        private void ShowSelectQS(FrmSelectQS frmQS)
+        {
+            Window window = new Window { Title = "选择行政区划", Content = frmQS, Width = 420, Height = 520, Owner = Window.GetWindow(this) };
+            Action<KGIS.Framework.Platform.DataDicTionary> picked = frmQS.SelectedItemChanged;
+            frmQS.SelectedItemChanged = dic => { picked(dic); window.Close(); };
+            window.ShowDialog();
         }
 
         private void frmQS_EditDic(object sender)

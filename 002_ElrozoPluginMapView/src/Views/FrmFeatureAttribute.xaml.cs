@@ -597,9 +597,7 @@ namespace Elrozo.Plugin.MapView.Views
                         //方式1
                         string tips = string.Format("是否删除{0}图层OID={1}的数据？删除后数据不可撤回，请谨慎操作！", imageLayerName, index);
                         var result = MessageHelper.ShowYesNoAndTips(tips);
-                        // The prompt result is compared with OK, so the helper must return
-                        // DialogResult.OK on confirmation, or the delete never runs.
-                        if (result == System.Windows.Forms.DialogResult.OK)
+                        if (result == System.Windows.Forms.DialogResult.Yes)
                         {
                             //删除要素
                             IFeature pFeature = fc.GetFeature(index);

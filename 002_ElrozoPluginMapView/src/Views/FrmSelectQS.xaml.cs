@@ -64,6 +64,8 @@ namespace Elrozo.Plugin.MapView.Views
         {
             try
             {
+                // The ownership-unit dictionary, as a tree of units and their sub-units.
+                tvXZQ.ItemsSource = GetTree(Platform.Instance.DicHelper.GetDic(DicTypeEnum.QSDM, true));
             }
             catch(Exception ex)
             {
@@ -166,7 +168,7 @@ namespace Elrozo.Plugin.MapView.Views
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
- 
+            Window.GetWindow(this)?.Close();
         }
     }
 

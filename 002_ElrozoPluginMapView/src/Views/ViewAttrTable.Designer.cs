@@ -97,7 +97,6 @@ namespace Elrozo.Plugin.MapView.Views
             this.gridControl1.ViewCollection.AddRange(new DevExpress.XtraGrid.Views.Base.BaseView[] {
             this.gridView1,
             this.cardView1});
-            this.gridControl1.ControlRemoved += new System.Windows.Forms.ControlEventHandler(this.gridControl1_ControlRemoved);
             // 
             // gridView1
             // 

@@ -82,6 +82,7 @@ namespace Elrozo.Plugin.MapView.Views
             this.Load += ViewAttrTable_Load;
             this.gridView1.PopupMenuShowing += new PopupMenuShowingEventHandler(GridView1_PopupMenuShowing);
             Platform.Instance.NotifyMsgEven2 += Instance_NotifyMsgEven2;
+            this.CloseViewHandler += (s, e) => gridControl1_ControlRemoved(s, null);
         }
 
         private void Instance_NotifyMsgEven2(NotifyMsgPackage msg)
@@ -421,15 +422,14 @@ namespace Elrozo.Plugin.MapView.Views
                 for (int j = 0; j < Data.Columns.Count; j++)
                 {
                     IField pfield = _curFeatureLayer.FeatureClass.Fields.get_Field(m++);
-                    if (pfield.Name != "SHAPE" && pfield.Name != "SHAPE_Length" && pfield.Name != "SHAPE_Area")
+                    if (!pfield.Name.ToUpper().EndsWith("SHAPE"))
                     {
                         pDataRow[j] = pFeature.get_Value(n);
                     }
                     else
                     {
                         // Decrementing j keeps the DataTable column in place while m and n move
-                        // past a shape field. This assumes DataTable columns follow the feature
-                        // class field order with only the three shape fields left out.
+                        // past a shape field, which ConstructColumn leaves out by the same rule.
                         j--;
                     }
                     n++;
@@ -856,8 +856,8 @@ namespace Elrozo.Plugin.MapView.Views
         System.Timers.Timer timer = new System.Timers.Timer(1500);
         private void gridControl1_ControlRemoved(object sender, ControlEventArgs e)
         {
-            // When the grid leaves the control, the edit-state timer stops and the map handler is
-            // detached, so neither runs against a disposed panel.
+            // When the panel closes, the edit-state timer stops and the map handler is detached,
+            // so neither runs against a closed panel.
             timer.Stop();
             timer.Dispose();
             MapsManager.Instance.MapService.OnSelectionChanged -= AxMapControl_OnSelectionChanged;
@@ -1399,15 +1399,14 @@ namespace Elrozo.Plugin.MapView.Views
                 for (int j = 0; j < Data.Columns.Count; j++)
                 {
                     IField pfield = _curFeatureLayer.FeatureClass.Fields.get_Field(m++);
-                    if (pfield.Name != "SHAPE")
+                    if (!pfield.Name.ToUpper().EndsWith("SHAPE"))
                     {
                         pDataRow[j] = pFeature.get_Value(n);
                     }
                     else
                     {
-                        // Only the field named exactly "SHAPE" is stepped over here. Any other
-                        // skipped field keeps the column and field positions aligned only if
-                        // ConstructColumn also dropped just that one field.
+                        // Shape fields are stepped over by ConstructColumn's rule, so column and
+                        // field positions stay aligned.
                         j--;
                     }
                     n++;
