@@ -9,6 +9,7 @@ using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 using KGIS.Framework.Commands;
+using UIShell.OSGi;
 
 namespace KGIS.Framework.Maps
 {
@@ -16,7 +17,15 @@ namespace KGIS.Framework.Maps
     {
         public static MapsManager Instance { get; } = new MapsManager();
 
-        public IMapService MapService { get; set; }
+        private IMapService mapService;
+
+        // The map service set here, or else the first one a bundle registered.
+        public IMapService MapService
+        {
+            get => mapService ?? BundleRuntime.Instance.GetFirstOrDefaultService<IMapService>();
+            set => mapService = value;
+        }
+
         public object CurrProjectInfo { get; set; }
     }
 
