@@ -1,7 +1,9 @@
 // Stand-in for the host platform's WPF pieces (KGIS.Framework.Utils), written for this project:
-// shows WPF windows over the main WinForms form.
-using System;
+// shows WPF windows over the main WinForms form (MainWinForm, which the host sets), or over the
+// WPF application's main window when there is one.
 using System.Windows;
+using System.Windows.Forms.Integration;
+using System.Windows.Interop;
 
 namespace KGIS.Framework.Utils
 {
@@ -9,6 +11,21 @@ namespace KGIS.Framework.Utils
     {
         public static System.Windows.Forms.Form MainWinForm { get; set; }
 
-        public static bool? ShowInMainForm(this Window window, bool isModel = false) => throw new NotImplementedException("stage 2");
+        // Modal: the dialog's result; modeless: true once shown.
+        public static bool? ShowInMainForm(this Window window, bool isModel = false)
+        {
+            window.ShowInTaskbar = false;
+            if (Application.Current?.MainWindow != null && Application.Current.MainWindow != window)
+                window.Owner = Application.Current.MainWindow;
+            else if (MainWinForm != null)
+            {
+                new WindowInteropHelper(window).Owner = MainWinForm.Handle;
+                ElementHost.EnableModelessKeyboardInterop(window);
+            }
+            if (isModel)
+                return window.ShowDialog();
+            window.Show();
+            return true;
+        }
     }
 }
