@@ -11,6 +11,7 @@
 // (the trapezoid rule of the land-survey ellipsoidal area). Holes are subtracted.
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.Geometry;
 using ProjNet.CoordinateSystems;
@@ -36,6 +37,9 @@ namespace KGIS.Framework.AE.ExtensionMethod
             (geometry.SpatialReference as IESRISpatialReferenceGEN)?.ExportToESRISpatialReference(out wkt, out bytes);
             if (string.IsNullOrWhiteSpace(wkt))
                 throw new InvalidOperationException("The geometry has no coordinate system, so it has no ellipsoidal area.");
+            // ESRI's Gauss_Kruger (the CGCS2000 zones) is the transverse Mercator, which ProjNET
+            // knows under that name only.
+            wkt = Regex.Replace(wkt, @"PROJECTION\[""Gauss_Kruger""\]", @"PROJECTION[""Transverse_Mercator""]", RegexOptions.IgnoreCase);
             CoordinateSystem cs = new CoordinateSystemFactory().CreateFromWkt(wkt);
             GeographicCoordinateSystem gcs = cs as GeographicCoordinateSystem ?? ((ProjectedCoordinateSystem)cs).GeographicCoordinateSystem;
             MathTransform toGeographic = cs is ProjectedCoordinateSystem
