@@ -21,8 +21,9 @@
 // 3. Menu entries (MenuPageEntity, ...) are read from its menu file with XmlSerializer and given
 //    to UcMapControl.InitMapTools; a project that opens is handed to MapsManager.Instance.
 //    CurrProjectInfo.
-// Files read from the program's folder: Configs\DataDic.txt (DicHelper), the app setting
-// SystemType (KTTG when absent).
+// Under the program's folder: Configs\DataDic.txt (DicHelper, the host ships one),
+// Configs\RecentOpenProjectRecord.xml (the recent projects), Configs\AreaUpdateConfig.xml (004's
+// area config), Log\ (LogAPI); app settings: SystemType (KTTG when absent).
 using System;
 using System.Collections.Generic;
 using System.Configuration;
