@@ -14,6 +14,18 @@ namespace ESRI.ArcGIS.Geometry
         void ExportToESRISpatialReference(out string buffer, out int bytes);
     }
 
+    public interface IProjectedCoordinateSystem : ISpatialReference
+    {
+    }
+
+    public interface IGeographicCoordinateSystem : ISpatialReference
+    {
+    }
+
+    public interface IUnknownCoordinateSystem : ISpatialReference
+    {
+    }
+
     public interface IGeometry
     {
         IEnvelope Envelope { get; }
@@ -27,6 +39,7 @@ namespace ESRI.ArcGIS.Geometry
     {
         double X { get; set; }
         double Y { get; set; }
+        void PutCoords(double X, double Y);
     }
 
     public interface IMultipoint : IGeometry
@@ -44,6 +57,7 @@ namespace ESRI.ArcGIS.Geometry
         void PutCoords(double XMin, double YMin, double XMax, double YMax);
         void CenterAt(IPoint p);
         void Expand(double dx, double dy, bool asRatio);
+        void Union(IEnvelope inEnvelope);
     }
 
     public interface ICurve : IGeometry
@@ -62,8 +76,17 @@ namespace ESRI.ArcGIS.Geometry
     {
     }
 
+    public interface ILine : ISegment
+    {
+    }
+
     public interface ICircularArc : ISegment
     {
+    }
+
+    public interface IConstructCircularArc
+    {
+        void ConstructThreePointArc(IPoint from, IPoint middle, IPoint to);
     }
 
     public interface IPath : ICurve
@@ -182,6 +205,18 @@ namespace ESRI.ArcGIS.Geometry
     public interface IProximityOperator
     {
         IPoint ReturnNearestPoint(IPoint p, esriSegmentExtension extension);
+        double ReturnDistance(IGeometry other);
+    }
+
+    public interface IRelationalOperator
+    {
+        bool Contains(IGeometry other);
+        bool Within(IGeometry other);
+        bool Disjoint(IGeometry other);
+        bool Touches(IGeometry other);
+        bool Overlaps(IGeometry other);
+        bool Crosses(IGeometry other);
+        bool Equals(IGeometry other);
     }
 
     public interface IHitTest

@@ -1,28 +1,27 @@
 // Stand-in for ArcGIS Engine (ESRI.ArcGIS.Geometry), written for this project: the point coclass
-// and its coclass-interface name (new Point()).
-using System;
+// and its coclass-interface name (new Point()). A new point is empty (NaN coordinates).
 using ESRI.ArcGIS.esriSystem;
+using NtsGeometry = NetTopologySuite.Geometries.Geometry;
 
 namespace ESRI.ArcGIS.Geometry
 {
-    public class PointClass : IPoint, ITopologicalOperator2, IProximityOperator, IClone
+    public class PointClass : GeometryBase, IPoint
     {
-        public double X { get; set; }
-        public double Y { get; set; }
-        public ISpatialReference SpatialReference { get; set; }
-        public esriGeometryType GeometryType => esriGeometryType.esriGeometryPoint;
-        public IEnvelope Envelope => throw new NotImplementedException("stage 2");
-        public bool IsEmpty => throw new NotImplementedException("stage 2");
-        public void Project(ISpatialReference newReferenceSystem) => throw new NotImplementedException("stage 2");
+        public double X { get; set; } = double.NaN;
+        public double Y { get; set; } = double.NaN;
+        public override esriGeometryType GeometryType => esriGeometryType.esriGeometryPoint;
+        public override bool IsEmpty => double.IsNaN(X) || double.IsNaN(Y);
+        internal override int Dimension => 0;
 
-        public IGeometry Boundary => throw new NotImplementedException("stage 2");
-        public IGeometry Buffer(double distance) => throw new NotImplementedException("stage 2");
-        public IGeometry Difference(IGeometry other) => throw new NotImplementedException("stage 2");
-        public IGeometry Intersect(IGeometry other, esriGeometryDimension resultDimension) => throw new NotImplementedException("stage 2");
-        public void Simplify() => throw new NotImplementedException("stage 2");
-        public IGeometry Union(IGeometry other) => throw new NotImplementedException("stage 2");
-        public IPoint ReturnNearestPoint(IPoint p, esriSegmentExtension extension) => throw new NotImplementedException("stage 2");
-        public IClone Clone() => throw new NotImplementedException("stage 2");
+        public void PutCoords(double X, double Y)
+        {
+            this.X = X;
+            this.Y = Y;
+        }
+
+        public override IClone Clone() => new PointClass { X = X, Y = Y, SpatialReference = SpatialReference };
+
+        internal override NtsGeometry ToNts() => IsEmpty ? GeometryBridge.Factory.CreatePoint() : GeometryBridge.Factory.CreatePoint(GeometryBridge.Coord(this));
     }
 
     public class Point : PointClass
