@@ -46,17 +46,6 @@ namespace ESRI.ArcGIS.Geometry
             PutCoords(xMin - dx, yMin - dy, xMax + dx, yMax + dy);
         }
 
-        public void Union(IEnvelope inEnvelope)
-        {
-            if (inEnvelope == null || inEnvelope.IsEmpty)
-                return;
-            if (IsEmpty)
-                PutCoords(inEnvelope.XMin, inEnvelope.YMin, inEnvelope.XMax, inEnvelope.YMax);
-            else
-                PutCoords(System.Math.Min(xMin, inEnvelope.XMin), System.Math.Min(yMin, inEnvelope.YMin),
-                    System.Math.Max(xMax, inEnvelope.XMax), System.Math.Max(yMax, inEnvelope.YMax));
-        }
-
         public override IClone Clone()
         {
             var copy = new EnvelopeClass { SpatialReference = SpatialReference };

@@ -39,7 +39,6 @@ namespace ESRI.ArcGIS.Geometry
     {
         double X { get; set; }
         double Y { get; set; }
-        void PutCoords(double X, double Y);
     }
 
     public interface IMultipoint : IGeometry
@@ -57,7 +56,6 @@ namespace ESRI.ArcGIS.Geometry
         void PutCoords(double XMin, double YMin, double XMax, double YMax);
         void CenterAt(IPoint p);
         void Expand(double dx, double dy, bool asRatio);
-        void Union(IEnvelope inEnvelope);
     }
 
     public interface ICurve : IGeometry

@@ -13,12 +13,6 @@ namespace ESRI.ArcGIS.Geometry
         public override bool IsEmpty => double.IsNaN(X) || double.IsNaN(Y);
         internal override int Dimension => 0;
 
-        public void PutCoords(double X, double Y)
-        {
-            this.X = X;
-            this.Y = Y;
-        }
-
         public override IClone Clone() => new PointClass { X = X, Y = Y, SpatialReference = SpatialReference };
 
         internal override NtsGeometry ToNts() => IsEmpty ? GeometryBridge.Factory.CreatePoint() : GeometryBridge.Factory.CreatePoint(GeometryBridge.Coord(this));

@@ -24,6 +24,18 @@ namespace ESRI.ArcGIS.Geometry
 
         public override bool IsEmpty => PointCount == 0;
 
+        public override IEnvelope Envelope
+        {
+            get
+            {
+                var envelope = new EnvelopeClass { SpatialReference = SpatialReference };
+                var all = Parts.SelectMany(p => p).ToList();
+                if (all.Count > 0)
+                    envelope.PutCoords(all.Min(c => c.X), all.Min(c => c.Y), all.Max(c => c.X), all.Max(c => c.Y));
+                return envelope;
+            }
+        }
+
         public override IClone Clone()
         {
             var copy = (PointCollectionBase)Activator.CreateInstance(GetType());

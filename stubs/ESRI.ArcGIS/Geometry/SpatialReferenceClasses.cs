@@ -39,12 +39,11 @@ namespace ESRI.ArcGIS.Geometry
 
         protected static string NameIn(string wkt) => Regex.Match(wkt, "\"([^\"]*)\"").Groups[1].Value;
 
-        // Same system (same WKT), or one side unknown: coordinates stay as they are.
+        // Same system (same name or WKT), or one side unknown: coordinates stay as they are.
         internal static bool SameOrUnknown(ISpatialReference a, ISpatialReference b)
         {
-            var wktA = GeometryBridge.WktOf(a);
-            var wktB = GeometryBridge.WktOf(b);
-            return wktA == "" || wktB == "" || Regex.Replace(wktA, @"\s", "") == Regex.Replace(wktB, @"\s", "");
+            string wktA = GeometryBridge.WktOf(a), wktB = GeometryBridge.WktOf(b);
+            return wktA == "" || wktB == "" || a.Name == b.Name || Regex.Replace(wktA, @"\s", "") == Regex.Replace(wktB, @"\s", "");
         }
     }
 
