@@ -27,6 +27,7 @@ namespace ESRI.ArcGIS.Geodatabase
         void StopEditing(bool saveEdits);
         void StartEditOperation();
         void StopEditOperation();
+        void AbortEditOperation();
         void UndoEditOperation();
         void RedoEditOperation();
         void HasUndos(ref bool hasUndos);
@@ -59,6 +60,7 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface IGeoDataset
     {
         ISpatialReference SpatialReference { get; }
+        IEnvelope Extent { get; }
     }
 
     public interface IDomain
@@ -194,6 +196,7 @@ namespace ESRI.ArcGIS.Geodatabase
         IFeatureCursor Search(IQueryFilter filter, bool Recycling);
         IFeatureCursor Update(IQueryFilter filter, bool Recycling);
         IFeatureCursor Insert(bool useBuffering);
+        ISelectionSet Select(IQueryFilter QueryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selectionContainer);
     }
 
     public interface IEnumIDs
