@@ -1,5 +1,5 @@
 // Stand-in for ArcGIS Engine (ESRI.ArcGIS.DataSourcesRaster), written for this project: the raster
-// workspace interface, and the raster's dataset (which names its file).
+// workspace interface.
 using ESRI.ArcGIS.Geodatabase;
 
 namespace ESRI.ArcGIS.DataSourcesRaster
@@ -7,10 +7,5 @@ namespace ESRI.ArcGIS.DataSourcesRaster
     public interface IRasterWorkspace
     {
         IRasterDataset OpenRasterDataset(string Name);
-    }
-
-    public interface IRaster2 : IRaster
-    {
-        IRasterDataset RasterDataset { get; }
     }
 }

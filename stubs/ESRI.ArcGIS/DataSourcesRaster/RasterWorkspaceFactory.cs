@@ -92,15 +92,21 @@ namespace ESRI.ArcGIS.DataSourcesRaster
         }
     }
 
-    internal class Raster : IRaster2, IGeoDataset
+    // A raster names its dataset's file (IDataset) for the layer made from it.
+    internal class Raster : IRaster, IDataset, IGeoDataset
     {
+        private readonly RasterDataset dataset;
+
         internal Raster(RasterDataset dataset)
         {
-            RasterDataset = dataset;
+            this.dataset = dataset;
         }
 
-        public IRasterDataset RasterDataset { get; }
-        public ISpatialReference SpatialReference => ((IGeoDataset)RasterDataset).SpatialReference;
-        public IEnvelope Extent => ((IGeoDataset)RasterDataset).Extent;
+        public string Name => dataset.Name;
+        public string BrowseName => dataset.BrowseName;
+        public IWorkspace Workspace => dataset.Workspace;
+        public IName FullName => dataset.FullName;
+        public ISpatialReference SpatialReference => dataset.SpatialReference;
+        public IEnvelope Extent => dataset.Extent;
     }
 }

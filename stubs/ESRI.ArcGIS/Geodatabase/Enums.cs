@@ -1,5 +1,5 @@
 // Stand-in for ArcGIS Engine (ESRI.ArcGIS.Geodatabase), written for this project: the enums its
-// code and the stand-in name, with the engine's values.
+// code names, with the engine's values.
 namespace ESRI.ArcGIS.Geodatabase
 {
     public enum esriFieldType
@@ -44,19 +44,5 @@ namespace ESRI.ArcGIS.Geodatabase
         esriFileSystemWorkspace = 0,
         esriLocalDatabaseWorkspace = 1,
         esriRemoteDatabaseWorkspace = 2
-    }
-
-    public enum esriSelectionType
-    {
-        esriSelectionTypeIDSet = 1,
-        esriSelectionTypeSnapshot = 2,
-        esriSelectionTypeHybrid = 3
-    }
-
-    public enum esriSelectionOption
-    {
-        esriSelectionOptionNormal = 1,
-        esriSelectionOptionOnlyOne = 2,
-        esriSelectionOptionEmpty = 3
     }
 }

@@ -148,15 +148,6 @@ namespace ESRI.ArcGIS.Geodatabase
         public IFeatureCursor Update(IQueryFilter filter, bool Recycling) => new FeatureCursor(this, Query(filter));
         public IFeatureCursor Insert(bool useBuffering) => new FeatureCursor(this, new List<int>());
 
-        public ISelectionSet Select(IQueryFilter QueryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selectionContainer)
-        {
-            var set = new SelectionSet(this);
-            if (selOption != esriSelectionOption.esriSelectionOptionEmpty)
-                foreach (int oid in Query(QueryFilter).Take(selOption == esriSelectionOption.esriSelectionOptionOnlyOne ? 1 : int.MaxValue))
-                    set.Add(oid);
-            return set;
-        }
-
         ICursor ITable.Search(IQueryFilter QueryFilter, bool Recycling) => new FeatureCursor(this, Query(QueryFilter));
         public int RowCount(IQueryFilter QueryFilter) => Query(QueryFilter).Count;
 

@@ -44,7 +44,7 @@ namespace ESRI.ArcGIS.Geodatabase
             NtsGeometry sketch = Factory.BuildGeometry(lines).Union();
             var polygonizer = new Polygonizer();
             polygonizer.Add(sketch.Union(edges));
-            ppRowSet = featureClass.Select(null, esriSelectionType.esriSelectionTypeIDSet, esriSelectionOption.esriSelectionOptionEmpty, selectionWorkspace);
+            ppRowSet = new SelectionSet(featureClass);
             foreach (NtsPolygon face in polygonizer.GetPolygons())
             {
                 NtsGeometry inside = face.InteriorPoint;

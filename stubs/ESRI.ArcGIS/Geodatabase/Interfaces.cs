@@ -196,7 +196,6 @@ namespace ESRI.ArcGIS.Geodatabase
         IFeatureCursor Search(IQueryFilter filter, bool Recycling);
         IFeatureCursor Update(IQueryFilter filter, bool Recycling);
         IFeatureCursor Insert(bool useBuffering);
-        ISelectionSet Select(IQueryFilter QueryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selectionContainer);
     }
 
     public interface IEnumIDs

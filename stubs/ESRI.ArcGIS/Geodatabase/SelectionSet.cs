@@ -1,5 +1,5 @@
 // Stand-in for ArcGIS Engine (ESRI.ArcGIS.Geodatabase), written for this project: selection sets
-// (OIDs of one feature class, made by IFeatureClass.Select) and their ID enumerators.
+// (OIDs of one feature class) and their ID enumerators.
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
