@@ -1,6 +1,6 @@
 using DevExpress.XtraEditors.Controls;
 
-namespace Elrozo.Plugin.MapView.Model
+namespace Elrozo.Plugin.EngineEditor.Model
 {
     /// <summary>
     /// Combo box item whose display text comes from ToString. A null Text makes ToString throw.

@@ -7,15 +7,21 @@ using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.SystemUI;
 
-namespace Elrozo.Plugin.MapView.Model
+namespace Elrozo.Plugin.EngineEditor.Model
 {
     /// <summary>
     /// Holds a line being drawn, one marker element per vertex and the line element itself.
-    /// PointElements must be assigned from outside before any drawing, and ActiveView can only be
-    /// set from inside this class.
     /// </summary>
     public class LineModel
     {
+        public LineModel(IActiveView activeView, esriSimpleLineStyle style, double width)
+        {
+            ActiveView = activeView;
+            PointElements = new List<IElement>();
+            LineSymbol = new SimpleLineSymbolClass { Style = style, Width = width, Color = new RgbColorClass { Red = 255 } };
+            FollowLineSymbol = new SimpleLineSymbolClass { Style = style, Width = width, Color = new RgbColorClass { Red = 255 } };
+        }
+
         public IPointCollection Line { get; set; }
         public IElement LineElement { get; set; }
         public List<IElement> PointElements;
