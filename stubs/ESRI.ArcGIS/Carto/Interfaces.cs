@@ -53,6 +53,7 @@ namespace ESRI.ArcGIS.Carto
 
     public interface IFeatureRenderer
     {
+        ISymbol get_SymbolByFeature(IFeature Feature);
     }
 
     public interface IFeatureLayer : ILayer
