@@ -10,12 +10,14 @@ using System.Reflection;
 namespace Elrozo.Plugin.EngineEditor
 {
     /// <summary>
-    /// Bundle activator; Start and Stop do nothing, so loading this bundle runs no license check.
+    /// Bundle activator; Start runs the licence check, which refuses to load the bundle when it
+    /// fails, and Stop does nothing.
     /// </summary>
     public class Activator : IBundleActivator
     {
         public void Start(IBundleContext context)
         {
+            ValidityVerification(context);
         }
 
         public void Stop(IBundleContext context)

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using KGIS.Framework.Utils;
 using KGIS.Framework.Utils.Helper;
-using Elrozo.Plugin.EngineEditor.Model;
+using KGIS.Framework.Platform;
 
 namespace Elrozo.Plugin.EngineEditor.Views
 {
@@ -141,7 +141,7 @@ namespace Elrozo.Plugin.EngineEditor.Views
         private void RadioButton_Click(object sender, RoutedEventArgs e)
         {
             RadioButton rb = sender as RadioButton;
-            DrawParam.DrawMode = (DrawMode)Enum.Parse(typeof(DrawMode), rb.Tag.ToString());
+            DrawParam.DrawMode = (DrawMode)System.Enum.Parse(typeof(DrawMode), rb.Tag.ToString());
         }
         /// <summary>
         /// 开始绘制

@@ -12,7 +12,6 @@ using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geometry;
 using KGIS.Framework.Utils;
 using KGIS.Framework.Utils.Interface;
-using Elrozo.Plugin.EngineEditor.ExtensionClass;
 
 namespace Elrozo.Plugin.EngineEditor.Commands.Commands
 {

@@ -24,12 +24,6 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
     public class ControlLayerListToolCommandClass : KGIS.Framework.Commands.BaseMenuCommand, KGIS.Framework.Menus.ICombox
     {
         /// <summary>
-        /// The hook helper is never assigned in this class, so the Hook read when switching to the
-        /// create-feature task depends on it being set elsewhere.
-        /// </summary>
-        private IHookHelper m_hookHelper = null;
-
-        /// <summary>
         /// EngineEditorClass is the shared engine editor, so this instance reports the same edit
         /// state and target layer as the editor used by the other commands.
         /// </summary>

@@ -123,10 +123,10 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     switch (displayFeedbackMethod)
                     {
-                        case DisplayFeedbackMethod.PolylineFeedback:
+                        case DisplayFeedbackMethod.esriDrawPolyline:
                             NewPolyline();
                             break;
-                        case DisplayFeedbackMethod.PolygonFeedback:
+                        case DisplayFeedbackMethod.esriDrawPolygon:
                             NewPolygon();
                             break;
                         default:
@@ -134,7 +134,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     }
                 }
 
-                if (displayFeedbackMethod == DisplayFeedbackMethod.ArcFeedback)
+                if (displayFeedbackMethod == DisplayFeedbackMethod.esriArcByCenterlPoint)
                 {
                     // An arc takes three points. The first point reuses the sketch's last vertex
                     // when there is one, so the arc joins the existing outline; the third click
@@ -175,7 +175,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 }
                 else//允许画曲线之外的其他类型
                 {
-                    if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.PolygonFeedback || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.PolylineFeedback))
+                    if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolygon || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolyline))
                     {
                         IPoint pPoint = m_pMapControl.ActiveView.ScreenDisplay.DisplayTransformation.ToMapPoint(X, Y);
                         ISnappingResult pSnappingResult = null;
@@ -191,11 +191,11 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             m_pTraceFeedback = null;
                             switch (displayFeedbackMethod)
                             {
-                                case DisplayFeedbackMethod.PolygonFeedback:
+                                case DisplayFeedbackMethod.esriDrawPolygon:
                                     AddToFeedback(m_pPointCatched);
                                     AddPointToPolygon(m_pPointCatched);
                                     break;
-                                case DisplayFeedbackMethod.PolylineFeedback:
+                                case DisplayFeedbackMethod.esriDrawPolyline:
                                     AddToFeedback(m_pPointCatched);
                                     AddPointToPolyline(m_pPointCatched);
                                     break;
@@ -210,12 +210,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             if (pPath != null && !pPath.IsEmpty)
                             {
                                 //将构面添加到
-                                if (displayFeedbackMethod == DisplayFeedbackMethod.PolygonFeedback)
+                                if (displayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolygon)
                                 {
                                     AddPolylineToPolygon(pPath);
                                     AddToFeedback(pPath);
                                 }
-                                else if (displayFeedbackMethod == DisplayFeedbackMethod.PolylineFeedback)
+                                else if (displayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolyline)
                                 {
                                     AddPolylineToPolyline(pPath);
                                     AddToFeedback(pPath);
@@ -234,12 +234,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             if (pPath != null && !pPath.IsEmpty)
                             {
                                 //将构面添加到
-                                if (displayFeedbackMethod == DisplayFeedbackMethod.PolygonFeedback)
+                                if (displayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolygon)
                                 {
                                     AddPolylineToPolygon(pPath);
                                     AddToFeedback(pPath);
                                 }
-                                else if (displayFeedbackMethod == DisplayFeedbackMethod.PolylineFeedback)
+                                else if (displayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolyline)
                                 {
                                     AddPolylineToPolyline(pPath);
                                     AddToFeedback(pPath);
@@ -252,11 +252,11 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         m_pTraceFeedback = null;
                         switch (displayFeedbackMethod)
                         {
-                            case DisplayFeedbackMethod.PolygonFeedback:
+                            case DisplayFeedbackMethod.esriDrawPolygon:
                                 AddToFeedback(m_pPointCatched);
                                 AddPointToPolygon(m_pPointCatched);
                                 break;
-                            case DisplayFeedbackMethod.PolylineFeedback:
+                            case DisplayFeedbackMethod.esriDrawPolyline:
                                 AddToFeedback(m_pPointCatched);
                                 AddPointToPolyline(m_pPointCatched);
                                 break;
@@ -330,7 +330,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 DisplayFeedbackMethod displayFeedbackMethod = m_pDisplayFeedbackMethod;
                 switch (displayFeedbackMethod)
                 {
-                    case DisplayFeedbackMethod.ArcFeedback:
+                    case DisplayFeedbackMethod.esriArcByCenterlPoint:
                         if (m_pNewArcFeedback == null && m_pDisplayFeedback != null)
                         {
                             m_pDisplayFeedback.MoveTo(m_pPointCatched);
@@ -345,7 +345,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         break;
                     default:
                         //追踪替换原来的显示
-                        if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.PolygonFeedback || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.PolylineFeedback))
+                        if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolygon || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolyline))
                         {
                             if (m_pTraceFeedback == null && m_pDisplayFeedback != null)
                             {
@@ -363,13 +363,13 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         {
                             switch (displayFeedbackMethod)
                             {
-                                case DisplayFeedbackMethod.PolygonFeedback:
+                                case DisplayFeedbackMethod.esriDrawPolygon:
                                     if (m_pDisplayFeedback != null)
                                     {
                                         m_pDisplayFeedback.MoveTo(m_pPointCatched);
                                     }
                                     break;
-                                case DisplayFeedbackMethod.PolylineFeedback:
+                                case DisplayFeedbackMethod.esriDrawPolyline:
                                     if (m_pDisplayFeedback != null)
                                     {
                                         m_pDisplayFeedback.MoveTo(m_pPointCatched);

@@ -24,6 +24,7 @@ using KGIS.Framework.Maps;
 using Elrozo.Plugin.EngineEditor.Common;
 using Elrozo.Plugin.EngineEditor.Model;
 using Elrozo.Plugin.EngineEditor.Views;
+using DrawMode = Elrozo.Plugin.EngineEditor.Views.DrawMode;
 
 namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 {

@@ -12,6 +12,7 @@ using ESRI.ArcGIS.esriSystem;
 using Elrozo.Plugin.EngineEditor.Common;
 using Elrozo.Plugin.EngineEditor.Model;
 using Elrozo.Plugin.EngineEditor.Views;
+using DrawMode = Elrozo.Plugin.EngineEditor.Views.DrawMode;
 using System.Collections.Generic;
 using System.Linq;
 using KGIS.Framework.Platform;

@@ -104,20 +104,20 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     switch (pty)
                     {
-                        case DisplayFeedbackMethod.Polyline:
+                        case DisplayFeedbackMethod.esriDrawPolyline:
                             NewPolyline();
                             break;
-                        case DisplayFeedbackMethod.Polygon:
+                        case DisplayFeedbackMethod.esriDrawPolygon:
                             NewPolygon();
                             break;
                         default:
                             break;
                     }
                 }
-                if (pty != DisplayFeedbackMethod.Arc)
+                if (pty != DisplayFeedbackMethod.esriArcByCenterlPoint)
                 {
                     //开启了追踪线
-                    if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.Polygon || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.Polyline))
+                    if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolygon || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolyline))
                     {
                         IPoint pPoint = m_pMapControl.ActiveView.ScreenDisplay.DisplayTransformation.ToMapPoint(X, Y);
                         ISnappingResult pSnappingResult = null;
@@ -132,11 +132,11 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             m_pTraceFeedback = null;
                             switch (pty)
                             {
-                                case DisplayFeedbackMethod.Polygon:
+                                case DisplayFeedbackMethod.esriDrawPolygon:
                                     AddToFeedback(m_pPointCatched);
                                     AddPointToPolygon(m_pPointCatched);
                                     break;
-                                case DisplayFeedbackMethod.Polyline:
+                                case DisplayFeedbackMethod.esriDrawPolyline:
                                     AddToFeedback(m_pPointCatched);
                                     AddPointToPolyline(m_pPointCatched);
                                     break;
@@ -149,12 +149,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             IPolyline pPolyline = AddToTraceFeedBack(m_pPointCatched);
                             if (pPolyline != null && !pPolyline.IsEmpty)
                             {
-                                if (pty == DisplayFeedbackMethod.Polygon)
+                                if (pty == DisplayFeedbackMethod.esriDrawPolygon)
                                 {
                                     AddPolylineToPolygon(pPolyline);
                                     AddToFeedback(pPolyline);
                                 }
-                                else if (pty == DisplayFeedbackMethod.Polyline)
+                                else if (pty == DisplayFeedbackMethod.esriDrawPolyline)
                                 {
                                     AddPolylineToPolyline(pPolyline);
                                     AddToFeedback(pPolyline);
@@ -172,12 +172,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             IPolyline pPolyline = AddToTraceFeedBack(m_pPointCatched);
                             if (pPolyline != null && !pPolyline.IsEmpty)
                             {
-                                if (pty == DisplayFeedbackMethod.Polygon)
+                                if (pty == DisplayFeedbackMethod.esriDrawPolygon)
                                 {
                                     AddPolylineToPolygon(pPolyline);
                                     AddToFeedback(pPolyline);
                                 }
-                                else if (pty == DisplayFeedbackMethod.Polyline)
+                                else if (pty == DisplayFeedbackMethod.esriDrawPolyline)
                                 {
                                     AddPolylineToPolyline(pPolyline);
                                     AddToFeedback(pPolyline);
@@ -190,11 +190,11 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         m_pTraceFeedback = null;
                         switch (pty)
                         {
-                            case DisplayFeedbackMethod.Polygon:
+                            case DisplayFeedbackMethod.esriDrawPolygon:
                                 AddToFeedback(m_pPointCatched);
                                 AddPointToPolygon(m_pPointCatched);
                                 break;
-                            case DisplayFeedbackMethod.Polyline:
+                            case DisplayFeedbackMethod.esriDrawPolyline:
                                 AddToFeedback(m_pPointCatched);
                                 AddPointToPolyline(m_pPointCatched);
                                 break;
@@ -278,7 +278,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             //捕捉草绘反馈
             #region SnappingSketch
             string snappingInfo = "";
-            IGeometry pSnappingGeometry = null;
+            IPoint pSnappingGeometry = null;
             if (m_pSnappingEnv != null
             && m_pSnappingEnv.Enabled
             && SnappingSketchFeedback.Enabled)
@@ -286,7 +286,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 //清除显示
                 RefreshForeground(null);
                 //草绘捕捉
-                pSnappingGeometry = SnappingSketch(m_pPointCatched, out snappingInfo);
+                pSnappingGeometry = SnappingSketch(m_pPointCatched, ref snappingInfo);
                 if (pSnappingGeometry != null)
                 {
                     m_pPointCatched = pSnappingGeometry;
@@ -299,7 +299,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 //指针
                 switch (ptypp)
                 {
-                    case DisplayFeedbackMethod.Arc:
+                    case DisplayFeedbackMethod.esriArcByCenterlPoint:
                         {
                             if (m_pNewArcFeedback == null && m_pDisplayFeedback != null)
                             {
@@ -316,7 +316,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     default:
                         {
                             //开启了追踪线
-                            if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.Polygon || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.Polyline))
+                            if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolygon || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolyline))
                             {
                                 if (m_pTraceFeedback == null && m_pDisplayFeedback != null)
                                 {
@@ -332,7 +332,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             {
                                 switch (ptypp)
                                 {
-                                    case DisplayFeedbackMethod.Polygon:
+                                    case DisplayFeedbackMethod.esriDrawPolygon:
                                         {
                                             if (m_pDisplayFeedback != null)
                                             {
@@ -340,7 +340,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                                             }
                                         }
                                         break;
-                                    case DisplayFeedbackMethod.Polyline:
+                                    case DisplayFeedbackMethod.esriDrawPolyline:
                                         {
                                             if (m_pDisplayFeedback != null)
                                             {

@@ -108,21 +108,21 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     switch (resultMethod)
                     {
-                        case DisplayFeedbackMethod.DrawLine:                         
+                        case DisplayFeedbackMethod.esriDrawPolyline:                         
                             NewPolyline();
                             break;
-                        case DisplayFeedbackMethod.DrawPolygon:
+                        case DisplayFeedbackMethod.esriDrawPolygon:
                             NewPolygon();
                             break;
                     }
                 }
 
-                if (resultMethod != DisplayFeedbackMethod.DrawArc)
+                if (resultMethod != DisplayFeedbackMethod.esriArcByCenterlPoint)
                 {
                     #region 追踪
                     if (EditorSettingClass.Instance.IsTraceing
-                        && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.DrawPolygon
-                        || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.DrawLine))
+                        && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolygon
+                        || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolyline))
                     {
                         IPoint pointO = m_pMapControl.ActiveView.ScreenDisplay.DisplayTransformation.ToMapPoint(X, Y);
                         ISnappingResult pSnappingResult = null;
@@ -138,11 +138,11 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             m_pTraceFeedback = null;
                             switch (resultMethod)
                             {
-                                case DisplayFeedbackMethod.DrawPolygon:
+                                case DisplayFeedbackMethod.esriDrawPolygon:
                                     AddToFeedback(m_pPointCatched);
                                     AddPointToPolygon(m_pPointCatched);
                                     break;
-                                case DisplayFeedbackMethod.DrawLine:
+                                case DisplayFeedbackMethod.esriDrawPolyline:
                                     AddToFeedback(m_pPointCatched);
                                     AddPointToPolyline(m_pPointCatched);
                                     break;
@@ -155,12 +155,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             // no distance leaves the sketch unchanged.
                             if (pAddPolyline != null && !pAddPolyline.IsEmpty)
                             {
-                                if (resultMethod == DisplayFeedbackMethod.DrawPolygon)
+                                if (resultMethod == DisplayFeedbackMethod.esriDrawPolygon)
                                 {
                                     AddPolylineToPolygon(pAddPolyline);
                                     AddToFeedback(pAddPolyline);
                                 }
-                                else if (resultMethod == DisplayFeedbackMethod.DrawLine)
+                                else if (resultMethod == DisplayFeedbackMethod.esriDrawPolyline)
                                 {
                                     AddPolylineToPolyline(pAddPolyline);
                                     AddToFeedback(pAddPolyline);
@@ -178,12 +178,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
                             if (pAddPolyline != null && !pAddPolyline.IsEmpty)
                             {
-                                if (resultMethod == DisplayFeedbackMethod.DrawPolygon)
+                                if (resultMethod == DisplayFeedbackMethod.esriDrawPolygon)
                                 {
                                     AddPolylineToPolygon(pAddPolyline);
                                     AddToFeedback(pAddPolyline);
                                 }
-                                else if (resultMethod == DisplayFeedbackMethod.DrawLine)
+                                else if (resultMethod == DisplayFeedbackMethod.esriDrawPolyline)
                                 {
                                     AddPolylineToPolyline(pAddPolyline);
                                     AddToFeedback(pAddPolyline);
@@ -196,11 +196,11 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         m_pTraceFeedback = null;
                         switch (resultMethod)
                         {
-                            case DisplayFeedbackMethod.DrawPolygon:
+                            case DisplayFeedbackMethod.esriDrawPolygon:
                                 AddToFeedback(m_pPointCatched);
                                 AddPointToPolygon(m_pPointCatched);
                                 break;
-                            case DisplayFeedbackMethod.DrawLine:
+                            case DisplayFeedbackMethod.esriDrawPolyline:
                                 AddToFeedback(m_pPointCatched);
                                 AddPointToPolyline(m_pPointCatched);
                                 break;
@@ -294,7 +294,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             try
             {
                 DisplayFeedbackMethod resultMethod = m_pDisplayFeedbackMethod;
-                if (resultMethod == DisplayFeedbackMethod.DrawArc)
+                if (resultMethod == DisplayFeedbackMethod.esriArcByCenterlPoint)
                 {
                     if (m_pNewArcFeedback == null && m_pDisplayFeedback != null)
                     {
@@ -313,8 +313,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     #region 捕捉追踪
                     if (EditorSettingClass.Instance.IsTraceing
-                        && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.DrawPolygon
-                        || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.DrawLine))
+                        && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolygon
+                        || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolyline))
                     {
                         if (m_pTraceFeedback == null && m_pDisplayFeedback != null)
                         {
@@ -330,14 +330,14 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     {
                         switch (resultMethod)
                         {
-                            case DisplayFeedbackMethod.DrawPolygon:
+                            case DisplayFeedbackMethod.esriDrawPolygon:
                                 if (m_pDisplayFeedback != null)
                                 {
                                     //点对齐方式
                                     m_pDisplayFeedback.MoveTo(m_pPointCatched);
                                 }
                                 break;
-                            case DisplayFeedbackMethod.DrawLine:
+                            case DisplayFeedbackMethod.esriDrawPolyline:
                                 if (m_pDisplayFeedback != null)
                                 {
                                     //点对齐方式

@@ -141,7 +141,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         {
             // Only the left button drives sketching; other buttons leave the sketch and the
             // feedback untouched.
-            if (Button == (int)MouseButton.Left)
+            if (Button == 1)
             {
                 DisplayFeedbackMethod m_CurDrawMethod = m_pDisplayFeedbackMethod;
                 // A new sketch geometry is created on the first click only; later clicks append to
@@ -150,17 +150,17 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     switch (m_CurDrawMethod)
                     {
-                        case DisplayFeedbackMethod.DrawPolyline:
+                        case DisplayFeedbackMethod.esriDrawPolyline:
                             this.NewPolyline();
                             break;
-                        case DisplayFeedbackMethod.DrawPolygon:
+                        case DisplayFeedbackMethod.esriDrawPolygon:
                             this.NewPolygon();
                             break;
                     }
                 }
-                if (m_CurDrawMethod != DisplayFeedbackMethod.DrawArc)
+                if (m_CurDrawMethod != DisplayFeedbackMethod.esriArcByCenterlPoint)
                 {
-                    if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.DrawPolygon || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.DrawPolyline))
+                    if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolygon || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolyline))
                     {
                         IPoint pPoint = m_pMapControl.ActiveView.ScreenDisplay.DisplayTransformation.ToMapPoint(X, Y);
                         ISnappingResult pSnappingResult5 = null;
@@ -176,11 +176,11 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             m_pTraceFeedback = null;
                             switch (m_CurDrawMethod)
                             {
-                                case DisplayFeedbackMethod.DrawPolygon:
+                                case DisplayFeedbackMethod.esriDrawPolygon:
                                     this.AddToFeedback(m_pPointCatched);
                                     this.AddPointToPolygon(m_pPointCatched);
                                     break;
-                                case DisplayFeedbackMethod.DrawPolyline:
+                                case DisplayFeedbackMethod.esriDrawPolyline:
                                     this.AddToFeedback(m_pPointCatched);
                                     this.AddPointToPolyline(m_pPointCatched);
                                     break;
@@ -191,12 +191,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             IPolyline pTracePolyline = this.AddToTraceFeedBack(m_pPointCatched);
                             if (pTracePolyline != null && !pTracePolyline.IsEmpty)
                             {
-                                if (m_CurDrawMethod == DisplayFeedbackMethod.DrawPolygon)
+                                if (m_CurDrawMethod == DisplayFeedbackMethod.esriDrawPolygon)
                                 {
                                     this.AddPolylineToPolygon(pTracePolyline);
                                     this.AddToFeedback(pTracePolyline);
                                 }
-                                else if (m_CurDrawMethod == DisplayFeedbackMethod.DrawPolyline)
+                                else if (m_CurDrawMethod == DisplayFeedbackMethod.esriDrawPolyline)
                                 {
                                     this.AddPolylineToPolyline(pTracePolyline);
                                     this.AddToFeedback(pTracePolyline);
@@ -214,12 +214,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             IPolyline pTracePolyline = this.AddToTraceFeedBack(m_pPointCatched);
                             if (pTracePolyline != null && !pTracePolyline.IsEmpty)
                             {
-                                if (m_CurDrawMethod == DisplayFeedbackMethod.DrawPolygon)
+                                if (m_CurDrawMethod == DisplayFeedbackMethod.esriDrawPolygon)
                                 {
                                     this.AddPolylineToPolygon(pTracePolyline);
                                     this.AddToFeedback(pTracePolyline);
                                 }
-                                else if (m_CurDrawMethod == DisplayFeedbackMethod.DrawPolyline)
+                                else if (m_CurDrawMethod == DisplayFeedbackMethod.esriDrawPolyline)
                                 {
                                     this.AddPolylineToPolyline(pTracePolyline);
                                     this.AddToFeedback(pTracePolyline);
@@ -234,11 +234,11 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         m_pTraceFeedback = null;
                         switch (m_CurDrawMethod)
                         {
-                            case DisplayFeedbackMethod.DrawPolygon:
+                            case DisplayFeedbackMethod.esriDrawPolygon:
                                 this.AddToFeedback(m_pPointCatched);
                                 this.AddPointToPolygon(m_pPointCatched);
                                 break;
-                            case DisplayFeedbackMethod.DrawPolyline:
+                            case DisplayFeedbackMethod.esriDrawPolyline:
                                 this.AddToFeedback(m_pPointCatched);
                                 this.AddPointToPolyline(m_pPointCatched);
                                 break;
@@ -333,7 +333,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             {
                 switch (m_pDisplayFeedbackMethod)
                 {
-                    case DisplayFeedbackMethod.DrawArc:
+                    case DisplayFeedbackMethod.esriArcByCenterlPoint:
                         if (m_pNewArcFeedback == null && m_pDisplayFeedback != null)
                         {
                             m_pDisplayFeedback.MoveTo(m_pPointCatched);
@@ -346,7 +346,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             }
                         }
                         break;
-                    case DisplayFeedbackMethod.DrawPolygon:
+                    case DisplayFeedbackMethod.esriDrawPolygon:
                         if (EditorSettingClass.Instance.IsTraceing)
                         {
                             if (m_pTraceFeedback == null && m_pDisplayFeedback != null)
@@ -364,7 +364,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             m_pDisplayFeedback.MoveTo(m_pPointCatched);
                         }
                         break;
-                    case DisplayFeedbackMethod.DrawPolyline:
+                    case DisplayFeedbackMethod.esriDrawPolyline:
                         if (EditorSettingClass.Instance.IsTraceing)
                         {
                             if (m_pTraceFeedback == null && m_pDisplayFeedback != null)
