@@ -222,17 +222,18 @@ namespace KGIS.Framework.EngineEditor
         }
 
         // During a trace, the way along the traced line to the point. Otherwise, or when the point
-        // is off that line, the point becomes a plain vertex and a trace starts there if one of
-        // m_pListBeTracePolyline passes it.
+        // is off that line, the point becomes a vertex, and a trace starts there (the vertex put on
+        // the line) when one of m_pListBeTracePolyline passes within 10 pixels.
         protected IPolyline AddToTraceFeedBack(IPoint point)
         {
             IPolyline way = m_pTraceFeedback?.TraceTo(point, Tolerance());
             if (way != null)
                 return way;
             TraceFeedback trace = new TraceFeedback { ListBeTracePolyline = m_pListBeTracePolyline, Display = m_pHookHelper.ActiveView.ScreenDisplay };
-            m_pTraceFeedback = trace.Start(point, Tolerance()) ? trace : null;
-            AddToFeedback(point);
-            AddVertex(point);
+            IPoint start = trace.Start(point, Tolerance());
+            m_pTraceFeedback = start != null ? trace : null;
+            AddToFeedback(start ?? point);
+            AddVertex(start ?? point);
             return null;
         }
 

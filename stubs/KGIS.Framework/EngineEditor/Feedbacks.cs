@@ -48,7 +48,8 @@ namespace KGIS.Framework.EngineEditor
     }
 
     /// <summary>
-    /// Tracing: Start picks the part of ListBeTracePolyline nearest to the point; TraceTo gives the
+    /// Tracing: Start picks the part of ListBeTracePolyline nearest to the point (within tolerance)
+    /// and gives the point on it where the trace starts, or null; TraceTo gives the
     /// way along that part to the point nearest to the next one (round a closed part the shorter
     /// way) and goes on from there; MoveTo shows that way up to the cursor.
     /// </summary>
@@ -61,26 +62,28 @@ namespace KGIS.Framework.EngineEditor
 
         public List<IPolyline> ListBeTracePolyline { get; set; }
 
-        public bool Start(IPoint point, double tolerance)
+        public IPoint Start(IPoint point, double tolerance)
         {
             line = null;
+            IPoint start = null;
             foreach (IPolyline polyline in ListBeTracePolyline ?? new List<IPolyline>())
                 foreach (List<IPoint> part in SketchMath.Parts(polyline).Where(p => p.Count > 1))
                 {
-                    SketchMath.Nearest(part, point, out double distance, out double measure);
+                    IPoint nearest = SketchMath.Nearest(part, point, out double distance, out double measure);
                     if (distance > tolerance)
                         continue;
                     tolerance = distance;
+                    start = nearest;
                     line = part;
                     at = measure;
                     spatialReference = polyline.SpatialReference;
                 }
             if (line == null)
-                return false;
+                return null;
             measures = new double[line.Count];
             for (int k = 1; k < line.Count; k++)
                 measures[k] = measures[k - 1] + SketchMath.Distance(line[k - 1], line[k]);
-            return true;
+            return start;
         }
 
         // Null when the point is farther than tolerance from the traced part.
