@@ -17,8 +17,9 @@ namespace KGIS.Framework.EngineEditor
         public int VertexIndex { get; private set; }
         public int PartIndex { get; private set; }
 
-        // vertexIndex is the index in the part of the vertex hit, or of the segment hit (a new
-        // vertex goes after that segment's start): the engine's HitTest hitSegmentIndex.
+        // A vertex hit (to delete) or a boundary hit (to insert at); vertexIndex is the index in
+        // the part of the vertex, or of the segment the new vertex goes into: the engine's HitTest
+        // hitSegmentIndex.
         public void SetEditVertexInfo(IPoint point, bool isVertex, int vertexIndex, int partIndex)
         {
             Point = point;
@@ -70,7 +71,7 @@ namespace KGIS.Framework.EngineEditor
                 Geometry = (new EngineEditorClass() as IEngineEditSketch).Geometry ?? Geometry;
             EditVertexInfo info = EditVertexInfo;
             List<List<IPoint>> parts = SketchMath.Parts(Geometry);
-            if (info.Point == null || info.PartIndex < 0 || info.PartIndex >= parts.Count)
+            if (info.Point == null || info.IsVertex != delete || info.PartIndex < 0 || info.PartIndex >= parts.Count)
                 return;
             List<IPoint> points = parts[info.PartIndex];
             int i = info.VertexIndex;
