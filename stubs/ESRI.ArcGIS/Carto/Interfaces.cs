@@ -1,6 +1,7 @@
 // Stand-in for ArcGIS Engine (ESRI.ArcGIS.Carto), written for this project: the interfaces and
 // enums its code names, with the engine's inheritance and values. Indexed properties are a
 // property with an indexer plus the get_X method.
+using System.Runtime.InteropServices;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
@@ -35,6 +36,8 @@ namespace ESRI.ArcGIS.Carto
         string LayerDescription { get; set; }
     }
 
+    // The layer interfaces carry the engine's interface ids, which IMap.get_Layers takes in a UID.
+    [Guid("BA119BC4-939A-11D2-A2F4-080009B6F22B")]
     public interface ICompositeLayer
     {
         int Count { get; }
@@ -42,9 +45,11 @@ namespace ESRI.ArcGIS.Carto
         ILayer get_Layer(int Index);
     }
 
+    [Guid("EDAD6644-1810-11D1-86AE-0000F8751720")]
     public interface IGroupLayer : ILayer
     {
         void Add(ILayer Layer);
+        void Delete(ILayer Layer);
     }
 
     public interface IAnnotationLayer
@@ -55,6 +60,12 @@ namespace ESRI.ArcGIS.Carto
     {
     }
 
+    public interface ISimpleRenderer
+    {
+        ISymbol Symbol { get; set; }
+    }
+
+    [Guid("40A9E885-5533-11D0-98BE-00805F7CED21")]
     public interface IFeatureLayer : ILayer
     {
         IFeatureClass FeatureClass { get; set; }
@@ -62,6 +73,7 @@ namespace ESRI.ArcGIS.Carto
         IFeatureCursor Search(IQueryFilter QueryFilter, bool Recycling);
     }
 
+    [Guid("E156D7E5-22AF-11D3-9F99-00C04F6BC78E")]
     public interface IGeoFeatureLayer : IFeatureLayer
     {
         IFeatureRenderer Renderer { get; set; }
@@ -128,11 +140,12 @@ namespace ESRI.ArcGIS.Carto
         IEnumLayer get_Layers(IUID uid, bool recursive);
         void AddLayer(ILayer Layer);
         void DeleteLayer(ILayer Layer);
+        void MoveLayer(ILayer Layer, int toIndex);
         void ClearLayers();
         ISpatialReference SpatialReference { get; set; }
         double MapScale { get; set; }
         esriUnits MapUnits { get; }
-        ISelection FeatureSelection { get; set; }
+        ISelection FeatureSelection { get; }
         int SelectionCount { get; }
         void SelectFeature(ILayer Layer, IFeature Feature);
         void ClearSelection();
@@ -169,15 +182,32 @@ namespace ESRI.ArcGIS.Carto
 
     public interface IActiveView
     {
-        IMap FocusMap { get; set; }
+        IMap FocusMap { get; }
         IEnvelope Extent { get; set; }
-        IEnvelope FullExtent { get; set; }
+        IEnvelope FullExtent { get; }
         IScreenDisplay ScreenDisplay { get; }
         IGraphicsContainer GraphicsContainer { get; }
         void Activate(int hWnd);
         void ContentsChanged();
         void Refresh();
         void PartialRefresh(esriViewDrawPhase phase, object Data, IEnvelope envelope);
+    }
+
+    public delegate void IActiveViewEvents_ItemAddedEventHandler(object Item);
+    public delegate void IActiveViewEvents_ItemDeletedEventHandler(object Item);
+    public delegate void IActiveViewEvents_ItemReorderedEventHandler(object Item, int toIndex);
+    public delegate void IActiveViewEvents_ContentsChangedEventHandler();
+    public delegate void IActiveViewEvents_ContentsClearedEventHandler();
+    public delegate void IActiveViewEvents_SelectionChangedEventHandler();
+
+    public interface IActiveViewEvents_Event
+    {
+        event IActiveViewEvents_ItemAddedEventHandler ItemAdded;
+        event IActiveViewEvents_ItemDeletedEventHandler ItemDeleted;
+        event IActiveViewEvents_ItemReorderedEventHandler ItemReordered;
+        event IActiveViewEvents_ContentsChangedEventHandler ContentsChanged;
+        event IActiveViewEvents_ContentsClearedEventHandler ContentsCleared;
+        event IActiveViewEvents_SelectionChangedEventHandler SelectionChanged;
     }
 
     public interface IViewManager

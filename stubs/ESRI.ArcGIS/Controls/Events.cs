@@ -1,5 +1,5 @@
 // Stand-in for ArcGIS Engine (ESRI.ArcGIS.Controls), written for this project: the map control's
-// event arguments and handler types.
+// and the engine editor's event arguments, handler types and event interfaces.
 namespace ESRI.ArcGIS.Controls
 {
     public class IMapControlEvents2_OnMouseDownEvent
@@ -77,11 +77,34 @@ namespace ESRI.ArcGIS.Controls
     }
 
     public delegate void IMapControlEvents2_OnExtentUpdatedEventHandler(object displayTransformation, bool sizeChanged, object newEnvelope);
+    public delegate void IMapControlEvents2_OnMapReplacedEventHandler(object newMap);
+    public delegate void IMapControlEvents2_OnSelectionChangedEventHandler();
 
     // The map control object's own events (the hook), beside the Ax control's.
     public interface IMapControlEvents2_Event
     {
         event IMapControlEvents2_OnExtentUpdatedEventHandler OnExtentUpdated;
+        event IMapControlEvents2_OnMapReplacedEventHandler OnMapReplaced;
+        event IMapControlEvents2_OnSelectionChangedEventHandler OnSelectionChanged;
+    }
+
+    public delegate void IEngineEditEvents_OnStartEditingEventHandler();
+    public delegate void IEngineEditEvents_OnStopEditingEventHandler(bool saveChanges);
+    public delegate void IEngineEditEvents_OnTargetLayerChangedEventHandler();
+    public delegate void IEngineEditEvents_OnCurrentTaskChangedEventHandler();
+    public delegate void IEngineEditEvents_OnSketchModifiedEventHandler();
+    public delegate void IEngineEditEvents_OnSketchFinishedEventHandler();
+    public delegate void IEngineEditEvents_OnSelectionChangedEventHandler();
+
+    public interface IEngineEditEvents_Event
+    {
+        event IEngineEditEvents_OnStartEditingEventHandler OnStartEditing;
+        event IEngineEditEvents_OnStopEditingEventHandler OnStopEditing;
+        event IEngineEditEvents_OnTargetLayerChangedEventHandler OnTargetLayerChanged;
+        event IEngineEditEvents_OnCurrentTaskChangedEventHandler OnCurrentTaskChanged;
+        event IEngineEditEvents_OnSketchModifiedEventHandler OnSketchModified;
+        event IEngineEditEvents_OnSketchFinishedEventHandler OnSketchFinished;
+        event IEngineEditEvents_OnSelectionChangedEventHandler OnSelectionChanged;
     }
 
     public delegate void IMapControlEvents2_Ax_OnMouseDownEventHandler(object sender, IMapControlEvents2_OnMouseDownEvent e);

@@ -192,6 +192,7 @@ namespace ESRI.ArcGIS.Controls
     public interface ISnappingEnvironment
     {
         bool Enabled { get; set; }
+        int Tolerance { get; set; }
         esriSnappingType SnappingType { get; set; }
         IPointSnapper PointSnapper { get; }
     }
