@@ -147,18 +147,7 @@ namespace ESRI.ArcGIS.Carto
             }
         }
 
-        private double MetresPerUnit
-        {
-            get
-            {
-                switch (MapUnits)
-                {
-                    case esriUnits.esriDecimalDegrees: return Math.PI / 180 * 6378137;
-                    case esriUnits.esriFeet: return 0.3048;
-                    default: return 1;
-                }
-            }
-        }
+        private double MetresPerUnit => new UnitConverterClass().ConvertUnits(1, MapUnits, esriUnits.esriMeters);
 
         // Map units shown across the window, in metres, over the window's width in metres.
         public double MapScale

@@ -147,6 +147,7 @@ namespace ESRI.ArcGIS.Controls
         IGeometry Geometry { get; set; }
         esriGeometryType GeometryType { get; set; }
         void SetEditLocation(int x, int y);
+        void AddPoint(IPoint Point, bool allowUndo);
         void ModifySketch();
         void RefreshSketch();
         void FinishSketch();

@@ -27,6 +27,7 @@ namespace ESRI.ArcGIS.Geodatabase
         void StopEditing(bool saveEdits);
         void StartEditOperation();
         void StopEditOperation();
+        void AbortEditOperation();
         void UndoEditOperation();
         void RedoEditOperation();
         void HasUndos(ref bool hasUndos);
