@@ -128,9 +128,11 @@ namespace ESRI.ArcGIS.Carto
         IName IDataset.FullName => (featureClass as IDataset)?.FullName;
     }
 
+    // One symbol for every feature.
     public class SimpleRendererClass : IFeatureRenderer, ISimpleRenderer
     {
         public ISymbol Symbol { get; set; }
+        public ISymbol get_SymbolByFeature(IFeature Feature) => Symbol;
     }
 
     public class FeatureIdentifyObjectClass : IFeatureIdentifyObj, IRowIdentifyObject

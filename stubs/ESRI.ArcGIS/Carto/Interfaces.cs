@@ -58,6 +58,7 @@ namespace ESRI.ArcGIS.Carto
 
     public interface IFeatureRenderer
     {
+        ISymbol get_SymbolByFeature(IFeature Feature);
     }
 
     public interface ISimpleRenderer
