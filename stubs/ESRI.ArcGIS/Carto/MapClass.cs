@@ -1,7 +1,7 @@
 // Stand-in for ArcGIS Engine (ESRI.ArcGIS.Carto), written for this project: the map, which is
 // also its own active view (extent, screen display, graphics) and raises the active-view events.
-// Layer 0 is the top of the drawing list; an empty map takes the coordinate system and the extent
-// of the first layer that has them. The scale assumes 96 dpi.
+// Layer 0 is the top of the drawing list; a map takes the coordinate system of the first layer
+// that has one (while it has none), and the extent of the first layer with data. The scale assumes 96 dpi.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,7 +75,7 @@ namespace ESRI.ArcGIS.Carto
                 if (MapHelper.IsKnown(sr))
                     SpatialReference = sr;
             }
-            if (!hasExtent)
+            if (!hasExtent || layers.All(l => l == Layer || l.AreaOfInterest == null))
             {
                 IEnvelope aoi = Layer.AreaOfInterest;
                 if (aoi != null && !aoi.IsEmpty)

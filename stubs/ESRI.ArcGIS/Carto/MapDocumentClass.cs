@@ -104,6 +104,7 @@ namespace ESRI.ArcGIS.Carto
         internal static IMap ReadMap(string[] lines, string folder, out bool relative)
         {
             MapClass map = new MapClass();
+            IEnvelope extent = null;
             relative = false;
             foreach (string[] f in lines.Skip(1).Select(l => l.Split('\t')))
             {
@@ -112,14 +113,17 @@ namespace ESRI.ArcGIS.Carto
                     case "map": map.Name = f[1]; break;
                     case "relative": relative = f[1] == "1"; break;
                     case "sr": map.SpatialReference = GeometryBridge.SpatialReferenceFromWkt(f[1]); break;
-                    case "extent":
-                        map.Extent = new EnvelopeClass { XMin = Num(f[1]), YMin = Num(f[2]), XMax = Num(f[3]), YMax = Num(f[4]), SpatialReference = map.SpatialReference };
-                        break;
+                    case "extent": extent = new EnvelopeClass { XMin = Num(f[1]), YMin = Num(f[2]), XMax = Num(f[3]), YMax = Num(f[4]) }; break;
                 }
             }
             List<ILayer> layers = ReadLayers(lines, folder);
             for (int i = layers.Count - 1; i >= 0; i--)
                 map.AddLayer(layers[i]);
+            if (extent != null)
+            {
+                extent.SpatialReference = map.SpatialReference;
+                map.Extent = extent;
+            }
             return map;
         }
 
