@@ -302,7 +302,7 @@ namespace ESRI.ArcGIS.Controls
             {
                 ISpatialFilter filter = new SpatialFilterClass { Geometry = around, SpatialRel = esriSpatialRelEnum.esriSpatialRelIntersects };
                 IEnumerable<IGeometry> shapes = MapHelper.Features(agent.FeatureClass.Search(filter, false)).Select(f => f.Shape);
-                Nts.Coordinate c = SnapSearch.Find(shapes, Point, tolerance, SnapSearch.FromHitType(agent.HitType), out esriSnappingType type);
+                Nts.Coordinate c = SnapSearch.Find(shapes, Point, tolerance, SnapSearch.FromHitType(agent.HitType));
                 if (c != null && (best == null || c.Distance(new Nts.Coordinate(Point.X, Point.Y)) < best.Distance(new Nts.Coordinate(Point.X, Point.Y))))
                     best = c;
             }

@@ -3,7 +3,7 @@
 // snaps to the visible feature layers; the feature snap agents of the engine editor snap to their
 // feature classes. Both look within a tolerance in pixels and take, in the order point, endpoint,
 // vertex, midpoint, intersection, edge, the nearest place of the first kind found (NetTopologySuite
-// does the geometry). The snapping feedback only keeps the last result.
+// does the geometry). The snapping feedback draws nothing.
 using System.Collections.Generic;
 using System.Linq;
 using ESRI.ArcGIS.Carto;
@@ -41,8 +41,8 @@ namespace ESRI.ArcGIS.Controls
             double tolerance = Tolerance * map.Display.Transformation.Resolution;
             IGeometry around = MapHelper.SearchShape(Point, tolerance);
             IEnumerable<IGeometry> shapes = MapHelper.VisibleFeatureLayers(map).SelectMany(l => MapHelper.Intersecting(l, around)).Select(f => f.Shape);
-            Nts.Coordinate c = SnapSearch.Find(shapes, Point, tolerance, SnappingType, out esriSnappingType type);
-            return c == null ? null : new SnappingResultClass { Location = new PointClass { X = c.X, Y = c.Y, SpatialReference = Point.SpatialReference }, Type = type };
+            Nts.Coordinate c = SnapSearch.Find(shapes, Point, tolerance, SnappingType);
+            return c == null ? null : new SnappingResultClass { Location = new PointClass { X = c.X, Y = c.Y, SpatialReference = Point.SpatialReference } };
         }
 
         public void ClearCache()
@@ -53,18 +53,17 @@ namespace ESRI.ArcGIS.Controls
     public class SnappingResultClass : ISnappingResult
     {
         public IPoint Location { get; internal set; }
-        public esriSnappingType Type { get; internal set; }
     }
 
     public class SnappingFeedbackClass : ISnappingFeedback
     {
-        internal ISnappingResult Last { get; private set; }
-
         public void Initialize(object hook, ISnappingEnvironment snappingEnv, bool displaySnapTip)
         {
         }
 
-        public void Update(ISnappingResult result, int hDC) => Last = result;
+        public void Update(ISnappingResult result, int hDC)
+        {
+        }
 
         public void Refresh(int hDC)
         {
@@ -86,7 +85,7 @@ namespace ESRI.ArcGIS.Controls
             esriSnappingType.esriSnappingTypeMidpoint, esriSnappingType.esriSnappingTypeIntersection, esriSnappingType.esriSnappingTypeEdge
         };
 
-        internal static Nts.Coordinate Find(IEnumerable<IGeometry> shapes, IPoint point, double tolerance, esriSnappingType types, out esriSnappingType found)
+        internal static Nts.Coordinate Find(IEnumerable<IGeometry> shapes, IPoint point, double tolerance, esriSnappingType types)
         {
             List<Nts.Geometry> geometries = shapes.Where(s => s != null && !s.IsEmpty).Select(MapHelper.ToNts).ToList();
             Nts.Coordinate p = new Nts.Coordinate(point.X, point.Y);
@@ -96,12 +95,8 @@ namespace ESRI.ArcGIS.Controls
                 Nts.Coordinate best = Candidates(type, geometries, lines, p, tolerance)
                     .Where(c => c.Distance(p) <= tolerance).OrderBy(c => c.Distance(p)).FirstOrDefault();
                 if (best != null)
-                {
-                    found = type;
                     return best;
-                }
             }
-            found = esriSnappingType.esriSnappingTypeNone;
             return null;
         }
 
