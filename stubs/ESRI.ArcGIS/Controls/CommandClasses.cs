@@ -196,16 +196,4 @@ namespace ESRI.ArcGIS.Controls
             ValueDialog.Show(Caption, rows, false);
         }
     }
-
-    public class ControlsEditingVertexMoveCommandClass : BuiltInCommand { public ControlsEditingVertexMoveCommandClass() : base("Move") { } }
-    public class ControlsEditingVertexMoveToCommandClass : BuiltInCommand { public ControlsEditingVertexMoveToCommandClass() : base("Move To") { } }
-    public class ControlsEditingSketchDeleteCommandClass : BuiltInCommand { public ControlsEditingSketchDeleteCommandClass() : base("Delete Sketch") { } }
-    public class ControlsEditingSketchFinishCommandClass : BuiltInCommand { public ControlsEditingSketchFinishCommandClass() : base("Finish Sketch") { } }
-    public class ControlsEditingSketchFinishPartCommandClass : BuiltInCommand { public ControlsEditingSketchFinishPartCommandClass() : base("Finish Part") { } }
-    public class ControlsEditingSketchPropertiesCommandClass : BuiltInCommand { public ControlsEditingSketchPropertiesCommandClass() : base("Sketch Properties") { } }
-    public class ControlsEditingCopyCommandClass : BuiltInCommand { public ControlsEditingCopyCommandClass() : base("Copy") { } }
-    public class ControlsEditingPasteCommandClass : BuiltInCommand { public ControlsEditingPasteCommandClass() : base("Paste") { } }
-    public class ControlsEditingAttributeCommandClass : BuiltInCommand { public ControlsEditingAttributeCommandClass() : base("Attributes") { } }
-    public class ControlsZoomToSelectedCommandClass : BuiltInCommand { public ControlsZoomToSelectedCommandClass() : base("Zoom To Selected Features") { } }
-    public class ControlsMapIdentifyToolClass : BuiltInTool { public ControlsMapIdentifyToolClass() : base("Identify") { } }
 }
