@@ -46,7 +46,17 @@ namespace UIShell.OSGi
         {
             Assembly assembly = Assembly.Load(name);
             var context = new BundleContext(this, name);
-            Type activator = assembly.GetTypes().FirstOrDefault(t => typeof(IBundleActivator).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract);
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // Types whose base cannot load here (the plug-ins' WPF views under Mono) are left out.
+                types = e.Types;
+            }
+            Type activator = types.FirstOrDefault(t => t != null && typeof(IBundleActivator).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract);
             try
             {
                 if (activator != null)
