@@ -27,6 +27,7 @@ namespace ESRI.ArcGIS.Geodatabase
         void StopEditing(bool saveEdits);
         void StartEditOperation();
         void StopEditOperation();
+        void AbortEditOperation();
         void UndoEditOperation();
         void RedoEditOperation();
         void HasUndos(ref bool hasUndos);
@@ -59,6 +60,7 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface IGeoDataset
     {
         ISpatialReference SpatialReference { get; }
+        IEnvelope Extent { get; }
     }
 
     public interface IDomain
