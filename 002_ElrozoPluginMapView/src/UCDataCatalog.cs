@@ -34,16 +34,16 @@ namespace Elrozo.Plugin.MapView
             DefaultArea = DockStyle.Left;
             DockWidth = 240;
             Controls.Add(tree);
-            AddCommand("添加数据", new CmdAddLayer());
-            AddCommand("移除图层", new CmdRemoveLayer());
-            AddCommand("缩放至图层", new CmdZoomToLayer());
-            AddCommand("打开属性表", new CmdOpenAttrTable());
-            AddCommand("清除比例尺范围", new LayerScaleThresholdsCommand());
-            AddCommand("图层可选", new LayerSelectableCommand());
-            AddCommand("仅此图层可选", new LayerSelectableOnlyOneCommand());
-            AddCommand("所有图层可选", new AllLayerSelectableCommand());
-            AddCommand("计算椭球面积", new ClaculationMJCmd());
-            AddCommand("清空图层数据", new ClearFeatureCmd());
+            AddCommand("添加数据", () => new CmdAddLayer());
+            AddCommand("移除图层", () => new CmdRemoveLayer());
+            AddCommand("缩放至图层", () => new CmdZoomToLayer());
+            AddCommand("打开属性表", () => new CmdOpenAttrTable());
+            AddCommand("清除比例尺范围", () => new LayerScaleThresholdsCommand());
+            AddCommand("图层可选", () => new LayerSelectableCommand());
+            AddCommand("仅此图层可选", () => new LayerSelectableOnlyOneCommand());
+            AddCommand("所有图层可选", () => new AllLayerSelectableCommand());
+            AddCommand("计算椭球面积", () => new ClaculationMJCmd());
+            AddCommand("清空图层数据", () => new ClearFeatureCmd());
             tree.ContextMenuStrip = layerMenu;
             tree.NodeMouseClick += Tree_NodeMouseClick;
             tree.AfterSelect += Tree_AfterSelect;
@@ -60,13 +60,7 @@ namespace Elrozo.Plugin.MapView
 
         public void SetBuddyControl(object pBuddy)
         {
-            bool first = buddy == null;
             buddy = pBuddy as IMapControl3;
-            if (first && buddy != null)
-            {
-                foreach (ToolStripItem item in layerMenu.Items)
-                    (item.Tag as ICommand).OnCreate(buddy);
-            }
             RefreshTree();
         }
 
@@ -101,18 +95,41 @@ namespace Elrozo.Plugin.MapView
             return node;
         }
 
-        private void AddCommand(string caption, ICommand command)
+        private void AddCommand(string caption, Func<ICommand> create)
         {
-            ToolStripMenuItem item = new ToolStripMenuItem(caption) { Tag = command };
-            item.Click += (s, e) => RunCommand(command);
+            ToolStripMenuItem item = new ToolStripMenuItem(caption) { Tag = create };
+            item.Click += (s, e) => RunCommand(CommandOf(item));
             layerMenu.Items.Add(item);
+        }
+
+        /// <summary>
+        /// The item's command, created on first use with the map's hook. A command whose class
+        /// cannot load here (one that names WPF types, where there is no WPF) stays unavailable.
+        /// </summary>
+        private ICommand CommandOf(ToolStripItem item)
+        {
+            if (item.Tag is Func<ICommand> create)
+            {
+                try
+                {
+                    ICommand command = create();
+                    command.OnCreate(buddy);
+                    item.Tag = command;
+                }
+                catch (Exception ex)
+                {
+                    LogAPI.Debug(ex);
+                    item.Tag = null;
+                }
+            }
+            return item.Tag as ICommand;
         }
 
         private void RunCommand(ICommand command)
         {
             try
             {
-                command.OnClick();
+                command?.OnClick();
             }
             catch (Exception ex)
             {
@@ -139,10 +156,10 @@ namespace Elrozo.Plugin.MapView
             (MapsManager.Instance.MapService as UcMapControl)?.SetCustomProperty(e.Node.Tag);
             foreach (ToolStripItem item in layerMenu.Items)
             {
-                ICommand command = item.Tag as ICommand;
-                if (!string.IsNullOrEmpty(command.Caption))
+                ICommand command = CommandOf(item);
+                if (!string.IsNullOrEmpty(command?.Caption))
                     item.Text = command.Caption;
-                item.Enabled = command.Enabled;
+                item.Enabled = command != null && command.Enabled;
             }
         }
 

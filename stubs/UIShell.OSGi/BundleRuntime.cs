@@ -42,6 +42,19 @@ namespace UIShell.OSGi
         /// the Start of its IBundleActivator, if it has one. An exception from Start reaches the
         /// caller, and the services the bundle added are taken back.
         /// </summary>
+        // A type that cannot load here (one naming WPF types under Mono) is not the activator.
+        private static bool IsActivator(Type type)
+        {
+            try
+            {
+                return type != null && type.IsClass && !type.IsAbstract && typeof(IBundleActivator).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
+        }
+
         public IBundleContext StartBundle(string name)
         {
             Assembly assembly = Assembly.Load(name);
@@ -53,10 +66,9 @@ namespace UIShell.OSGi
             }
             catch (ReflectionTypeLoadException e)
             {
-                // Types whose base cannot load here (the plug-ins' WPF views under Mono) are left out.
                 types = e.Types;
             }
-            Type activator = types.FirstOrDefault(t => t != null && typeof(IBundleActivator).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract);
+            Type activator = types.FirstOrDefault(IsActivator);
             try
             {
                 if (activator != null)
