@@ -14,7 +14,8 @@ namespace Elrozo.Plugin.MapView.Commands
     /// </summary>
     public class ClaculationMJCmd : BaseMapMenuCommand
     {
-        private BaseWindow window = null;
+        // Holds a WPF view: a field of the view's type would stop the class loading where there is no WPF.
+        private dynamic window = null;
         public override void OnClick()
         {
             // Without a hook there is no layer context, so the click is ignored.
@@ -42,7 +43,7 @@ namespace Elrozo.Plugin.MapView.Commands
                     window.ResizeMode = System.Windows.ResizeMode.NoResize;
                     // Clearing the field on close releases the reference to the closed window;
                     // each click still creates a new window.
-                    window.Closed += Window_Closed;
+                    window.Closed += new EventHandler(Window_Closed);
                     window.ShowInMainWindow(true);
                 }
             }

@@ -32,7 +32,8 @@ namespace Elrozo.Plugin.MapView.Commands
         private IPoint fromPoint = null;
         private IPoint toPoint = null;
 
-        private FrmFeatureAttribute frmAttr = null;
+        // Holds a WPF view: a field of the view's type would stop the class loading where there is no WPF.
+        private dynamic frmAttr = null;
 
 
         private IViewManager m_ViewManager;
@@ -46,7 +47,7 @@ namespace Elrozo.Plugin.MapView.Commands
                     frmAttr = new FrmFeatureAttribute(m_hookHelper);
                     // The panel reports its own closing so the tool drops the reference and
                     // creates a fresh panel on next use.
-                    frmAttr.CloseViewHandler += FrmAttr_CloseViewHandler;
+                    frmAttr.CloseViewHandler += new EventHandler(FrmAttr_CloseViewHandler);
                 }
                 frmAttr.ShowPanel();
 
@@ -68,7 +69,7 @@ namespace Elrozo.Plugin.MapView.Commands
 
         private void FrmAttr_CloseViewHandler(object sender, EventArgs e)
         {
-            frmAttr.CloseViewHandler -= FrmAttr_CloseViewHandler;
+            frmAttr.CloseViewHandler -= new EventHandler(FrmAttr_CloseViewHandler);
             frmAttr = null;
         }
 
@@ -167,7 +168,7 @@ namespace Elrozo.Plugin.MapView.Commands
                     {
                         frmAttr = new FrmFeatureAttribute(m_hookHelper);
 
-                        frmAttr.CloseViewHandler += FrmAttr_CloseViewHandler;
+                        frmAttr.CloseViewHandler += new EventHandler(FrmAttr_CloseViewHandler);
 
                         frmAttr.ShowPanel();
                     }

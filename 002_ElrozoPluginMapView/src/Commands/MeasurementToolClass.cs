@@ -45,7 +45,8 @@ namespace Elrozo.Plugin.MapView.Commands
         /// <summary>
         /// 测量新窗体
         /// </summary>
-        private Views.MeasurementUi.MeasurementUi main;
+        // Holds a WPF view: a field of the view's type would stop the class loading where there is no WPF.
+        private dynamic main;
 
         /// <summary>
         /// 初始化起点对象
@@ -149,7 +150,7 @@ namespace Elrozo.Plugin.MapView.Commands
                         return;
 
                     main = new Views.MeasurementUi.MeasurementUi();
-                    main.Closed += Main_Closed;
+                    main.Closed += new EventHandler(Main_Closed);
                     main.Width = 300;
                     main.Height = 200;
                     main.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
@@ -157,7 +158,7 @@ namespace Elrozo.Plugin.MapView.Commands
                     main.Top = 110;
                     // The window calls back with the chosen mode; any value other than 0, 1 or 2
                     // means it is going away.
-                    main.ActionsUpda = ActionUpdate;
+                    main.ActionsUpda = new Action<int>(ActionUpdate);
                     main.ShowInMainWindow(false);
                 }
                 else
@@ -238,7 +239,7 @@ namespace Elrozo.Plugin.MapView.Commands
         {
             if (main != null)
             {
-                main.Closed -= Main_Closed;
+                main.Closed -= new EventHandler(Main_Closed);
             }
             sMapUnits = "";
             dSegmentLength = 0.0;

@@ -29,7 +29,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
         private IHookHelper m_hookHelper = null;
         private IEngineEditor m_editor;
         private IEngineEditProperties m_engineEditor;
-        FrmMerge main = null;
+        // Holds a WPF view: a field of the view's type would stop the class loading where there is no WPF.
+        dynamic main = null;
         IFeatureLayer currentLayer = null;
         public ControlMergeLayerCommand()
         {
@@ -81,7 +82,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
                 {
                     main = new FrmMerge();
                     main.m_hookHelper = m_hookHelper;
-                    main.Closed += main_Closed;
+                    main.Closed += new EventHandler(main_Closed);
                     main.BindData();
                     main.Width = 400;
                     main.Height = 200;
@@ -154,7 +155,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
             {
                 main = new FrmMerge();
                 main.m_hookHelper = m_hookHelper;
-                main.Closed += main_Closed;
+                main.Closed += new EventHandler(main_Closed);
                 main.BindData();
                 main.Width = 400;
                 main.Height = 400;

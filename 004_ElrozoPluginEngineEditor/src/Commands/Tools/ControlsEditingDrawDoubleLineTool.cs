@@ -46,7 +46,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         private int MinPointDistance = 30; // 点距离指针的最小距离,以像素为单位
         private int MaxPointDistance = 80; // 点距离指针的最大距离,以像素为单位
 
-        private FrmDrawDoublePolyline paramFrm = null; // 设置参数
+        // Holds a WPF view: a field of the view's type would stop the class loading where there is no WPF.
+        private dynamic paramFrm = null; // 设置参数
 
         private bool IsAuto;
 
@@ -179,7 +180,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     paramFrm = new FrmDrawDoublePolyline(drawParam,0);
                     paramFrm.SetParam(true, false);
-                    paramFrm.Closed += paramFrm_Closed;
+                    paramFrm.Closed += new EventHandler(paramFrm_Closed);
                     paramFrm.ShowInTaskbar = false;
                     paramFrm.Top = 175;
                     paramFrm.Left = 235;

@@ -97,7 +97,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         /// <summary>
         /// 设置参数用的窗体
         /// </summary>
-        FrmDrawDoublePolyline paramFrm = null;
+        // Holds a WPF view: a field of the view's type would stop the class loading where there is no WPF.
+        dynamic paramFrm = null;
 
         #region 辅助线
         bool IsAuto = false;
@@ -357,7 +358,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     paramFrm = new FrmDrawDoublePolyline(drawParam, 0);
                     paramFrm.SetParam(true, true);
-                    paramFrm.Closed += paramFrm_Closed;
+                    paramFrm.Closed += new EventHandler(paramFrm_Closed);
                     paramFrm.Title = "画线物面";
                     paramFrm.Topmost = true;
                     paramFrm.ShowInTaskbar = false;
@@ -451,7 +452,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         {
             if (paramFrm != null)
             {
-                paramFrm.Closed -= paramFrm_Closed;
+                paramFrm.Closed -= new EventHandler(paramFrm_Closed);
             }
             paramFrm = null;
         }

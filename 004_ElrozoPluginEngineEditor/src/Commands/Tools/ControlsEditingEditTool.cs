@@ -505,7 +505,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
         private System.Drawing.Point pointnew = new System.Drawing.Point();
 
-        public FrmFeatureSelected frmFeaSelect = null;
+        // Holds a WPF view: a field of the view's type would stop the class loading where there is no WPF.
+        public dynamic frmFeaSelect = null;
 
         private ILayer layer = null;
         private IFeatureLayer pFeatureLayer = null;
