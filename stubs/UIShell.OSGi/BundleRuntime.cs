@@ -42,19 +42,6 @@ namespace UIShell.OSGi
         /// the Start of its IBundleActivator, if it has one. An exception from Start reaches the
         /// caller, and the services the bundle added are taken back.
         /// </summary>
-        // A type that cannot load here (one naming WPF types under Mono) is not the activator.
-        private static bool IsActivator(Type type)
-        {
-            try
-            {
-                return type != null && type.IsClass && !type.IsAbstract && typeof(IBundleActivator).IsAssignableFrom(type);
-            }
-            catch (TypeLoadException)
-            {
-                return false;
-            }
-        }
-
         public IBundleContext StartBundle(string name)
         {
             Assembly assembly = Assembly.Load(name);
@@ -81,6 +68,19 @@ namespace UIShell.OSGi
                 throw;
             }
             return context;
+        }
+
+        // A type that cannot load here (one naming WPF types under Mono) is not the activator.
+        private static bool IsActivator(Type type)
+        {
+            try
+            {
+                return type != null && type.IsClass && !type.IsAbstract && typeof(IBundleActivator).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
 
         private void Add(Type type, object instance, BundleContext owner)
