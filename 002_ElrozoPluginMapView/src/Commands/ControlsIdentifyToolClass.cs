@@ -44,10 +44,7 @@ namespace Elrozo.Plugin.MapView.Commands
             {
                 if (frmAttr == null)
                 {
-                    frmAttr = new FrmFeatureAttribute(m_hookHelper);
-                    // The panel reports its own closing so the tool drops the reference and
-                    // creates a fresh panel on next use.
-                    frmAttr.CloseViewHandler += new EventHandler(FrmAttr_CloseViewHandler);
+                    NewAttributePanel();
                 }
                 frmAttr.ShowPanel();
 
@@ -65,6 +62,17 @@ namespace Elrozo.Plugin.MapView.Commands
                 LogAPI.Debug(e);
                 LogAPI.Debug("点击 查看要素属性 时异常信息结束");
             }
+        }
+
+        // The panel is WPF: it is made here, so the tool's own work runs where there is no WPF.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void NewAttributePanel()
+        {
+            FrmFeatureAttribute panel = new FrmFeatureAttribute(m_hookHelper);
+            // The panel reports its own closing so the tool drops the reference and
+            // creates a fresh panel on next use.
+            panel.CloseViewHandler += new EventHandler(FrmAttr_CloseViewHandler);
+            frmAttr = panel;
         }
 
         private void FrmAttr_CloseViewHandler(object sender, EventArgs e)
@@ -166,9 +174,7 @@ namespace Elrozo.Plugin.MapView.Commands
                     //显示查询窗体
                     if (frmAttr == null)
                     {
-                        frmAttr = new FrmFeatureAttribute(m_hookHelper);
-
-                        frmAttr.CloseViewHandler += new EventHandler(FrmAttr_CloseViewHandler);
+                        NewAttributePanel();
 
                         frmAttr.ShowPanel();
                     }

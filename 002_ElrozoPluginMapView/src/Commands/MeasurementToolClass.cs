@@ -149,17 +149,7 @@ namespace Elrozo.Plugin.MapView.Commands
                     if (main != null)
                         return;
 
-                    main = new Views.MeasurementUi.MeasurementUi();
-                    main.Closed += new EventHandler(Main_Closed);
-                    main.Width = 300;
-                    main.Height = 200;
-                    main.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
-                    main.Left = 240;
-                    main.Top = 110;
-                    // The window calls back with the chosen mode; any value other than 0, 1 or 2
-                    // means it is going away.
-                    main.ActionsUpda = new Action<int>(ActionUpdate);
-                    main.ShowInMainWindow(false);
+                    ShowMeasurementUi();
                 }
                 else
                 {
@@ -173,6 +163,34 @@ namespace Elrozo.Plugin.MapView.Commands
                 LogAPI.Debug(e);
                 LogAPI.Debug("点击 测量工具 时异常信息结束");
             }
+        }
+
+        // The window is WPF: it is made here, so the tool's own work runs where there is no WPF.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void ShowMeasurementUi()
+        {
+            Views.MeasurementUi.MeasurementUi window = new Views.MeasurementUi.MeasurementUi();
+            main = window;
+            window.Closed += new EventHandler(Main_Closed);
+            window.Width = 300;
+            window.Height = 200;
+            window.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
+            window.Left = 240;
+            window.Top = 110;
+            // The window calls back with the chosen mode; any value other than 0, 1 or 2
+            // means it is going away.
+            window.ActionsUpda = new Action<int>(ActionUpdate);
+            window.ShowInMainWindow(false);
+        }
+
+        /// <summary>
+        /// Shows the area result (or the length result); WPF types, kept out of OnMouseUp.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void ShowResultGrid(bool area)
+        {
+            main.Grid_Area.Visibility = area ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            main.Grid_Length.Visibility = area ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible;
         }
 
         public override void OnCreate(object Hook)
@@ -629,9 +647,8 @@ namespace Elrozo.Plugin.MapView.Commands
                             sMapUnits = "平方千米";
                         }
 
-                        main.Grid_Area.Visibility = System.Windows.Visibility.Visible;
-                        main.Grid_Length.Visibility = System.Windows.Visibility.Collapsed;
                         main.Txt_SumArea.Text = string.Format("{0}{1}", dAreaVaule, sMapUnits);
+                        ShowResultGrid(true);
                     }
                     else if (feature[0].Shape is IPolyline)
                     {
@@ -651,9 +668,8 @@ namespace Elrozo.Plugin.MapView.Commands
                             sMapUnits = "千米";
                             dAreaVaule = Math.Round((dAreaVaule / 1000).ToDouble(), 6);
                         }
-                        main.Grid_Area.Visibility = System.Windows.Visibility.Collapsed;
-                        main.Grid_Length.Visibility = System.Windows.Visibility.Visible;
                         main.Txt_Length.Text = string.Format("{0}{1}", dAreaVaule, sMapUnits);
+                        ShowResultGrid(false);
                     }
                     else
                     {
