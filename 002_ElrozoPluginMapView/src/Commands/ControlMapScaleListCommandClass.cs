@@ -99,10 +99,13 @@ namespace Elrozo.Plugin.MapView.Commands
             try
             {
                 // ToInt32 throws on 64-bit if the handle does not fit in 32 bits; the catch below
-                // logs that.
-                int desktopHandler = ((IntPtr)ControlMapScaleListCommandClass.GetDesktopWindow()).ToInt32();
-                IActiveView InActiveView = this.m_hookHelper.ActiveView;
-                InActiveView.Activate(desktopHandler);
+                // logs that. The desktop window is Windows' own (user32): elsewhere it is skipped.
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                {
+                    int desktopHandler = ((IntPtr)ControlMapScaleListCommandClass.GetDesktopWindow()).ToInt32();
+                    IActiveView InActiveView = this.m_hookHelper.ActiveView;
+                    InActiveView.Activate(desktopHandler);
+                }
 
                 this.SetComboxText(m_hookHelper.ActiveView.FocusMap.MapScale);
 
