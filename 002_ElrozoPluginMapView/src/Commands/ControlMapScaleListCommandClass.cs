@@ -108,6 +108,7 @@ namespace Elrozo.Plugin.MapView.Commands
                 }
 
                 this.SetComboxText(m_hookHelper.ActiveView.FocusMap.MapScale);
+                scaleValue = Math.Round(m_hookHelper.ActiveView.FocusMap.MapScale);
 
             }
             catch (Exception e)
@@ -156,8 +157,8 @@ namespace Elrozo.Plugin.MapView.Commands
             double scaleNumber = 0;
             if (this.ConvertMapScaleToNumber(scale, out scaleNumber))
             {
-                // scaleValue caches the last scale set from the list, so choosing the same entry
-                // again does no refresh; a scale changed by zooming does not update this cache.
+                // scaleValue caches the scale last set from the list or followed from zooming, so
+                // choosing the scale the map has does no refresh.
                 if (scaleValue == scaleNumber)
                 {
                     return;

@@ -208,13 +208,17 @@ namespace Elrozo.Tests.MapView
             box.SelectedIndex = box.Items.IndexOf("1:5000");
             Assert.Equal(5000, HostFixture.AxMap.MapScale, 6);
 
+            MapToolbar.ShowAt(38501500, 3000500, 1);
+            Assert.Equal("1:" + Math.Round(HostFixture.AxMap.MapScale).ToString("#,0", CultureInfo.InvariantCulture), box.Text);
+
+            // After zooming, the scale picked before can be picked again.
+            box.SelectedIndex = box.Items.IndexOf("1:5000");
+            Assert.Equal(5000, HostFixture.AxMap.MapScale, 6);
+
             // A scale in the box is applied when the box loses focus.
             box.Text = "1:2,000";
             typeof(Control).GetMethod("OnLeave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { EventArgs.Empty });
             Assert.Equal(2000, HostFixture.AxMap.MapScale, 6);
-
-            MapToolbar.ShowAt(38501500, 3000500, 1);
-            Assert.Equal("1:" + Math.Round(HostFixture.AxMap.MapScale).ToString("#,0", CultureInfo.InvariantCulture), box.Text);
         }
 
         [Fact]
