@@ -184,7 +184,8 @@ namespace Elrozo.Plugin.MapView.Commands
         }
 
         /// <summary>
-        /// Shows the area result (or the length result); WPF types, kept out of OnMouseUp.
+        /// Shows the area result's panel (or the length result's). It names WPF types, so it is a
+        /// method of its own, called after the result is written.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ShowResultGrid(bool area)
