@@ -62,6 +62,9 @@ namespace Elrozo.Host
             Controls.Add(status);
 
             MapControl.InitMapTools(LoadMenus(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Menus.xml")));
+            // The toolbars follow the commands' states (editing started, a selection made...).
+            var refresh = new Timer { Interval = 500, Enabled = true };
+            refresh.Tick += (s, e) => MapControl.RefreshToolState(MapControl.getAxMapControl().CurrentTool);
             OpenProject(openPath);
         }
 

@@ -53,5 +53,24 @@ namespace Elrozo.Tests.Host
             TreeView tree = All<TreeView>(HostFixture.Form).Single();
             Assert.Equal(new[] { "地类图斑", "线状地物" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n));
         }
+
+        [Fact]
+        public void TheToolbarsFollowTheCommandsStates()
+        {
+            EditData.OpenProject();
+            Assert.False(MapToolbar.Item("添加要素").Enabled);
+            MapToolbar.Click("开始编辑");
+            var wait = System.Diagnostics.Stopwatch.StartNew();
+            while (!MapToolbar.Item("添加要素").Enabled && wait.ElapsedMilliseconds < 3000)
+                Application.DoEvents();
+            try
+            {
+                Assert.True(MapToolbar.Item("添加要素").Enabled);
+            }
+            finally
+            {
+                new ESRI.ArcGIS.Controls.EngineEditorClass().StopEditing(false);
+            }
+        }
     }
 }
