@@ -118,9 +118,10 @@ namespace ESRI.ArcGIS.Carto
             Invalidate();
         }
 
+        // A map without a coordinate system (an empty one) reports the unknown one, as the engine's does.
         public ISpatialReference SpatialReference
         {
-            get => spatialReference;
+            get => spatialReference ?? new UnknownCoordinateSystemClass();
             set
             {
                 spatialReference = value;
