@@ -111,6 +111,8 @@ namespace DevExpress.XtraGrid
             }
         }
 
+        internal void EditorClosed(Control editor) => OnControlRemoved(new ControlEventArgs(editor));
+
         void ISupportInitialize.BeginInit()
         {
         }

@@ -354,6 +354,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 var box = new TextBox { Tag = column };
                 box.TextChanged += (s, e) => ApplyFilter();
+                // Leaving the box ends the cell's edit: its in-place editor leaves the grid control.
+                box.Leave += (s, e) => GridControl.EditorClosed(box);
                 filterRow.Controls.Add(box);
                 filterRow.Height = box.PreferredHeight;
             }
