@@ -1316,8 +1316,7 @@ namespace Elrozo.Plugin.MapView.Views
                 List<int> ids = new List<int>();
                 for (int i = 0; i < Data.Rows.Count; i++)
                 {
-                    // This reads OBJECTID directly, even when roundkey fell back to FID.
-                    ids.Add(Convert.ToInt32(Data.Rows[i]["OBJECTID"].ToString()));
+                    ids.Add(Convert.ToInt32(Data.Rows[i][roundkey].ToString()));
                 }
 
                 ISelectionSet pSelectionSet1 = (this._curFeatureLayer as IFeatureSelection).SelectionSet;
