@@ -14,17 +14,6 @@ namespace Elrozo.Tests.Host
 {
     public class HostTests
     {
-        private static IEnumerable<T> All<T>(Control parent) where T : Control
-        {
-            foreach (Control child in parent.Controls)
-            {
-                if (child is T found)
-                    yield return found;
-                foreach (T inner in All<T>(child))
-                    yield return inner;
-            }
-        }
-
         [Fact]
         public void TheMainWindowShowsTheProjectItsLayerTreeAndEveryConfiguredCommand()
         {
@@ -40,7 +29,7 @@ namespace Elrozo.Tests.Host
             Assert.Equal("host", ((Elrozo.PluginServiceInterface.ProjectInfo)MapsManager.Instance.CurrProjectInfo).ProjName);
 
             List<MenuItemEntity> configured = Elrozo.Host.MainForm.LoadMenus(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Menus.xml")).SelectMany(p => p.Childs).SelectMany(g => g.Childs).ToList();
-            List<BarItem> items = All<ToolStrip>(map).SelectMany(t => t.Items.Cast<ToolStripItem>())
+            List<BarItem> items = LayerMenu.All<ToolStrip>(map).SelectMany(t => t.Items.Cast<ToolStripItem>())
                 .Select(i => (i.Tag as LinkPersistInfo)?.Item).Where(i => i != null).ToList();
             Assert.Equal(configured.Count, items.Count);
             foreach (MenuItemEntity entry in configured)
@@ -50,7 +39,7 @@ namespace Elrozo.Tests.Host
                 Assert.Equal(entry.CommandId, item.Tag.GetType().FullName);
             }
 
-            TreeView tree = All<TreeView>(HostFixture.Form).Single();
+            TreeView tree = LayerMenu.Tree;
             Assert.Equal(new[] { "地类图斑", "线状地物" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n));
         }
 

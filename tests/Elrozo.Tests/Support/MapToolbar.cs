@@ -18,7 +18,7 @@ namespace Elrozo.Tests.Support
         /// </summary>
         public static ToolStripItem Link(string caption)
         {
-            return Strips(HostFixture.Form.MapControl).SelectMany(s => s.Items.Cast<ToolStripItem>())
+            return LayerMenu.All<ToolStrip>(HostFixture.Form.MapControl).SelectMany(s => s.Items.Cast<ToolStripItem>())
                 .Single(i => (i.Tag as LinkPersistInfo)?.Item.Caption == caption);
         }
 
@@ -87,17 +87,6 @@ namespace Elrozo.Tests.Support
             Mouse("OnMouseDown", button, from);
             Mouse("OnMouseMove", button, to);
             Mouse("OnMouseUp", button, to);
-        }
-
-        private static System.Collections.Generic.IEnumerable<ToolStrip> Strips(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                if (child is ToolStrip strip)
-                    yield return strip;
-                foreach (ToolStrip inner in Strips(child))
-                    yield return inner;
-            }
         }
     }
 }
