@@ -145,9 +145,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
                     mapControl.ActiveView.Refresh();
                 }
             }
-            // The base command also runs after the manual redo, and the refresh message is sent
-            // even when there was nothing to redo.
-            base.OnClick();
+            // The refresh message is sent even when there was nothing to redo.
             KGIS.Framework.Platform.Platform.Instance.SendMsg(new NotifyMsgPackage { Content = "RefreshTBBGDetail", MsgType = "RefreshTBBGDetail" });
         }
 

@@ -146,9 +146,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
                         mapControl.ActiveView.Refresh();
                     }
                 }
-                // The base command runs as well after the manual undo, and the refresh message is
-                // sent even when nothing was undone.
-                base.OnClick();
+                // The refresh message is sent even when nothing was undone.
                 KGIS.Framework.Platform.Platform.Instance.SendMsg(new NotifyMsgPackage { Content = "RefreshTBBGDetail", MsgType = "RefreshTBBGDetail" });
             }
             catch (Exception ex)
