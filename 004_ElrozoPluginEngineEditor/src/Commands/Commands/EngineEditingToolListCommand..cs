@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ESRI.ArcGIS.ADF.CATIDs;
 using ESRI.ArcGIS.Controls;
 using KGIS.Framework.Utils.Enum;
@@ -87,12 +88,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
                         // overwrite each other's selection.
                         if (currentEditLayer != null && editLayer.Name != currentEditLayer.Name && !((IDataset)(currentEditLayer.FeatureClass as ESRI.ArcGIS.Geodatabase.FeatureClass)).BrowseName.Equals(((IDataset)(editLayer.FeatureClass as ESRI.ArcGIS.Geodatabase.FeatureClass)).BrowseName))
                         {
-                            _baritem.EditValue = editLayer.Name;
+                            _baritem.EditValue = comboxEdit.Items.OfType<CboItemEntity>().FirstOrDefault(i => i.Value == editLayer);
                         }
                     }
                     else
                     {
-                        _baritem.EditValue = editLayer.Name;
+                        _baritem.EditValue = comboxEdit.Items.OfType<CboItemEntity>().FirstOrDefault(i => i.Value == editLayer);
                     }
                 }
             }
@@ -201,7 +202,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
         }
 
         /// <summary>
-        /// The combo box is attached, and its handler hooked up, only when the host passes a
+        /// The combo box is attached, and its handlers hooked up, only when the host passes a
         /// DevExpress BarEditItem; anything else leaves the drop-down unattached.
         /// </summary>
         public void SetBarEditItem(object barItem)
@@ -213,6 +214,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
                 comboxEdit.TextEditStyle = TextEditStyles.HideTextEditor;
                 comboxEdit.DropDownRows = 20;
                 comboxEdit.SelectedIndexChanged += ComboxEdit_SelectedIndexChanged;
+                editor.OnStartEditing += editor_OnStartEditing;
+                editor.OnTargetLayerChanged += Editor_OnTargetLayerChanged;
                 _baritem.EditWidth = 120;
                 _baritem.Edit = comboxEdit;
             }
