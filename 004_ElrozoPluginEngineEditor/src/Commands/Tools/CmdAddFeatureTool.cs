@@ -390,8 +390,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 int nGeometryCount = pGeometryCollection.GeometryCount;
                 if (nGeometryCount > 0)
                 {
-                    m_pRing = pGeometryCollection.get_Geometry(pGeometryCollection.GeometryCount - 1) as IRing;
-                    pPointCollection = m_pRing as IPointCollection;
+                    pPointCollection = pGeometryCollection.get_Geometry(pGeometryCollection.GeometryCount - 1) as IPointCollection;
+                    m_pRing = pPointCollection as IRing;
                     nPointCount = pPointCollection.PointCount;
                 }
                 else

@@ -424,7 +424,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         {
             IPointCollection pPointCol = null;
             int nCounUse = 0;
-            // The last ring's vertices are saved before the feedback is cleared, then replayed, so
+            // The last part's vertices are saved before the feedback is cleared, then replayed, so
             // restarting keeps the points already drawn.
             if (m_pGeometry != null && !m_pGeometry.IsEmpty)
             {
@@ -432,8 +432,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 int pCount = pGeoCol.GeometryCount;
                 if (pCount > 0)
                 {
-                    m_pRing = pGeoCol.get_Geometry(pGeoCol.GeometryCount - 1) as IRing;
-                    pPointCol = (IPointCollection)m_pRing;
+                    pPointCol = pGeoCol.get_Geometry(pGeoCol.GeometryCount - 1) as IPointCollection;
+                    m_pRing = pPointCol as IRing;
 
                     nCounUse = pPointCol.PointCount;
                 }

@@ -402,11 +402,11 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 var n = pty.GeometryCount;
                 if (n > 0)
                 {
-                    // Right click drops the live feedback and replays the points of the last ring,
+                    // Right click drops the live feedback and replays the points of the last part,
                     // so the sketch restarts from the points already committed. Only the last part
                     // is replayed.
-                    m_pRing = pty.get_Geometry(pty.GeometryCount - 1) as IRing;
-                    pPointCollection = m_pRing as IPointCollection;
+                    pPointCollection = pty.get_Geometry(pty.GeometryCount - 1) as IPointCollection;
+                    m_pRing = pPointCollection as IRing;
                     count = pPointCollection.PointCount;
                 }
                 else

@@ -397,8 +397,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 // A non-empty geometry with zero parts leaves m_pRing null and replays nothing.
                 if (geoCount > 0)
                 {
-                    m_pRing = pGeometryCol.get_Geometry(pGeometryCol.GeometryCount - 1) as IRing;
-                    pointCol = m_pRing as IPointCollection;
+                    pointCol = pGeometryCol.get_Geometry(pGeometryCol.GeometryCount - 1) as IPointCollection;
+                    m_pRing = pointCol as IRing;
                     count = pointCol.PointCount;
                 }
                 else

@@ -423,7 +423,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         /// </summary>  
         public override void ReStartFeedback()
         {
-            // Feedback is rebuilt only from the last ring of the geometry; earlier parts are not
+            // Feedback is rebuilt only from the last part of the geometry; earlier parts are not
             // redrawn as feedback.
             IPointCollection m_pPointCollection = null;
             int m_nPntCount = 0;
@@ -433,8 +433,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 int geomCount = geometryCollection.GeometryCount;
                 if (geomCount > 0)
                 {
-                    m_pRing = geometryCollection.get_Geometry(geometryCollection.GeometryCount - 1) as IRing;
-                    m_pPointCollection = m_pRing as IPointCollection;
+                    m_pPointCollection = geometryCollection.get_Geometry(geometryCollection.GeometryCount - 1) as IPointCollection;
+                    m_pRing = m_pPointCollection as IRing;
                     m_nPntCount = m_pPointCollection.PointCount;
                 }
                 else
