@@ -963,13 +963,21 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 if (frmFeaSelect == null || frmFeaSelect.bReturn == false)
                 {
                     //提供选择
-                    frmFeaSelect = new FrmFeatureSelected(m_hookHelper, listSelectObjectID);
-                    frmFeaSelect.Left = pointnew.X;
-                    frmFeaSelect.Top = pointnew.Y;
-                    frmFeaSelect.ShowInTaskbar = false;
-                    frmFeaSelect.ShowInMainForm(false);
+                    frmFeaSelect = ShowFeatureSelected();
                 }
             }
+        }
+
+        // The picker is a WPF window: its lines are kept out of SelectFeatureCount, so the
+        // selection work runs where there is no WPF.
+        private object ShowFeatureSelected()
+        {
+            FrmFeatureSelected frm = new FrmFeatureSelected(m_hookHelper, listSelectObjectID);
+            frm.Left = pointnew.X;
+            frm.Top = pointnew.Y;
+            frm.ShowInTaskbar = false;
+            frm.ShowInMainForm(false);
+            return frm;
         }
 
         /// <summary>
