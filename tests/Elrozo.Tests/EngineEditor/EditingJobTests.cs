@@ -49,18 +49,7 @@ namespace Elrozo.Tests.EngineEditor
             MessageHelper.Answers.Clear();
         }
 
-        private static IEnumerable<ToolStripItem> ToolbarLinks() => All<ToolStrip>(HostFixture.Form.MapControl).SelectMany(t => t.Items.Cast<ToolStripItem>());
-
-        private static IEnumerable<T> All<T>(Control parent) where T : Control
-        {
-            foreach (Control child in parent.Controls)
-            {
-                if (child is T found)
-                    yield return found;
-                foreach (T inner in All<T>(child))
-                    yield return inner;
-            }
-        }
+        private static IEnumerable<ToolStripItem> ToolbarLinks() => LayerMenu.All<ToolStrip>(HostFixture.Form.MapControl).SelectMany(t => t.Items.Cast<ToolStripItem>());
 
         private static BarItem Item(string caption) => ToolbarLinks().Select(l => (l.Tag as LinkPersistInfo)?.Item).First(i => i?.Caption == caption && i.Tag != null);
 
