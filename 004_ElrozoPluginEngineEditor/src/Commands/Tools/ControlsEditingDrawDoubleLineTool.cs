@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
@@ -178,13 +178,15 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 }
                 if (paramFrm == null)
                 {
-                    paramFrm = new FrmDrawDoublePolyline(drawParam,0);
-                    paramFrm.SetParam(true, false);
-                    paramFrm.Closed += new EventHandler(paramFrm_Closed);
-                    paramFrm.ShowInTaskbar = false;
-                    paramFrm.Top = 175;
-                    paramFrm.Left = 235;
-                    paramFrm.Show();
+                    try
+                    {
+                        ShowParamFrm();
+                    }
+                    catch (Exception ex)
+                    {
+                        // Without WPF (Mono) there is no window: the tool draws with drawParam.
+                        LogAPI.Debug(ex);
+                    }
                 }
 
                 timer.Interval = 100;
@@ -291,6 +293,19 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             }
         }
         
+        // The parameter window is WPF, so it is made apart from OnClick.
+        private void ShowParamFrm()
+        {
+            FrmDrawDoublePolyline frm = new FrmDrawDoublePolyline(drawParam,0);
+            paramFrm = frm;
+            frm.SetParam(true, false);
+            frm.Closed += paramFrm_Closed;
+            frm.ShowInTaskbar = false;
+            frm.Top = 175;
+            frm.Left = 235;
+            frm.Show();
+        }
+
         //关闭参数设置界面
         private void paramFrm_Closed(object sender, EventArgs e)
         {

@@ -356,15 +356,15 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 }
                 if (paramFrm == null)
                 {
-                    paramFrm = new FrmDrawDoublePolyline(drawParam, 0);
-                    paramFrm.SetParam(true, true);
-                    paramFrm.Closed += new EventHandler(paramFrm_Closed);
-                    paramFrm.Title = "画线物面";
-                    paramFrm.Topmost = true;
-                    paramFrm.ShowInTaskbar = false;
-                    paramFrm.Top = 175;
-                    paramFrm.Left = 235;
-                    paramFrm.Show();
+                    try
+                    {
+                        ShowParamFrm();
+                    }
+                    catch (Exception exp)
+                    {
+                        // Without WPF (Mono) there is no window: the tool draws with drawParam.
+                        KGIS.Framework.Utils.LogAPI.Debug(exp);
+                    }
                 }
                 base.OnClick();
                 m_checked = true;
@@ -376,6 +376,21 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 KGIS.Framework.Utils.LogAPI.Debug("初始化 画线物面（线状地物面）工具 时异常信息结束");
                 MessageHelper.ShowError(exp.Message);
             }
+        }
+
+        // The parameter window is WPF, so it is made apart from OnClick.
+        private void ShowParamFrm()
+        {
+            FrmDrawDoublePolyline frm = new FrmDrawDoublePolyline(drawParam, 0);
+            paramFrm = frm;
+            frm.SetParam(true, true);
+            frm.Closed += paramFrm_Closed;
+            frm.Title = "画线物面";
+            frm.Topmost = true;
+            frm.ShowInTaskbar = false;
+            frm.Top = 175;
+            frm.Left = 235;
+            frm.Show();
         }
 
         /// <summary>
