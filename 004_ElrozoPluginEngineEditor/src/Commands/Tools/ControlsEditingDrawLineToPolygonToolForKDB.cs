@@ -658,7 +658,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             else if (RightLine.Line.PointCount == 1)
                             {
                                 RightLine.Line.RemovePoints(RightLine.Line.PointCount - 1, 1);
-                                LeftLine.FollowLine.Stop();
+                                RightLine.FollowLine.Stop();
                             }
                             if (MiddleLine.Line.PointCount > 1)
                             {
@@ -676,7 +676,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             else if (MiddleLine.Line.PointCount == 1)
                             {
                                 MiddleLine.Line.RemovePoints(MiddleLine.Line.PointCount - 1, 1);
-                                LeftLine.FollowLine.Stop();
+                                MiddleLine.FollowLine.Stop();
                                 PointElement = new List<IElement>();
                                 IsDrawing = false;
                                 IsContinueDraw = false;
@@ -2447,7 +2447,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 if (maxMouseY < 50 || maxMouseY + 50 > maxYImg)
                 {
                     double tBuffer = 0;
-                    if (maxMouseY + 50 < 0)
+                    if (maxMouseY - 50 < 0)
                     {
                         tBuffer = (Math.Abs((maxMouseY - 50))) * tBufferY;
                         if (tBuffer < m_hookHelper.ActiveView.Extent.Height / 2)
