@@ -205,6 +205,7 @@ namespace Elrozo.Plugin.EngineEditor.Views
         #region 其他设置事件
         private void combDrawMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            DrawParam.DrawMode = (DrawMode)System.Enum.Parse(typeof(DrawMode), combDrawMode.SelectedValue.ToString());
         }
         private void cbAutoTrack_Click(object sender, RoutedEventArgs e)
         {

@@ -2798,7 +2798,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             // Cuts inpolyLine between the positions nearest to pnt1 and pnt2, and wraps a single
             // segment result into a polyline.
             pCurve.GetSubcurve(dDist1, dDist2, false, out pSubCurve);
-            if (pCurve == null || pCurve.IsEmpty)
+            if (pSubCurve == null || pSubCurve.IsEmpty)
                 throw new Exception("aa");
 
             IPolyline pPolyline = pSubCurve as IPolyline;
