@@ -651,6 +651,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 }
                 else
                 {
+                    m_pEditor.AbortOperation();
                     MessageHelper.ShowTips("目标图层为空,请开启编辑会话");
                 }
                 m_pHookHelper.ActiveView.PartialRefresh(esriViewDrawPhase.esriViewGeography, null, m_pHookHelper.ActiveView.Extent);
