@@ -701,6 +701,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 LogAPI.Debug("画零星面 期间 鼠标双击 时异常，异常信息如下：");
                 LogAPI.Debug(ex);
                 LogAPI.Debug("画零星面 期间 鼠标双击 时异常信息结束");
+                this.m_pEditor.AbortOperation();
                 MessageHelper.ShowError("绘制失败：" + ex.Message);
             }
 
