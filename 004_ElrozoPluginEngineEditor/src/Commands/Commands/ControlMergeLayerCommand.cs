@@ -72,25 +72,17 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
                     MessageHelper.Show("请选择单图层的要素进行合并操作！");
                     return;
                 }
-                // Removing the handler before adding it keeps exactly one subscription, however
-                // many times the command is clicked.
-                MapsManager.Instance.MapService.OnSelectionChanged -= AxMapControl_OnSelectionChanged;
-                MapsManager.Instance.MapService.OnSelectionChanged += AxMapControl_OnSelectionChanged;
                 // Only one merge window exists at a time; a second click while it is open does
                 // nothing more.
                 if (main == null)
                 {
-                    main = new FrmMerge();
-                    main.m_hookHelper = m_hookHelper;
-                    main.Closed += new EventHandler(main_Closed);
-                    main.BindData();
-                    main.Width = 400;
-                    main.Height = 200;
-                    main.WindowStartupLocation = WindowStartupLocation.Manual;
-                    main.Left = 240;
-                    main.Top = 110;
-                    ExtensionShowWindow.ShowInMainForm(main);
+                    ShowMerge(200);
                 }
+                // Removing the handler before adding it keeps exactly one subscription, however
+                // many times the command is clicked. Where the window cannot open (no WPF), the
+                // command does not follow the selection.
+                MapsManager.Instance.MapService.OnSelectionChanged -= AxMapControl_OnSelectionChanged;
+                MapsManager.Instance.MapService.OnSelectionChanged += AxMapControl_OnSelectionChanged;
             }
             catch (Exception e)
             {
@@ -153,21 +145,28 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
         {
             if (main == null)
             {
-                main = new FrmMerge();
-                main.m_hookHelper = m_hookHelper;
-                main.Closed += new EventHandler(main_Closed);
-                main.BindData();
-                main.Width = 400;
-                main.Height = 400;
-                main.WindowStartupLocation = WindowStartupLocation.Manual;
-                main.Left = 240;
-                main.Top = 110;
-                ExtensionShowWindow.ShowInMainForm(main);
+                ShowMerge(400);
             }
             else
             {
                 main.BindData();
             }
+        }
+
+        // The merge window is WPF, so it is made apart from the methods that open it.
+        private void ShowMerge(double height)
+        {
+            FrmMerge frm = new FrmMerge();
+            main = frm;
+            frm.m_hookHelper = m_hookHelper;
+            frm.Closed += main_Closed;
+            frm.BindData();
+            frm.Width = 400;
+            frm.Height = height;
+            frm.WindowStartupLocation = WindowStartupLocation.Manual;
+            frm.Left = 240;
+            frm.Top = 110;
+            ExtensionShowWindow.ShowInMainForm(frm);
         }
         public override bool Enabled
         {
