@@ -53,9 +53,6 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         public override void OnCreate(object hook)
         {
             base.OnCreate(hook);
-
-            //取得可以操作的数据图层
-            m_SourceJCDLTBLayer = MapsManager.Instance.MapService.GetFeatureLayerByName("JC_DLTB");
         }
         //为真时将激活下一个工具（比如点工具，若设为真则激活矢量工具）
         public override bool Deactivate()
@@ -88,6 +85,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             dlbmDic = Platform.Instance.DicHelper.GetDic(DicTypeEnum.CurrentLandUseStatusClassification, false);
 
             //取得可以操作的数据图层
+            m_SourceJCDLTBLayer = MapsManager.Instance.MapService.GetFeatureLayerByName("JC_DLTB");
             m_SourceJCTBLayer = MapsManager.Instance.MapService.GetFeatureLayerByName("JCTB");
 
         }
