@@ -169,7 +169,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
                     //查询选中原始图斑
                     List<IFeature> seleteFeatureList = FeatureAPI.Identify2(point, m_SourceJCDLTBLayer);
-                    if (seleteFeatureList.Count == 0)
+                    if (seleteFeatureList.Count == 0 || m_SourceJCTBLayer == null)
                     {
                         m_pEditor.AbortOperation();
                         return;
