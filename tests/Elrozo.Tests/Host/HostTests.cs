@@ -47,19 +47,25 @@ namespace Elrozo.Tests.Host
         public void TheToolbarsFollowTheCommandsStates()
         {
             EditData.OpenProject();
-            Assert.False(MapToolbar.Item("添加要素").Enabled);
+            Assert.True(WaitFor(() => !MapToolbar.Item("添加要素").Enabled), "not editing: the sketch tool is off");
             MapToolbar.Click("开始编辑");
-            var wait = System.Diagnostics.Stopwatch.StartNew();
-            while (!MapToolbar.Item("添加要素").Enabled && wait.ElapsedMilliseconds < 3000)
-                Application.DoEvents();
             try
             {
-                Assert.True(MapToolbar.Item("添加要素").Enabled);
+                Assert.True(WaitFor(() => MapToolbar.Item("添加要素").Enabled), "editing: the sketch tool is on");
             }
             finally
             {
                 new ESRI.ArcGIS.Controls.EngineEditorClass().StopEditing(false);
             }
+        }
+
+        // The host refreshes the toolbars on a timer: lets it run for up to three seconds.
+        private static bool WaitFor(Func<bool> condition)
+        {
+            var wait = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && wait.ElapsedMilliseconds < 3000)
+                Application.DoEvents();
+            return condition();
         }
     }
 }
