@@ -140,7 +140,8 @@ namespace ESRI.ArcGIS.Carto
         public IRow Row { get; internal set; }
     }
 
-    // A layer's selection: object ids of its feature class.
+    // A selection set: object ids of a feature class (a layer's selection, or the features a
+    // construction made).
     internal class LayerSelectionSet : ISelectionSet
     {
         private readonly SortedSet<int> ids = new SortedSet<int>();

@@ -44,7 +44,7 @@ namespace ESRI.ArcGIS.Geodatabase
             NtsGeometry sketch = Factory.BuildGeometry(lines).Union();
             var polygonizer = new Polygonizer();
             polygonizer.Add(sketch.Union(edges));
-            ppRowSet = new SelectionSet(featureClass);
+            ppRowSet = new Carto.LayerSelectionSet(featureClass);
             foreach (NtsPolygon face in polygonizer.GetPolygons())
             {
                 NtsGeometry inside = face.InteriorPoint;
