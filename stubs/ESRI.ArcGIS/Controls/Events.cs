@@ -2,7 +2,8 @@
 // and the engine editor's event arguments, handler types and event interfaces.
 namespace ESRI.ArcGIS.Controls
 {
-    public class IMapControlEvents2_OnMouseDownEvent
+    // The three mouse events' arguments are alike: button, shift, pixel and map coordinates.
+    public abstract class MapControlMouseEvent
     {
         public int button;
         public int shift;
@@ -11,7 +12,7 @@ namespace ESRI.ArcGIS.Controls
         public double mapX;
         public double mapY;
 
-        public IMapControlEvents2_OnMouseDownEvent(int button, int shift, int x, int y, double mapX, double mapY)
+        protected MapControlMouseEvent(int button, int shift, int x, int y, double mapX, double mapY)
         {
             this.button = button;
             this.shift = shift;
@@ -22,44 +23,19 @@ namespace ESRI.ArcGIS.Controls
         }
     }
 
-    public class IMapControlEvents2_OnMouseMoveEvent
+    public class IMapControlEvents2_OnMouseDownEvent : MapControlMouseEvent
     {
-        public int button;
-        public int shift;
-        public int x;
-        public int y;
-        public double mapX;
-        public double mapY;
-
-        public IMapControlEvents2_OnMouseMoveEvent(int button, int shift, int x, int y, double mapX, double mapY)
-        {
-            this.button = button;
-            this.shift = shift;
-            this.x = x;
-            this.y = y;
-            this.mapX = mapX;
-            this.mapY = mapY;
-        }
+        public IMapControlEvents2_OnMouseDownEvent(int button, int shift, int x, int y, double mapX, double mapY) : base(button, shift, x, y, mapX, mapY) { }
     }
 
-    public class IMapControlEvents2_OnMouseUpEvent
+    public class IMapControlEvents2_OnMouseMoveEvent : MapControlMouseEvent
     {
-        public int button;
-        public int shift;
-        public int x;
-        public int y;
-        public double mapX;
-        public double mapY;
+        public IMapControlEvents2_OnMouseMoveEvent(int button, int shift, int x, int y, double mapX, double mapY) : base(button, shift, x, y, mapX, mapY) { }
+    }
 
-        public IMapControlEvents2_OnMouseUpEvent(int button, int shift, int x, int y, double mapX, double mapY)
-        {
-            this.button = button;
-            this.shift = shift;
-            this.x = x;
-            this.y = y;
-            this.mapX = mapX;
-            this.mapY = mapY;
-        }
+    public class IMapControlEvents2_OnMouseUpEvent : MapControlMouseEvent
+    {
+        public IMapControlEvents2_OnMouseUpEvent(int button, int shift, int x, int y, double mapX, double mapY) : base(button, shift, x, y, mapX, mapY) { }
     }
 
     public class IMapControlEvents2_OnExtentUpdatedEvent
