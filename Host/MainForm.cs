@@ -1,16 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Elrozo.Plugin.MapView;
 using Elrozo.Plugin.MapView.Services;
 using Elrozo.PluginServiceInterface;
+using ESRI.ArcGIS.SystemUI;
+using KGIS.Framework.Commands;
+using KGIS.Framework.EngineEditor;
 using KGIS.Framework.Maps;
 using KGIS.Framework.Menus.Entities;
 using KGIS.Framework.Platform;
 using KGIS.Framework.Utils;
+using KGIS.Framework.Views;
 using UIShell.OSGi;
 using DockStyle = KGIS.Framework.Views.DockStyle;
 
@@ -51,7 +56,25 @@ namespace Elrozo.Host
             {
                 area.ControlAdded += (s, e) => ((Control)s).Visible = true;
                 area.ControlRemoved += (s, e) => ((Control)s).Visible = ((TabControl)s).TabCount > 0;
+                // 关闭 on a tab's context menu, for a view that asks for a close button: it closes
+                // through the platform, so the view's own close handling runs.
+                area.ContextMenuStrip = new ContextMenuStrip();
+                ToolStripItem close = area.ContextMenuStrip.Items.Add("关闭", null, (s, e) => Platform.Instance.CloseView(SelectedView(area)));
+                area.ContextMenuStrip.Opening += (s, e) =>
+                {
+                    System.Drawing.Point at = area.PointToClient(Cursor.Position);
+                    for (int i = 0; i < area.TabCount; i++)
+                        if (area.GetTabRect(i).Contains(at))
+                            area.SelectedIndex = i;
+                    close.Enabled = SelectedView(area)?.ShowCloseButton == true;
+                };
             }
+            // The platform's project menu.
+            var project = new ToolStripMenuItem("工程");
+            project.DropDownItems.Add("保存工程", null, (s, e) => MapControl.SaveProject());
+            project.DropDownItems.Add("关闭工程", null, (s, e) => MapControl.CloseProject());
+            MainMenuStrip = new MenuStrip();
+            MainMenuStrip.Items.Add(project);
             StatusStrip status = new StatusStrip();
             status.Items.AddRange(new ToolStripItem[] { coordinates, output });
             Controls.Add(MapControl);
@@ -60,11 +83,22 @@ namespace Elrozo.Host
             Controls.Add(rightArea);
             Controls.Add(bottomArea);
             Controls.Add(status);
+            Controls.Add(MainMenuStrip);
 
             MapControl.InitMapTools(LoadMenus(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Menus.xml")));
-            // The toolbars follow the commands' states (editing started, a selection made...).
+            // The toolbars follow the commands' states (editing started, a selection made...). The
+            // sketch commands (删除草图, 完成草图, 完成绘制) are drawing while the current tool has a
+            // sketch under way.
+            List<object> commands = ((CommandManager)BundleRuntime.Instance.GetFirstOrDefaultService<ICommandManager>()).Commands;
             var refresh = new Timer { Interval = 500, Enabled = true };
-            refresh.Tick += (s, e) => MapControl.RefreshToolState(MapControl.getAxMapControl().CurrentTool);
+            refresh.Tick += (s, e) =>
+            {
+                ITool tool = MapControl.getAxMapControl().CurrentTool;
+                bool drawing = (tool as BaseToolCmd)?.HasSketch == true;
+                foreach (object command in commands)
+                    command.GetType().GetProperty("IsDrawing")?.SetValue(command, drawing);
+                MapControl.RefreshToolState(tool);
+            };
             OpenProject(openPath);
         }
 
@@ -85,7 +119,7 @@ namespace Elrozo.Host
         /// A map document or a project file given on the command line; with none, the last
         /// project in the recent-projects list, else the empty map.
         /// </summary>
-        private void OpenProject(string path)
+        public void OpenProject(string path)
         {
             if (string.IsNullOrEmpty(path))
             {
@@ -144,6 +178,11 @@ namespace Elrozo.Host
         private static Control HostWpf(object view)
         {
             return new System.Windows.Forms.Integration.ElementHost { Dock = System.Windows.Forms.DockStyle.Fill, Child = (System.Windows.UIElement)view };
+        }
+
+        private static IDockPanel SelectedView(TabControl area)
+        {
+            return area.SelectedTab?.Controls.OfType<IDockPanel>().FirstOrDefault();
         }
 
         public void CloseView(object view)

@@ -44,8 +44,14 @@ namespace Elrozo.PluginServiceInterface
             }
         }
 
+        /// <summary>
+        /// Writes the project file. A map document opened on its own (suffix .mxd) has no project
+        /// file: the map view saves the document itself.
+        /// </summary>
         public void Save()
         {
+            if (string.Equals(ProjSuffix, ".mxd", System.StringComparison.OrdinalIgnoreCase))
+                return;
             using (var stream = File.Create(Path.Combine(ProjDir, ProjName + ProjSuffix)))
                 new XmlSerializer(typeof(ProjectInfo)).Serialize(stream, this);
         }

@@ -3,6 +3,7 @@
 // in the menus. The platform's own bundle (BundleRuntime.Instance.StartBundle("KGIS.Framework"))
 // registers the command manager as a service.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using ESRI.ArcGIS.ADF.BaseClasses;
@@ -37,6 +38,9 @@ namespace KGIS.Framework.Commands
 
     public class CommandManager : ICommandManager
     {
+        // Every command made so far, for the host's part (the sketch commands' IsDrawing).
+        public List<object> Commands { get; } = new List<object>();
+
         // commandId: the full name of the command class; bundleName: the name of the assembly that
         // holds it (loaded when it is not yet). Menu commands (IMenuCommand) get OnCreate(hook)
         // here; the map view creates the other engine commands itself. A command that cannot be
@@ -50,6 +54,7 @@ namespace KGIS.Framework.Commands
                 object command = Activator.CreateInstance(assembly.GetType(commandId, true));
                 if (command is IMenuCommand)
                     (command as ICommand)?.OnCreate(hook);
+                Commands.Add(command);
                 return command;
             }
             catch (Exception ex)

@@ -75,6 +75,9 @@ namespace KGIS.Framework.EngineEditor
         public virtual string Tooltip => null;
         int ITool.Cursor => 0;
 
+        // A sketch is under way (the host enables the sketch commands by it).
+        public bool HasSketch => m_pGeometry != null;
+
         public virtual void OnCreate(object hook)
         {
             m_pHookHelper = new HookHelperClass { Hook = hook };

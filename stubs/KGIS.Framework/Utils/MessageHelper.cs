@@ -16,6 +16,7 @@ namespace KGIS.Framework.Utils.Helper
         public static void ShowTips(string message) => Box(message, MessageBoxButtons.OK, MessageBoxIcon.Information);
         public static void ShowError(string message) => Box(message, MessageBoxButtons.OK, MessageBoxIcon.Error);
         public static DialogResult ShowYesNoAndTips(string message) => Box(message, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+        public static DialogResult ShowYesNoCancelAndTips(string message) => Box(message, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
 
         private static DialogResult Box(string message, MessageBoxButtons buttons, MessageBoxIcon icon)
         {

@@ -317,27 +317,46 @@ namespace Elrozo.Tests.EngineEditor
         {
             StartEditing();
             ITool add = Tool("添加要素");
-            var finish = (ControlsEditingSketchFinishCommandChinese2)Item("完成草图").Tag;
-            var finishTwice = (ControlsEditingSketchFinishCommandChinese3)Item("完成绘制").Tag;
-            var delete = (ControlsEditingSketchDeleteCommandChinese2)Item("删除草图").Tag;
-            finish.IsDrawing = finishTwice.IsDrawing = delete.IsDrawing = true;
-            try
-            {
-                Sketch(add, 20, 110, 20, 140, 80, 140);
-                Item("完成草图").PerformClick();
-                Assert.Equal(3, ParcelCount);
-                Sketch(add, 120, 110, 120, 140, 180, 140);
-                Item("完成绘制").PerformClick();
-                Assert.Equal(4, ParcelCount);
-                Sketch(add, 20, 110, 20, 140, 80, 140);
-                Item("删除草图").PerformClick();
-                add.OnDblClick();
-                Assert.Equal(4, ParcelCount);
-            }
-            finally
-            {
-                finish.IsDrawing = finishTwice.IsDrawing = delete.IsDrawing = false;
-            }
+            Assert.True(Drawing(false), "no sketch: the sketch commands are grey");
+            Sketch(add, 20, 110, 20, 140, 80, 140);
+            Assert.True(Drawing(true), "a sketch under way: the sketch commands are on");
+            Item("完成草图").PerformClick();
+            Assert.Equal(3, ParcelCount);
+            Assert.True(Drawing(false), "the sketch finished: the sketch commands are grey");
+            Sketch(add, 120, 110, 120, 140, 180, 140);
+            Assert.True(Drawing(true));
+            Item("完成绘制").PerformClick();
+            Assert.Equal(4, ParcelCount);
+            Sketch(add, 20, 110, 20, 140, 80, 140);
+            Assert.True(Drawing(true));
+            Item("删除草图").PerformClick();
+            add.OnDblClick();
+            Assert.Equal(4, ParcelCount);
+            Assert.True(Drawing(false), "the sketch deleted: the sketch commands are grey");
+        }
+
+        // The host's toolbar refresh shows the three sketch commands on (or grey).
+        private static bool Drawing(bool on) => HostFixture.WaitFor(() => new[] { "删除草图", "完成草图", "完成绘制" }.All(c => Item(c).Enabled == on));
+
+        [Theory]
+        [InlineData(DialogResult.Yes, 3)]
+        [InlineData(DialogResult.No, 2)]
+        public void StopEditingAsksWhetherToSaveAndWritesTheShapefileOnlyOnYes(DialogResult answer, int parcelsOnDisk)
+        {
+            StartEditing();
+            ITool add = Tool("添加要素");
+            Sketch(add, 20, 110, 20, 140, 80, 140);
+            add.OnDblClick();
+            Assert.Equal(3, ParcelCount);
+            MessageHelper.Answers.Clear();
+            MessageHelper.Answers.Enqueue(DialogResult.Cancel);
+            Item("结束编辑").PerformClick();
+            Assert.Equal(esriEngineEditState.esriEngineStateEditing, Editor.EditState);
+
+            MessageHelper.Answers.Enqueue(answer);
+            Item("结束编辑").PerformClick();
+            Assert.Equal(esriEngineEditState.esriEngineStateNotEditing, Editor.EditState);
+            Assert.Equal(parcelsOnDisk, NetTopologySuite.IO.Esri.Shapefile.ReadAllGeometries(Path.Combine(EditData.Gdb, "TBBG", "DLTBBG.shp")).Length);
         }
 
         [Fact]

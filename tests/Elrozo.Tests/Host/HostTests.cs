@@ -4,10 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
+using ESRI.ArcGIS.Geometry;
 using Elrozo.Plugin.MapView;
+using Elrozo.Plugin.MapView.Commands;
 using Elrozo.Tests.Support;
 using KGIS.Framework.Maps;
 using KGIS.Framework.Menus.Entities;
+using KGIS.Framework.Utils.Helper;
 using Xunit;
 
 namespace Elrozo.Tests.Host
@@ -47,11 +50,11 @@ namespace Elrozo.Tests.Host
         public void TheToolbarsFollowTheCommandsStates()
         {
             EditData.OpenProject();
-            Assert.True(WaitFor(() => !MapToolbar.Item("添加要素").Enabled), "not editing: the sketch tool is off");
+            Assert.True(HostFixture.WaitFor(() => !MapToolbar.Item("添加要素").Enabled), "not editing: the sketch tool is off");
             MapToolbar.Click("开始编辑");
             try
             {
-                Assert.True(WaitFor(() => MapToolbar.Item("添加要素").Enabled), "editing: the sketch tool is on");
+                Assert.True(HostFixture.WaitFor(() => MapToolbar.Item("添加要素").Enabled), "editing: the sketch tool is on");
             }
             finally
             {
@@ -59,13 +62,43 @@ namespace Elrozo.Tests.Host
             }
         }
 
-        // The host refreshes the toolbars on a timer: lets it run for up to three seconds.
-        private static bool WaitFor(Func<bool> condition)
+        [Theory]
+        [InlineData(".KBG")]
+        [InlineData(".mxd")]
+        public void SaveProjectKeepsTheLayersAndTheExtentThatReopeningBringsBack(string suffix)
         {
-            var wait = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition() && wait.ElapsedMilliseconds < 3000)
-                Application.DoEvents();
-            return condition();
+            string folder = TestData.NewFolder();
+            TestData.Shapefile(Path.Combine(folder, "DLTB"), "DLBM:C10",
+                new object[] { "POLYGON ((38500000 3000000, 38500000 3000100, 38500100 3000100, 38500100 3000000, 38500000 3000000))", "0101" });
+            TestData.Shapefile(Path.Combine(folder, "XZDW"), "DLBM:C10",
+                new object[] { "LINESTRING (38500000 3000150, 38500500 3000150)", "1003" });
+            var layers = new[] { ("地类图斑", Path.Combine(folder, "DLTB.shp")), ("线状地物", Path.Combine(folder, "XZDW.shp")) };
+            string project = Path.Combine(folder, "saved" + suffix);
+            if (suffix == ".mxd")
+                File.WriteAllText(project, TestData.MapDocument("saved", layers));
+            else
+                TestData.Project(folder, "saved", layers);
+            HostFixture.Open(project);
+            MessageHelper.Answers.Enqueue(DialogResult.Yes);
+            LayerMenu.Click<CmdRemoveLayer>("线状地物");
+            MessageHelper.Answers.Clear();
+            MapToolbar.ShowAt(38500020, 3000080, 0.5);
+
+            ProjectMenu("保存工程");
+            ProjectMenu("关闭工程");
+            Assert.Equal(0, HostFixture.AxMap.Map.LayerCount);
+            HostFixture.Open(project);
+
+            Assert.Equal(new[] { "地类图斑" }, Enumerable.Range(0, HostFixture.AxMap.Map.LayerCount).Select(i => HostFixture.AxMap.Map.get_Layer(i).Name));
+            IEnvelope shown = HostFixture.AxMap.ActiveView.Extent;
+            Assert.Equal(38500020, (shown.XMin + shown.XMax) / 2, 0);
+            Assert.Equal(3000080, (shown.YMin + shown.YMax) / 2, 0);
+        }
+
+        private static void ProjectMenu(string caption)
+        {
+            HostFixture.Form.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Text == caption).PerformClick();
+            Application.DoEvents();
         }
     }
 }

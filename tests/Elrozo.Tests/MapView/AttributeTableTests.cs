@@ -105,6 +105,22 @@ namespace Elrozo.Tests.MapView
         }
 
         [Fact]
+        public void TheDockedTableClosesThroughItsTabsCloseAction()
+        {
+            OpenParcels();
+            ViewAttrTable table = OpenTable("parcels");
+            TabControl area = LayerMenu.All<TabControl>(HostFixture.Form).Single(t => t.SelectedTab?.Controls.Contains(table) == true);
+            area.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "关闭").PerformClick();
+            Application.DoEvents();
+
+            Assert.DoesNotContain(table, Platform.Instance.OpenViews);
+            Assert.Null(table.Parent);
+            // The table's own close handling ran: it no longer follows the map's selection.
+            Map.SelectFeature("DLTB", "1", false);
+            Assert.Empty(SelectedRows(table));
+        }
+
+        [Fact]
         public void TheTableShowsTheLayersRowsAndItsSelectionFollowsTheMapAndTheOtherWayRound()
         {
             OpenParcels();

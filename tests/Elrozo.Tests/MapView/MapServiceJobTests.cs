@@ -63,9 +63,7 @@ namespace Elrozo.Tests.MapView
                 "layer\t0\tgroup\t基础\t1\t0\t0\t",
                 "layer\t1\tfeature\t地类图斑\t1\t0\t0\t\t" + folder + "\tDLTB\t1\t") + "\n");
 
-            // What the host does with a map document on its command line.
-            MapsManager.Instance.CurrProjectInfo = new ProjectInfo();
-            Map.LoadProjectByMxd(mxd);
+            HostFixture.Open(mxd);
 
             Assert.Equal(mxd, HostFixture.AxMap.DocumentFilename);
             Assert.True(HostFixture.AxMap.Map.get_Layer(0) is IGroupLayer);

@@ -42,14 +42,15 @@ namespace Elrozo.Tests.Support
         }
 
         /// <summary>
-        /// Opens the project as the host does on start (ending any edit session left open).
+        /// Opens the project or map document as the host does on start (ending any edit session
+        /// left open).
         /// </summary>
         public static void Open(string projectFile)
         {
             var editor = new EngineEditorClass();
             if (editor.EditState == esriEngineEditState.esriEngineStateEditing)
                 editor.StopEditing(false);
-            Form.MapControl.LoadProject(projectFile);
+            Form.OpenProject(projectFile);
             Application.DoEvents();
         }
 
@@ -61,6 +62,17 @@ namespace Elrozo.Tests.Support
             int px = 0, py = 0;
             ((IMapControlDefault)AxMap.Object).FromMapPoint(new PointClass { X = x, Y = y }, ref px, ref py);
             return new System.Drawing.Point(px, py);
+        }
+
+        /// <summary>
+        /// The host refreshes the toolbars on a timer: lets it run for up to three seconds.
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition)
+        {
+            var wait = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && wait.ElapsedMilliseconds < 3000)
+                Application.DoEvents();
+            return condition();
         }
 
         public static IHookHelper Hook()

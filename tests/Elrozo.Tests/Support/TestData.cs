@@ -64,18 +64,26 @@ namespace Elrozo.Tests.Support
         /// </summary>
         public static string Project(string folder, string name, params (string layer, string shp)[] layers)
         {
-            var lines = new List<string> { "MAPDOCUMENT\t1", "map\t" + name, "relative\t0", "sr\t" + Cgcs2000Zone38 };
-            foreach (var (layer, shp) in layers)
-                lines.Add(string.Join("\t", "layer", "0", "feature", layer, "1", "0", "0", "", Path.GetDirectoryName(shp), Path.GetFileNameWithoutExtension(shp), "1", ""));
             var info = new ProjectInfo
             {
                 ProjName = name,
                 ProjSuffix = ".KBG",
                 ProjDir = folder,
-                TempData = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(string.Join("\n", lines) + "\n"))
+                TempData = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(MapDocument(name, layers)))
             };
             info.Save();
             return Path.Combine(folder, name + ".KBG");
+        }
+
+        /// <summary>
+        /// The text of a map document that lists the given layers.
+        /// </summary>
+        public static string MapDocument(string name, params (string layer, string shp)[] layers)
+        {
+            var lines = new List<string> { "MAPDOCUMENT\t1", "map\t" + name, "relative\t0", "sr\t" + Cgcs2000Zone38 };
+            foreach (var (layer, shp) in layers)
+                lines.Add(string.Join("\t", "layer", "0", "feature", layer, "1", "0", "0", "", Path.GetDirectoryName(shp), Path.GetFileNameWithoutExtension(shp), "1", ""));
+            return string.Join("\n", lines) + "\n";
         }
     }
 }
