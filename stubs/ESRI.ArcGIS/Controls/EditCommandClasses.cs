@@ -506,8 +506,10 @@ namespace ESRI.ArcGIS.Controls
             } : MapHelper.SearchShape(up, Tolerance), drag, (shift & 1) != 0);
         }
 
+        // WinForms raises the double-click before the second release: that release finishes nothing.
         public override void OnDblClick()
         {
+            pressed = false;
             if (Enabled && EngineEditorClass.SelectedEditableFeatures().Count > 0)
                 EngineEditorClass.ModifySelected();
         }

@@ -313,6 +313,25 @@ namespace Elrozo.Tests.EngineEditor
         }
 
         [Fact]
+        public void ADoubleClickOnTheMapOpensTheFeaturesVerticesForEditing()
+        {
+            StartEditing();
+            Tool("编辑");
+            // As the map control has them from WinForms: the double-click before the second release.
+            foreach (string e in new[] { "OnMouseDown", "OnMouseUp", "OnMouseDown", "OnMouseDoubleClick", "OnMouseUp" })
+                MapToolbar.Mouse(e, MouseButtons.Left, Pixel(50, 50));
+            MapToolbar.Drag(MouseButtons.Left, Pixel(100, 100), Pixel(130, 90));
+            Item("删除节点").PerformClick();
+            foreach (string e in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+                MapToolbar.Mouse(e, MouseButtons.Left, Pixel(0, 100));
+            HostFixture.AxMap.CurrentTool = null;
+            IGeometry shape = Feature(Parcels, 1).Shape;
+            Assert.Contains(Vertices(shape), p => Near(p, 130, 90));
+            Assert.False(HasVertex(shape, 0, 100));
+            Assert.Equal(4, Vertices(shape).Count);
+        }
+
+        [Fact]
         public void TheSketchCommandsSendTheirKeysToTheCurrentTool()
         {
             StartEditing();
