@@ -11,9 +11,10 @@ namespace ESRI.ArcGIS.Carto
         public ILineSymbol Symbol { get; set; }
     }
 
+    // As in the engine, a new marker element holds a point (an empty one).
     public class MarkerElementClass : IMarkerElement, IElement
     {
-        public IGeometry Geometry { get; set; }
+        public IGeometry Geometry { get; set; } = new PointClass();
         public IMarkerSymbol Symbol { get; set; }
     }
 

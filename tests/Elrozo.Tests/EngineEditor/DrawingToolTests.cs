@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using DialogResult = System.Windows.Forms.DialogResult;
@@ -111,6 +112,33 @@ namespace Elrozo.Tests.EngineEditor
             Assert.Equal(start.Y - 5, road.Shape.Envelope.YMin, 6);
             Assert.Equal("1003", Value(road, "DLBM"));
             Assert.Equal("公路用地", Value(road, "DLMC"));
+        }
+
+        // The red markers of the road looked for ahead of the last click (its two edges and its
+        // centre, which fall together here, with no imagery to find edges in): one step on, or a
+        // tenth of a step further when the width found there is off.
+        [Theory]
+        [InlineData("画双线", "XZDW")]
+        [InlineData("画线物面", "DLTBBG")]
+        public void ClicksMarkTheRoadLookedForAheadOfTheLastClick(string caption, string target)
+        {
+            OpenProject();
+            StartEditing(target);
+            var tool = Click<ITool>(caption);
+            DrawParam parameters = Private<DrawParam>(tool, "drawParam");
+            // The double line looks ahead with 自动步进 ticked in its parameter window (WPF, not here).
+            parameters.IsAutoStep = caption == "画双线";
+            IPoint first = Press(tool, 20, 200), last = Press(tool, 70, 200);
+            parameters.IsAutoStep = false;
+
+            var markers = Private<List<IElement>>(tool, "PointElement");
+            Assert.Equal(3, markers.Count);
+            double step = last.X - first.X;
+            Assert.All(markers.Select(m => (IPoint)m.Geometry), p =>
+            {
+                Assert.Equal(last.Y, p.Y, 6);
+                Assert.InRange(p.X - last.X, Math.Floor(step), Math.Floor(step) * 1.1 + 1e-6);
+            });
         }
 
         [Fact]
