@@ -29,7 +29,8 @@ namespace ESRI.ArcGIS.Display
         {
             if (start == null)
                 return null;
-            IEnvelope envelope = new EnvelopeClass
+            // A click without a drag gives an empty envelope.
+            IEnvelope envelope = start.X == current.X && start.Y == current.Y ? new EnvelopeClass() : new EnvelopeClass
             {
                 XMin = System.Math.Min(start.X, current.X), XMax = System.Math.Max(start.X, current.X),
                 YMin = System.Math.Min(start.Y, current.Y), YMax = System.Math.Max(start.Y, current.Y),

@@ -112,6 +112,10 @@ namespace Elrozo.Tests.MapView
                 // A click (no rectangle) asks at the point.
                 MapToolbar.Drag(MouseButtons.Left, At(38502500, 3000500), At(38502500, 3000500));
                 Assert.Equal(1, panel.Result.Single().Value.Single().OID);
+
+                // A click a pixel off the road finds the road.
+                MapToolbar.Drag(MouseButtons.Left, At(38501500, 3001504), At(38501500, 3001504));
+                Assert.Equal("线状地物", panel.Result.Single().Key);
             }
             finally
             {
