@@ -46,6 +46,14 @@ namespace DevExpress.Xpf.Editors
             edit.Text = Convert.ToString(e.NewValue);
             edit.EditValueChanged?.Invoke(edit, new EditValueChangedEventArgs());
         }
+
+        protected override void OnTextChanged(TextChangedEventArgs e)
+        {
+            base.OnTextChanged(e);
+            // Typed text becomes the edit value; text copied from the edit value is left alone.
+            if (Text != Convert.ToString(EditValue))
+                EditValue = Text;
+        }
     }
 
     public class SpinEdit : TextEdit
