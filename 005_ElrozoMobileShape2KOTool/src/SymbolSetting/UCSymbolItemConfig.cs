@@ -177,9 +177,11 @@ namespace Elrozo.Mobile.Shape2KOTool.SymbolSetting
                     ucSymbolItem1.FillImage = img;
                 }
                 // Outline values are applied after the fill for both kinds of symbol; each
-                // assignment raises the change handlers that update the preview.
+                // assignment that changes a value raises the change handlers that update the
+                // preview. The width box may already hold the width, so the preview is given it too.
                 ucBorderColor.Color = XSDClass.CommonMethod.GetColorFromInt4Color(fills.Outline.Color);
                 numBorderWidth.Value = (decimal)fills.Outline.Width;
+                ucSymbolItem1.BoderWidth = fills.Outline.Width;
                 numBorderOpacity.Value = (decimal)(fills.Outline.Color[3] / 255.0);
             }
         }

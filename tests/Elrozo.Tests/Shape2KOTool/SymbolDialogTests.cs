@@ -57,6 +57,42 @@ namespace Elrozo.Tests.Shape2KOTool
         }
 
         [Fact]
+        public void UniqueValueClass_FillChangedInItsSelector_KeepsItsOutlineWidthInTheJson()
+        {
+            var source = ShapeDataSourceTests.OpenSample();
+            var form = new frmSymbolConfig { Fields = source.Fields, SpatialDataSource = source };
+            form.Renderer = Renderer.GetDefault();
+            form.Show();
+            var tree = Find<TreeView>(form);
+            tree.SelectedNode = tree.Nodes[1].Nodes[0];
+            var page = Find<UCUniqueValueSymbolConfig>(form);
+            Find<ComboBox>(page).SelectedValue = "CODE";
+
+            // The user double-clicks the first class, picks another fill colour and presses OK.
+            EventHandler pick = null;
+            pick = (s, e) =>
+            {
+                var selector = Application.OpenForms.OfType<frmSymbolSelector>().FirstOrDefault();
+                if (selector == null)
+                    return;
+                Application.Idle -= pick;
+                selector.Controls.Find("ucFillColor", true).OfType<UCPanelColor>().Single().Color = Color.Red;
+                selector.AcceptButton.PerformClick();
+            };
+            Application.Idle += pick;
+            var list = Find<ListView>(page);
+            list.Items[0].Selected = true;
+            typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty });
+
+            string json = new AdvancedDrawimgInfoManager().GetRenderer(form.Renderer, null);
+            var layers = Newtonsoft.Json.Linq.JObject.Parse(json)["drawingInfo"]["renderer"]["uniqueValueInfos"].Select(c => c["symbol"]["symbol"]["symbolLayers"]).ToList();
+            Assert.Equal(new[] { 255, 0, 0, 255 }, layers[0][1]["pattern"]["color"].Select(v => (int)v));
+            Assert.Equal(new[] { 0.4, 0.4, 0.4 }, layers.Select(l => (double)l[0]["width"]));
+            form.Dispose();
+            source.Close();
+        }
+
+        [Fact]
         public void LabelInfoSetting_SetsAndReadsBackLabel()
         {
             var source = ShapeDataSourceTests.OpenSample();
