@@ -313,7 +313,7 @@ namespace DevExpress.XtraBars
             public override Size GetPreferredSize(Size constrainingSize) => Size;
         }
 
-        private void Show(Control editor)
+        internal void Show(Control editor)
         {
             Showing = true;
             try

@@ -3,6 +3,7 @@
 // item's value: a TextBox, a ComboBox or a ProgressBar.
 using System;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
@@ -17,7 +18,7 @@ namespace DevExpress.XtraEditors.Controls
         HideTextEditor
     }
 
-    public class ComboBoxItemCollection : Collection<object>
+    public class ComboBoxItemCollection : ObservableCollection<object>
     {
     }
 }
@@ -81,9 +82,9 @@ namespace DevExpress.XtraEditors.Repository
     }
 
     /// <summary>
-    /// A drop-down list: picking an entry makes it the edit value, then SelectedIndexChanged is
-    /// raised. An edit value that is not in Items is shown as text. HideTextEditor allows
-    /// picking only.
+    /// A drop-down list of Items (the boxes follow changes to Items): picking an entry makes it
+    /// the edit value, then SelectedIndexChanged is raised. An edit value that is not in Items is
+    /// shown as text. HideTextEditor allows picking only.
     /// </summary>
     public class RepositoryItemComboBox : RepositoryItemTextEdit
     {
@@ -98,18 +99,9 @@ namespace DevExpress.XtraEditors.Repository
         internal override Control NewEditor(BarEditItem item)
         {
             var box = new ComboBox { MaxDropDownItems = Math.Max(1, Math.Min(100, DropDownRows)) };
-            box.DropDown += (s, e) =>
-            {
-                item.Showing = true;
-                try
-                {
-                    ShowValue(box, item.EditValue);
-                }
-                finally
-                {
-                    item.Showing = false;
-                }
-            };
+            NotifyCollectionChangedEventHandler changed = (s, e) => item.Show(box);
+            Items.CollectionChanged += changed;
+            box.Disposed += (s, e) => Items.CollectionChanged -= changed;
             box.KeyPress += (s, e) => e.Handled = TextEditStyle == TextEditStyles.HideTextEditor;
             box.TextUpdate += (s, e) =>
             {

@@ -63,13 +63,12 @@ namespace Elrozo.Tests.EngineEditor
         private static ComboBox TargetList() => ToolbarLinks().OfType<ToolStripControlHost>()
             .Where(l => (l.Tag as LinkPersistInfo)?.Item.Caption == "目标图层").Select(l => l.Control.Controls[0]).OfType<ComboBox>().Single();
 
-        // Opens the target-layer list and picks the layer.
+        // Picks the layer among the entries the target-layer list holds (Mono's list opens with
+        // the entries the box holds at the click).
         private static void Pick(string caption)
         {
             ComboBox list = TargetList();
-            list.DroppedDown = true;
             list.SelectedIndex = list.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(caption);
-            list.DroppedDown = false;
         }
 
         // The project open with some room round the data (the toolbars showing that nothing is
@@ -180,6 +179,15 @@ namespace Elrozo.Tests.EngineEditor
             Pick("线状地物");
             Assert.Same(Lines, Editor.TargetLayer);
             Assert.Equal("ControlToolsEditing_CreateNewFeatureTask", Editor.CurrentTask.UniqueName);
+        }
+
+        [Fact]
+        public void TheFirstPickInTheTargetLayerListAfterEditingStartsMakesThatLayerTheTarget()
+        {
+            StartEditing();
+            Pick("线状地物");
+            Assert.Same(Lines, Editor.TargetLayer);
+            Assert.Equal("线状地物", TargetList().Text);
         }
 
         [Fact]
