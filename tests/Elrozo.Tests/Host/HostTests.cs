@@ -21,11 +21,7 @@ namespace Elrozo.Tests.Host
         public void TheMainWindowShowsTheProjectItsLayerTreeAndEveryConfiguredCommand()
         {
             string folder = TestData.NewFolder();
-            TestData.Shapefile(Path.Combine(folder, "DLTB"), "DLBM:C10",
-                new object[] { "POLYGON ((38500000 3000000, 38500000 3000100, 38500100 3000100, 38500100 3000000, 38500000 3000000))", "0101" });
-            TestData.Shapefile(Path.Combine(folder, "XZDW"), "DLBM:C10",
-                new object[] { "LINESTRING (38500000 3000150, 38500500 3000150)", "1003" });
-            HostFixture.Open(TestData.Project(folder, "host", ("地类图斑", Path.Combine(folder, "DLTB.shp")), ("线状地物", Path.Combine(folder, "XZDW.shp"))));
+            HostFixture.Open(TestData.Project(folder, "host", TwoLayers(folder)));
 
             UcMapControl map = HostFixture.Form.MapControl;
             Assert.Equal(2, map.getAxMapControl().Map.LayerCount);
@@ -68,11 +64,7 @@ namespace Elrozo.Tests.Host
         public void SaveProjectKeepsTheLayersAndTheExtentThatReopeningBringsBack(string suffix)
         {
             string folder = TestData.NewFolder();
-            TestData.Shapefile(Path.Combine(folder, "DLTB"), "DLBM:C10",
-                new object[] { "POLYGON ((38500000 3000000, 38500000 3000100, 38500100 3000100, 38500100 3000000, 38500000 3000000))", "0101" });
-            TestData.Shapefile(Path.Combine(folder, "XZDW"), "DLBM:C10",
-                new object[] { "LINESTRING (38500000 3000150, 38500500 3000150)", "1003" });
-            var layers = new[] { ("地类图斑", Path.Combine(folder, "DLTB.shp")), ("线状地物", Path.Combine(folder, "XZDW.shp")) };
+            var layers = TwoLayers(folder);
             string project = Path.Combine(folder, "saved" + suffix);
             if (suffix == ".mxd")
                 File.WriteAllText(project, TestData.MapDocument("saved", layers));
@@ -93,6 +85,16 @@ namespace Elrozo.Tests.Host
             IEnvelope shown = HostFixture.AxMap.ActiveView.Extent;
             Assert.Equal(38500020, (shown.XMin + shown.XMax) / 2, 0);
             Assert.Equal(3000080, (shown.YMin + shown.YMax) / 2, 0);
+        }
+
+        // The parcels DLTB and the line XZDW in folder, as the layers 地类图斑 and 线状地物.
+        private static (string, string)[] TwoLayers(string folder)
+        {
+            TestData.Shapefile(Path.Combine(folder, "DLTB"), "DLBM:C10",
+                new object[] { "POLYGON ((38500000 3000000, 38500000 3000100, 38500100 3000100, 38500100 3000000, 38500000 3000000))", "0101" });
+            TestData.Shapefile(Path.Combine(folder, "XZDW"), "DLBM:C10",
+                new object[] { "LINESTRING (38500000 3000150, 38500500 3000150)", "1003" });
+            return new[] { ("地类图斑", Path.Combine(folder, "DLTB.shp")), ("线状地物", Path.Combine(folder, "XZDW.shp")) };
         }
 
         private static void ProjectMenu(string caption)
