@@ -89,8 +89,8 @@ namespace Elrozo.KMapSDK.Common
                                 string str = System.IO.File.ReadAllText(path);
                                 try
                                 {
-                                    // On bad JSON the exception is swallowed and _instance stays
-                                    // null, so every later access retries the load.
+                                    // On bad JSON the exception is swallowed and defaults are used
+                                    // in memory; the file itself is left untouched.
                                     _instance = Newtonsoft.Json.JsonConvert.DeserializeObject<GlobalConfig>(str);
 
                                     // A file holding only "null" deserializes to null; defaults
@@ -103,6 +103,7 @@ namespace Elrozo.KMapSDK.Common
                                 }
                                 catch (Exception)
                                 {
+                                    _instance = new GlobalConfig();
                                 }
                             }
                         }
