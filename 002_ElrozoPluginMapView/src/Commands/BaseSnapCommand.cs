@@ -126,6 +126,14 @@ namespace Elrozo.Plugin.MapView.Commands
                     // modes.
                     if (snapEnv.SnapAgentCount != layers.Count)
                     {
+                        // Modes already active on the existing agents are kept alongside this one.
+                        esriGeometryHitPartType hitPartTypeTempValue = HitPartType;
+                        IEngineFeatureSnapAgent firstSnapAgent = snapEnv.SnapAgentCount > 0 ? snapEnv.get_SnapAgent(0) as IEngineFeatureSnapAgent : null;
+                        if (firstSnapAgent != null)
+                        {
+                            hitPartTypeTempValue = (esriGeometryHitPartType)(firstSnapAgent.HitType | HitPartType);
+                        }
+
                         //首先更新所有捕捉代理，清空捕捉代理目标图层
                         snapEnv.ClearSnapAgents();
 
@@ -134,7 +142,7 @@ namespace Elrozo.Plugin.MapView.Commands
                         {
                             IEngineFeatureSnapAgent agent = new EngineFeatureSnapClass();
                             agent.FeatureClass = layer.FeatureClass;
-                            agent.HitType = HitPartType;
+                            agent.HitType = hitPartTypeTempValue;
                             snapEnv.AddSnapAgent(agent);
                         }
                     }
