@@ -37,7 +37,10 @@ namespace Elrozo.Plugin.MapView.Commands
             {
                 // Checked is read back from the environment on each query, so the stored flag
                 // follows changes made elsewhere.
-                IsChecked = (snapEnv.SnappingType & SnappingType) == SnappingType;
+                if (snapEnv != null)
+                {
+                    IsChecked = (snapEnv.SnappingType & SnappingType) == SnappingType;
+                }
                 return IsChecked;
             }
         }
@@ -69,7 +72,7 @@ namespace Elrozo.Plugin.MapView.Commands
                     if (exManager != null)
                     {
                         // Looks up the snapping extension by class ID; if it is not found, snapEnv
-                        // stays null and the Checked getter will throw.
+                        // stays null and the Checked getter returns the stored flag.
                         IExtension extension = exManager.FindExtension(new UIDClass() { Value = "{E07B4C52-C894-4558-B8D4-D4050018D1DA}" });
                         if (extension != null)
                         {
