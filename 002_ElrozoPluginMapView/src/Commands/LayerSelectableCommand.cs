@@ -61,9 +61,10 @@ namespace Elrozo.Plugin.MapView.Commands
         {
             IFeatureLayer pLayer = m_hookHelper.GetCustomProperty() as IFeatureLayer;
             // The flag flips before it is used, so the first click makes the layer unselectable.
-            // It is kept per command and never read from the layer, so a layer changed elsewhere
-            // may be set to the value it already has. It also flips when the custom property is
-            // not a feature layer.
+            // It is read from the layer first when there is one. It also flips when the custom
+            // property is not a feature layer.
+            if (pLayer != null)
+                Selectable = pLayer.Selectable;
             Selectable = !Selectable;
             if (pLayer != null)
             {
@@ -113,7 +114,13 @@ namespace Elrozo.Plugin.MapView.Commands
         {
             // While Selectable is true, the caption offers to make the layer unselectable, which
             // is what the next click does.
-            get { if (!Selectable) return "图层可选"; return "图层不可选"; }
+            get
+            {
+                IFeatureLayer pLayer = m_hookHelper == null ? null : m_hookHelper.GetCustomProperty() as IFeatureLayer;
+                if (pLayer != null)
+                    Selectable = pLayer.Selectable;
+                if (!Selectable) return "图层可选"; return "图层不可选";
+            }
         }
     }
 }
