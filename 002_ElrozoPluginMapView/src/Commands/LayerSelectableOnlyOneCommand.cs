@@ -98,7 +98,7 @@ namespace Elrozo.Plugin.MapView.Commands
         /// <returns></returns>
         public int GetCount()
         {
-            return 3;
+            return 1;
         }
 
         /// <summary>
