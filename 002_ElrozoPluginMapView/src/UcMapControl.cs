@@ -36,6 +36,7 @@ using KGIS.Framework.Commands;
 using DevExpress.XtraEditors;
 using KGIS.Framework.Core;
 using KGIS.Framework.AE;
+using System.Runtime.InteropServices;
 
 namespace Elrozo.Plugin.MapView
 {
@@ -703,10 +704,9 @@ namespace Elrozo.Plugin.MapView
                     {
                         string strItem = Path.GetFileName(item);
                         Directory.CreateDirectory(dirPath + "\\" + strItem);
-                        // The recursive call creates the child folder one level deeper than the
-                        // path created just before it, so each subfolder is copied to a nested
-                        // path with the same name.
-                        DirectoryCopy(item, dirPath + "\\" + strItem);
+                        // The recursive call copies the child folder into the path created just
+                        // before it, under the same name.
+                        DirectoryCopy(item, dirPath);
                     }
                 }
                 #endregion
@@ -1569,7 +1569,16 @@ namespace Elrozo.Plugin.MapView
                 {
                     // Missing features and features with empty shapes are skipped, so they neither
                     // get selected nor count toward the zoom.
-                    IFeature fea = (pFLayer as IFeatureLayer).FeatureClass.GetFeature(Convert.ToInt32(oidStr));
+                    int oid = Convert.ToInt32(oidStr);
+                    IFeature fea = null;
+                    try
+                    {
+                        fea = (pFLayer as IFeatureLayer).FeatureClass.GetFeature(oid);
+                    }
+                    catch (COMException)
+                    {
+                        fea = null;
+                    }
                     if (fea != null && !fea.Shape.IsEmpty)
                     {
                         pFeatures.Add(fea);
@@ -1861,6 +1870,7 @@ namespace Elrozo.Plugin.MapView
                             continue;
                         }
                         var pCompLayer = pMap.get_Layer(i) as ICompositeLayer;
+                        pFLayer = null;
                         GetMapDisLayer(pCompLayer, index, ref pFLayer, ref num);
                         if (pFLayer != null)
                         {
@@ -1868,7 +1878,7 @@ namespace Elrozo.Plugin.MapView
                         }
                     }
                 }
-                return pFLayer;
+                return null;
             }
             catch(Exception ex)
             {
