@@ -53,9 +53,9 @@ namespace Elrozo.Plugin.MapView.Views
                 
                 ProgressHelper.ShowProcessBar("正在进行椭球面积计算......");
                 string strFieldName = combField.SelectedItem.ToTrim();
-                // Recovers the field name between the first "(" and the first ")", e.g. "面积(TBMJ)"
+                // Recovers the field name between the last "(" and the last ")", e.g. "面积(TBMJ)"
                 // gives "TBMJ".
-                strFieldName = strFieldName.Substring(strFieldName.IndexOf("(") + 1, strFieldName.IndexOf(")") - strFieldName.IndexOf("(") - 1);
+                strFieldName = strFieldName.Substring(strFieldName.LastIndexOf("(") + 1, strFieldName.LastIndexOf(")") - strFieldName.LastIndexOf("(") - 1);
 
                 // Non-recycling update cursor, so each feature is its own COM object and is
                 // released after it is written.
