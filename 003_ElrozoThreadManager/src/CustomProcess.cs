@@ -83,9 +83,10 @@ namespace Elrozo.ThreadManager
                     // marker followed by more bytes in the same read is not detected.
                     while (!TestEnd(memoryStream))
                     {
-                        // A read of zero bytes at end of stream adds nothing, so the loop keeps
-                        // reading.
+                        // A read of zero bytes means the worker closed its output before the end
+                        // marker, so the task stops.
                         var length = process.StandardOutput.BaseStream.Read(buffer, 0, buffer.Length);
+                        if (length == 0) throw new EndOfStreamException();
                         memoryStream.Write(buffer, 0, length);
                         var readBuffer = memoryStream.ToArray();
                         var len = readBuffer.Length;
@@ -106,11 +107,10 @@ namespace Elrozo.ThreadManager
                         }
                         // The same last message is reported again on each read until a newer one
                         // arrives; the one-second pause slows these repeats.
-                        if (startLoc != -1 && endLoc != -1)
+                        if (startLoc != -1 && endLoc > startLoc)
                         {
                             // Takes the text between the brackets, for example "[50%]" gives
-                            // "50%"; if ']' comes before '[' the length is negative and GetString
-                            // throws.
+                            // "50%"; nothing is reported while the last '[' is still unclosed.
                             var txt = System.Text.Encoding.UTF8.GetString(readBuffer, startLoc + 1, endLoc - startLoc - 1);
                             ProcessCallback?.Invoke(txt);
                             Thread.Sleep(1000);
