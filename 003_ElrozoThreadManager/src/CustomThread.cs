@@ -83,9 +83,13 @@ namespace Elrozo.ThreadManager
                 }
                 catch (Exception)
                 {
-                    // A rethrown exception ends the thread and its process, since nothing on this
-                    // thread catches it.
-                    throw;
+                    // A task that throws leaves the thread suspended for the next task, as a
+                    // completed one does.
+                    _event.Reset();
+                    IsSuspend = true;
+                    Task.IsComplete = true;
+                    IsActive = false;
+                    _PoolEvent?.Set();
                 }
             }
         }
