@@ -24,9 +24,8 @@ namespace Elrozo.ThreadManager
             {
                 if (_MaxThreadNum == -1)
                 {
-                    // Defaults to two fewer than the processor count; on two or fewer cores this
-                    // is zero or negative and no worker can be created.
-                    _MaxThreadNum = Environment.ProcessorCount - 2;
+                    // Defaults to two fewer than the processor count, but never fewer than one worker.
+                    _MaxThreadNum = Math.Max(1, Environment.ProcessorCount - 2);
                 }
                 return _MaxThreadNum;
             }
@@ -48,9 +47,13 @@ namespace Elrozo.ThreadManager
         /// <param name="ProcessCallback"></param>
         public void ExeTask(string pParm, ProcessHandler ProcessCallback = null)
         {
-            // Returns null when every worker is busy and the limit is reached; the task is then
-            // not run.
+            // Returns null when every worker is busy and the limit is reached; the lookup is then
+            // repeated until a worker becomes free.
             var cutomProcess = FindWorker();
+            while (cutomProcess == null)
+            {
+                cutomProcess = FindWorker();
+            }
             if (cutomProcess != null)
             {
                 try
