@@ -25,7 +25,7 @@ namespace Elrozo.ThreadManager
                 if (_MaxThreadNum == -1)
                 {
                     // Same default as the process limit; the thread cap is three times this value.
-                    _MaxThreadNum = Environment.ProcessorCount - 2;
+                    _MaxThreadNum = Math.Max(1, Environment.ProcessorCount - 2);
                 }
                 return _MaxThreadNum;
             }
@@ -48,29 +48,32 @@ namespace Elrozo.ThreadManager
         {
             while (true)
             {
-                // Completed tasks are removed first so the list does not grow while the loop runs.
-                TaskList.RemoveAll(p => p.IsComplete == true);
-                var item = TaskList.FirstOrDefault(f => f.IsWait == true);
-                if (item != null)
-                {
-                    var cutomThread = FindThread();
-                    if (cutomThread != null)
-                    {
-                        cutomThread.Start(item);
-                    }
-                }
-                // More tasks are waiting, so it tries again without blocking.
-                item = TaskList.FirstOrDefault(f => f.IsWait == true);
-                if (item != null) 
-                {
-                    continue;
-                }
-                item = TaskList.FirstOrDefault(f => f.IsComplete == false);
-                if (item == null)
-                    break;
-                // Reset then wait, so only a completion or a new task added after this point wakes
+                // Reset before checking, so a completion or a new task added after this point wakes
                 // the loop.
                 _PoolEvent.Reset();
+                lock (TaskList)
+                {
+                    // Completed tasks are removed first so the list does not grow while the loop runs.
+                    TaskList.RemoveAll(p => p.IsComplete == true);
+                    var item = TaskList.FirstOrDefault(f => f.IsWait == true);
+                    if (item != null)
+                    {
+                        var cutomThread = FindThread();
+                        if (cutomThread != null)
+                        {
+                            cutomThread.Start(item);
+                        }
+                    }
+                    // More tasks are waiting, so it tries again without blocking.
+                    item = TaskList.FirstOrDefault(f => f.IsWait == true);
+                    if (item != null) 
+                    {
+                        continue;
+                    }
+                    item = TaskList.FirstOrDefault(f => f.IsComplete == false);
+                    if (item == null)
+                        break;
+                }
                 _PoolEvent.WaitOne();
             }
         }
