@@ -46,7 +46,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands
                 // The button counts as checked only when every bit of SnappingType is on, so a
                 // partly enabled group reads as unchecked. This also resyncs IsChecked before the
                 // next OnClick flips it.
-                IsChecked = (snapEnv.SnappingType & SnappingType) == SnappingType;
+                IsChecked = snapEnv != null && (snapEnv.SnappingType & SnappingType) == SnappingType;
                 return IsChecked;
             }
         }
