@@ -127,8 +127,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Commands
                 {
                     // Only layers stored in the workspace being edited are offered, and layers in
                     // the "变更成果库" dataset are left out. A standalone feature class with no feature
-                    // dataset would throw here and end the loop, leaving a partial list.
-                    if (layer != null && layer.FeatureClass != null && ((IDataset)(layer.FeatureClass as ESRI.ArcGIS.Geodatabase.FeatureClass)).Workspace.PathName == editor.EditWorkspace.PathName && layer.FeatureClass.FeatureDataset.BrowseName != "变更成果库")
+                    // dataset is offered as well.
+                    if (layer != null && layer.FeatureClass != null && ((IDataset)(layer.FeatureClass as ESRI.ArcGIS.Geodatabase.FeatureClass)).Workspace.PathName == editor.EditWorkspace.PathName && (layer.FeatureClass.FeatureDataset == null || layer.FeatureClass.FeatureDataset.BrowseName != "变更成果库"))
                     {
                         CboItemEntity cboItemEntity = new CboItemEntity();
                         cboItemEntity.Text = layer.Name;
