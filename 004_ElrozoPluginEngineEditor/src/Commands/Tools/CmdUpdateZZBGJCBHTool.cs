@@ -72,7 +72,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     jcbhs = jcbhs.TrimEnd(',');
                     IQueryFilter queryFi = new QueryFilterClass();
-                    queryFi.WhereClause = "JCBH in (" + jcbhs + ")";
+                    queryFi.WhereClause = "SJLY='2' AND JCBH in (" + jcbhs + ")";
                     // Every parcel sharing a duplicated number is renumbered, not just the extra
                     // copies.
                     pUpdateCursor = m_Layer.FeatureClass.Update(queryFi, true);
@@ -136,9 +136,9 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     pTableSort.Table = table;
                     pTableSort.QueryFilter = queryFilter;
                     pTableSort.Fields = "JCBH";
-                    // The JCBH values are sorted in descending order as strings. The first row is
-                    // taken as the largest, and its characters from index 8 onward are parsed as
-                    // the sequence, which assumes a 6-digit code plus "DF".
+                    // The JCBH values are sorted in descending order as strings. Every row is
+                    // read, and its characters from index 8 onward are parsed as the sequence,
+                    // which assumes a 6-digit code plus "DF"; the largest sequence is kept.
                     pTableSort.set_Ascending("JCBH", false);
                     pTableSort.Sort(null);
                     ICursor myCursor = pTableSort.Rows;
@@ -147,18 +147,27 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     {
                         int max = 0;
                         int value = 0;
-                        string s1 = pRow.get_Value(fid).ToString();
-                        string s2 = s1.Substring(8);
-                        try
+                        while (pRow != null)
                         {
-                            value = Convert.ToInt32(s2);
-                        }
-                        catch (Exception ex)
-                        {
-                            return result;
-                        }
+                            string s1 = pRow.get_Value(fid).ToString();
+                            // A number too short to hold a sequence, such as an empty one, is
+                            // passed over.
+                            if (s1.Length > 8)
+                            {
+                                string s2 = s1.Substring(8);
+                                try
+                                {
+                                    value = Convert.ToInt32(s2);
+                                }
+                                catch (Exception ex)
+                                {
+                                    return result;
+                                }
 
-                        if (value > max) max = value;
+                                if (value > max) max = value;
+                            }
+                            pRow = myCursor.NextRow();
+                        }
                         max++;
                         maxXH = max;
                     }
