@@ -144,7 +144,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         IPointCollection pntCol = (IPointCollection)m_pGeometry;
 
 
-                        int pntColCount = pntCol.PointCount;
+                        int pntColCount = pntCol == null ? 0 : pntCol.PointCount;
                         if (pntColCount >= 1)
                         {
                             IPoint pnt;
