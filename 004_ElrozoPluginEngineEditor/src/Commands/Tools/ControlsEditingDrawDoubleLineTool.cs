@@ -573,6 +573,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
                         this.PointElement = new List<IElement>();
                         IsDrawing = false;
+                        IsEnterClickNum = 0;
                     }
                     catch (Exception ex)
                     {
@@ -767,7 +768,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
             if (keyCode == (int)Keys.Space)
             {
-                if (this.IsSpaceDown && IsDrawing)
+                if (this.IsSpaceDown)
                 {
                     m_hookHelper.ActiveView.Refresh();
                     base.OnClick();
@@ -1134,23 +1135,30 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         public void DrawComplete()
         {
             // Two edge features, plus two closing segments when IsAutoClose is set, are created in
-            // one edit operation so a single undo removes them all. An early return leaves the
-            // operation open.
+            // one edit operation so a single undo removes them all. An early return aborts the
+            // operation.
             m_editor.StartOperation();
             try
             {
 
                 if (this.LeftLine.Line.PointCount < 2 || this.RightLine.Line.PointCount < 2)
                 {
+                    m_editor.AbortOperation();
                     return;
                 }
 
                 IFeatureLayer pLayer = this.m_editor.TargetLayer as IFeatureLayer;
                 if (pLayer == null)
+                {
+                    m_editor.AbortOperation();
                     return;
+                }
                 IFeatureClass pFeatureClass = pLayer.FeatureClass;
                 if (pFeatureClass == null)
+                {
+                    m_editor.AbortOperation();
                     return;
+                }
 
                 IFeatureSelection pFeatureSelection = pLayer as IFeatureSelection;
                 pFeatureSelection.Clear();
