@@ -213,7 +213,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         // When the sketch already has points, the arc starts at its last vertex,
                         // so the arc stays connected to the sketch. That vertex and the clicked
                         // point both go into the arc feedback.
-                        int n = pty1.PointCount;
+                        int n = pty1 == null ? 0 : pty1.PointCount;
                         if (n >= 1)
                         {
                             var from = pty1.get_Point(n - 1);
@@ -552,9 +552,9 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         pPolyline.Reshape(NewPoints as IPath);
                         if (pPolyline == null || pPolyline.IsEmpty)
                         {
-                            // Returning here skips StopOperation, which leaves the edit operation
-                            // open. Features already stored in earlier loop passes stay inside
-                            // that open operation.
+                            // The edit operation is aborted before returning, so features already
+                            // stored in earlier loop passes are rolled back with it.
+                            m_pEditor.AbortOperation();
                             return;
                         }
                         item.Shape = pPolyline;
@@ -574,6 +574,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         }
                         if (col == null || (col as IGeometry).IsEmpty)
                         {
+                            m_pEditor.AbortOperation();
                             return;
                         }
                         var g = col as IGeometry;
