@@ -150,6 +150,11 @@ namespace Elrozo.Plugin.EngineEditor.Views
                         mjField = AreaConfigHelper.GetAreaPropertyByLayerName(pDataset.Name);
                     //选中操作对象
                     DataSource selectDS = gridData.SelectedItem as DataSource;
+                    if (selectDS == null || selectDS.feature == null)
+                    {
+                        MessageHelper.ShowTips("请在列表中选择合并后保留的要素！");
+                        throw new Exception("未选择合并后保留的要素");
+                    }
                     IGeometry geometry = null;
                     foreach (DataSource ds in groupList)
                     {
