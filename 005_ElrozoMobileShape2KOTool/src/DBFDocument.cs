@@ -221,9 +221,9 @@ namespace Elrozo.Mobile.Shape2KOTool
         }
         void FillHeaderInfo(ref Header dbfInfoHeader, byte[] buffer, int position)
         {
-            // The 10 name bytes are decoded as they are, so padding bytes stay in the column name,
+            // The 10 name bytes are decoded and their trailing zero padding is trimmed,
             // and a repeated name makes Columns.Add throw.
-            dbfInfoHeader.FieldName = this.CurrentEncoding.GetString(buffer, 0, 10);
+            dbfInfoHeader.FieldName = this.CurrentEncoding.GetString(buffer, 0, 10).TrimEnd('\0');
             dbfInfoHeader.Reserved1 = (char)buffer[10];
             dbfInfoHeader.FieldType = (char)buffer[11];
             byte[] temp = new byte[4];
