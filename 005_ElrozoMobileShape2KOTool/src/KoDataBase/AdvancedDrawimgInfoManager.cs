@@ -8,7 +8,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
     {
         /// <summary>
         /// Builds the drawing-info JSON for one layer. Simple renderers go to the fill, marker or
-        /// line builder; unique-value renderers are rebuilt with polygon symbols. The label info,
+        /// line builder; unique-value renderers are rebuilt with symbols of the matching kind. The label info,
         /// if given, is attached as a one-item list.
         /// </summary>
         public string GetRenderer(Renderer itemInfoRender,LabelingInfo lablingInfo)
@@ -48,9 +48,9 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
                     DefaultLabel = uniqueValueRenderers.DefaultLabel,
                     FieldDelimiter = uniqueValueRenderers.FieldDelimiter
                 };
-                // The default and every class symbol go through the fill overload, so each one is
-                // built as a polygon symbol.
-                CIMSymbolReference CIMSymbol_default = GetCIMSymbolReference(uniqueValueRenderers.DefaultSymbol as FSymbol);
+                // The default and every class symbol go through the overload matching their kind,
+                // so each one is built as a polygon, line or point symbol.
+                CIMSymbolReference CIMSymbol_default = GetCIMSymbolReferenceForSymbol(uniqueValueRenderers.DefaultSymbol);
                 uniqueValueRenderer.DefaultSymbol = CIMSymbol_default;
                 for (int j = 0; j < uniqueValueRenderers.UniqueValueInfos.Count; j++)
                 {
@@ -61,7 +61,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
                         Description = uniqueValueInfos.Description,
                         Value = uniqueValueInfos.Value
                     };
-                    CIMSymbolReference cIMSymbolReference = GetCIMSymbolReference(uniqueValueInfos.Symbol as FSymbol);
+                    CIMSymbolReference cIMSymbolReference = GetCIMSymbolReferenceForSymbol(uniqueValueInfos.Symbol);
                     // The default symbol keeps "Symbol_1", so class symbols are numbered from 2 in
                     // list order: the first class gets "Symbol_2" and the third gets "Symbol_4".
                     // Keep this offset if the default naming changes.
@@ -82,6 +82,19 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
             // Renderer types other than simple and unique-value give null, not an empty JSON
             // document.
             return null;
+        }
+
+        private CIMSymbolReference GetCIMSymbolReferenceForSymbol(Symbol symbol)
+        {
+            if (symbol is MSymbol)
+            {
+                return GetCIMSymbolReference(symbol as MSymbol);
+            }
+            if (symbol is LSymbol)
+            {
+                return GetCIMSymbolReference(symbol as LSymbol);
+            }
+            return GetCIMSymbolReference(symbol as FSymbol);
         }
 
         /// <summary>
@@ -299,9 +312,9 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
                     ColorSubstitutions = { 
                         new CIMColorSubstitution
                         {
-                            // The substitution colour is taken from the outline, so a picture fill
-                            // must have an outline here.
-                            NewColor = symbol.Outline.Color
+                            // The substitution colour is taken from the outline, when the
+                            // picture fill has one; else it stays zeroed.
+                            NewColor = symbol.Outline != null ? symbol.Outline.Color : new int[4]
                         }
                     }
                 }
