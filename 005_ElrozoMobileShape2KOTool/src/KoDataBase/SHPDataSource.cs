@@ -82,9 +82,9 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
             {
                 throw new FileNotFoundException("SHP文件不存在");
             }
-            // The .dbf and .prj paths are built by swapping the lowercase ".shp" text in the path,
+            // The .dbf and .prj paths are built by changing the extension of the path,
             // so all three files must share one base name.
-            string dbfFile = DataSourcePath.Replace(".shp", ".dbf");
+            string dbfFile = Path.ChangeExtension(DataSourcePath, ".dbf");
             if (!File.Exists(dbfFile))
             {
                 throw new FileNotFoundException("DBF文件不存在");
@@ -103,7 +103,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
             //记录数量
             RecordCount = shapeFile.RecordCount;
             //先判断是否有prj文件
-            string prjFile = DataSourcePath.Replace(".shp", ".prj");
+            string prjFile = Path.ChangeExtension(DataSourcePath, ".prj");
             if (File.Exists(prjFile))
             {
                 string wkt = File.ReadAllText(prjFile);
