@@ -123,6 +123,10 @@ namespace Elrozo.Mobile.Shape2KOTool.SymbolSetting
 
                     }
 
+                    if (treeView1.SelectedNode == null)
+                    {
+                        return;
+                    }
                     // SelectNode is called directly so that Tag holds the control before Render is
                     // assigned, instead of relying on AfterSelect having run.
                     this.SelectNode(treeView1.SelectedNode);
