@@ -8,7 +8,8 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
 
         public CIMMarkerPattern()
         {
-            // Unlike the other patterns, this constructor does not assign Type.
+            // Like the other patterns, this constructor assigns Type.
+            this.Type = "CIMMarkerPattern";
             this.Symbol = new CIMPointSymbol();
             this.MarkerPlacement = new CIMFillPlacementInsidePolygon();
         }

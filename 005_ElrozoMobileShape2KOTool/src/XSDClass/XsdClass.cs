@@ -231,6 +231,8 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                     return typeof(CIMSolidPattern);
                 case "CIMTiledPattern":
                     return typeof(CIMTiledPattern);
+                case "CIMMarkerPattern":
+                    return typeof(CIMMarkerPattern);
                 case "CIMColorSubstitution":
                     return typeof(CIMColorSubstitution);
                 case "esriTS":
