@@ -86,7 +86,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
             TypeObject symbol;
             // Only abstract targets are resolved by tag; a concrete target type is created
             // directly and filled in place, so its tag is not checked.
-            if (objectType.IsAbstract && objectType.IsSubclassOf(typeof(TypeObject)))
+            if (reader.TokenType != JsonToken.Null && objectType.IsAbstract && objectType.IsSubclassOf(typeof(TypeObject)))
             {
                 var jo = JObject.Load(reader);
 
