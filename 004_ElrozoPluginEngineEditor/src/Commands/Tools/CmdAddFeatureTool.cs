@@ -125,7 +125,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     if (m_nArcPointCount == 0)
                     {
                         IPointCollection pPointCol = this.m_pGeometry as IPointCollection;
-                        int nPointCount = pPointCol.PointCount;
+                        int nPointCount = pPointCol == null ? 0 : pPointCol.PointCount;
                         if (nPointCount >= 1)
                         {
                             IPoint pPoint = pPointCol.get_Point(nPointCount - 1);

@@ -214,7 +214,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     if (m_nArcPointCount == 0)
                     {
                         IPointCollection pollin = m_pGeometry as IPointCollection;
-                        int count = pollin.PointCount;
+                        int count = pollin == null ? 0 : pollin.PointCount;
                         if (count >= 1)
                         {
                             IPoint vertexView = pollin.get_Point(count - 1);

@@ -253,7 +253,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     if (m_nArcPointCount == 0)
                     {
                         IPointCollection geometryPointCollection = m_pGeometry as IPointCollection;
-                        int pointCount = geometryPointCollection.PointCount;
+                        int pointCount = geometryPointCollection == null ? 0 : geometryPointCollection.PointCount;
                         if (pointCount >= 1)
                         {
                             IPoint lastPoint = geometryPointCollection.get_Point(pointCount - 1);
