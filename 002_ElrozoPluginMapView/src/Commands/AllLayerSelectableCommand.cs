@@ -69,11 +69,11 @@ namespace Elrozo.Plugin.MapView.Commands
         { get { return true; } }
 
         /// <summary>
-        /// Reports two subtypes, but the stored subtype never changes what OnClick does.
+        /// Reports one subtype, since the stored subtype never changes what OnClick does.
         /// </summary>
         public int GetCount()
         {
-            return 2;
+            return 1;
         }
 
         public void SetSubType(int SubType)

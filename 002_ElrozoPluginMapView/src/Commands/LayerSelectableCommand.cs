@@ -95,7 +95,7 @@ namespace Elrozo.Plugin.MapView.Commands
         /// <returns></returns>
         public int GetCount()
         {
-            return 3;
+            return 1;
         }
 
         /// <summary>
