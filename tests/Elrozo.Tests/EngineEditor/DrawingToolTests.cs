@@ -98,6 +98,18 @@ namespace Elrozo.Tests.EngineEditor
         }
 
         [Fact]
+        public void DoubleLineDrawsAfterSpaceWasPressedAndReleasedBeforeTheFirstClick()
+        {
+            OpenProject();
+            IFeatureLayer lines = StartEditing("XZDW");
+            var tool = Click<ControlsEditingDrawDoubleLineTool>("画双线");
+            tool.OnKeyDown((int)System.Windows.Forms.Keys.Space, 0);
+            tool.OnKeyUp((int)System.Windows.Forms.Keys.Space, 0);
+            DrawAndSave(tool);
+            Assert.Equal(2, Features(lines).Skip(1).Count());
+        }
+
+        [Fact]
         public void LineToPolygonClicksGiveOnePolygonOfTheWidthWithTheLandClass()
         {
             OpenProject();

@@ -43,5 +43,19 @@ namespace Elrozo.Tests.KMapSDK
             reloaded.Url = "";
             Assert.Equal("http://tiles.example:20012/kmapserver/arcgis/wmts", reloaded.Url);
         }
+
+        [Fact]
+        public void Instance_UsesTheDefaultsWhenTheFileIsNotJsonAndLeavesTheFileAlone()
+        {
+            string drive = Path.Combine(Path.GetTempPath(), "kmapsdk-" + Guid.NewGuid().ToString("N"));
+            string file = Path.Combine(drive, "KMapConfig", "KMapAddIn.json");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "{ \"Url\": ");
+            Environment.SetEnvironmentVariable("systemdrive", drive);
+            ForgetLoadedInstance();
+
+            Assert.Equal("KMapTiles", GlobalConfig.Instance.LayerName);
+            Assert.Equal("{ \"Url\": ", File.ReadAllText(file));
+        }
     }
 }

@@ -172,6 +172,10 @@ namespace Elrozo.Tests.MapView
             LayerMenu.Click<LayerSelectableCommand>("地类图斑");
             Assert.False(Layer("地类图斑").Selectable);
             Assert.True(Layer("线状地物").Selectable);
+            // The next layer's own state decides what the click does.
+            Assert.Equal("图层不可选", LayerMenu.Item<LayerSelectableCommand>("线状地物").Text);
+            LayerMenu.Click<LayerSelectableCommand>("线状地物");
+            Assert.False(Layer("线状地物").Selectable);
             Assert.Equal("图层可选", LayerMenu.Item<LayerSelectableCommand>("地类图斑").Text);
             LayerMenu.Click<LayerSelectableCommand>("地类图斑");
             Assert.True(Layer("地类图斑").Selectable);

@@ -53,6 +53,16 @@ namespace Elrozo.Tests.Shape2KOTool
             Assert.Equal(new object[] { 1, 2, 3 }, table.Rows.Cast<DataRow>().Select(r => r["OBJECTID"]));
             Assert.Equal("MULTIPOLYGON (((30 0,30 5,35 5,35 0,30 0)))", table.Rows[1]["SHAPE"]);
             source.Close();
+
+            // An upper-case extension finds the .dbf and .prj beside the shapes all the same (the
+            // shapes are there under both cases, as a disk that ignores case shows them).
+            string upper = Path.Combine(Path.GetDirectoryName(CopySample()), "PARCELS.SHP");
+            foreach (string ext in new[] { ".SHP", ".shp", ".shx", ".dbf", ".prj" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Shape2KOTool", "parcels" + ext.ToLowerInvariant()), Path.ChangeExtension(upper, ext));
+            source = OpenSample(upper);
+            Assert.Equal("GCS_WGS_1984", source.SpatialReference.Name);
+            Assert.Equal(3, source.GetAllRecord().Rows.Count);
+            source.Close();
         }
 
         [Fact]

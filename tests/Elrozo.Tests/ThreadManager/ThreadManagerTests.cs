@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Threading;
@@ -33,6 +34,17 @@ namespace Elrozo.Tests.ThreadManager
         }
 
         [Fact]
+        public void ExeTask_GoesOnWithTheOtherTasksWhenATaskThrows()
+        {
+            var manager = new ThreadManager2 { MaxThreadNum = 1 };
+            var ran = new ConcurrentBag<int>();
+            manager.AddTask(new TaskInfo { Parameter = new TaskParameter { TaskStartIdx = 0 }, ExeFun = p => throw new InvalidOperationException() });
+            manager.AddTask(new TaskInfo { Parameter = new TaskParameter { TaskStartIdx = 1 }, ExeFun = p => ran.Add(p.TaskStartIdx) });
+            Assert.True(System.Threading.Tasks.Task.Run(() => manager.ExeTask()).Wait(10000));
+            Assert.Equal(new[] { 1 }, ran);
+        }
+
+        [Fact]
         public void ProcessManager_RunsTaskOnWorkerAndReportsProgress()
         {
             var manager = ProcessManager.Instance;
@@ -52,6 +64,10 @@ namespace Elrozo.Tests.ThreadManager
             Assert.NotNull(idle);
             Assert.False(idle.IsBusy);
             idle.Exit();
+
+            // A worker that quits before the end marker ends the task.
+            var quitting = System.Threading.Tasks.Task.Run(() => manager.ExeTask("quit"));
+            Assert.True(quitting.Wait(10000));
         }
     }
 }
