@@ -10,13 +10,13 @@ namespace Elrozo.ThreadManager
     public class CustomThread
     {
         private TaskInfo Task;
-        private Thread t;
-        TaskCallback w;
-        TaskCallback c;
-        TaskParameter o;
+        private Thread thread;
+        TaskCallback exeFun;
+        TaskCallback complatFun;
+        TaskParameter parameter;
         public Thread CurrThread
         {
-            get { return t; }
+            get { return thread; }
         }
         private ManualResetEvent _event = new ManualResetEvent(true);
         private ManualResetEvent _PoolEvent = null;
@@ -26,18 +26,18 @@ namespace Elrozo.ThreadManager
         {
             _PoolEvent = pPoolEvent;
             // The thread is created here but only started by the first Start call.
-            t = new Thread(new ThreadStart(ThreadProc));
-            t.IsBackground = true;
-            t.SetApartmentState(ApartmentState.MTA);
+            thread = new Thread(new ThreadStart(ThreadProc));
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.MTA);
 
         }
         public void Start(TaskInfo pTask)
         {
             Task = pTask;
             Task.IsWait = false;
-            w = pTask.ExeFun;
-            o = pTask.Parameter;
-            c = pTask.ExeComplatFun;
+            exeFun = pTask.ExeFun;
+            parameter = pTask.Parameter;
+            complatFun = pTask.ExeComplatFun;
             // A thread that has finished a task is suspended on its event; it is released instead
             // of started again, because Thread.Start throws on a second call.
             if (IsSuspend)
@@ -47,7 +47,7 @@ namespace Elrozo.ThreadManager
             }
             else
             {
-                t.Start();
+                thread.Start();
             }
             IsActive = true;
             Task.IsWait = false;
@@ -64,12 +64,12 @@ namespace Elrozo.ThreadManager
                 {
                     // The event starts set, so the first task runs as soon as the thread starts.
                     _event.WaitOne();
-                    w(o);
-                    if (c != null)
+                    exeFun(parameter);
+                    if (complatFun != null)
                     {
-                        lock (c)
+                        lock (complatFun)
                         {
-                            c?.Invoke(o);
+                            complatFun?.Invoke(parameter);
                         }
                     }
                     // Resets before marking the task complete, so the loop blocks again on the
