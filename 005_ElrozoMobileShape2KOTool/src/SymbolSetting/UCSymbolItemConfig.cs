@@ -156,7 +156,6 @@ namespace Elrozo.Mobile.Shape2KOTool.SymbolSetting
                 // A null symbol is ignored and the editors keep their current values.
                 if (value == null)
                     return;
-                var fills = value;
                 if (value is XSDClass.SFSymbol)
                 {
                     var sf = value as XSDClass.SFSymbol;
@@ -179,10 +178,10 @@ namespace Elrozo.Mobile.Shape2KOTool.SymbolSetting
                 // Outline values are applied after the fill for both kinds of symbol; each
                 // assignment that changes a value raises the change handlers that update the
                 // preview. The width box may already hold the width, so the preview is given it too.
-                ucBorderColor.Color = XSDClass.CommonMethod.GetColorFromInt4Color(fills.Outline.Color);
-                numBorderWidth.Value = (decimal)fills.Outline.Width;
-                ucSymbolItem1.BoderWidth = fills.Outline.Width;
-                numBorderOpacity.Value = (decimal)(fills.Outline.Color[3] / 255.0);
+                ucBorderColor.Color = XSDClass.CommonMethod.GetColorFromInt4Color(value.Outline.Color);
+                numBorderWidth.Value = (decimal)value.Outline.Width;
+                ucSymbolItem1.BoderWidth = value.Outline.Width;
+                numBorderOpacity.Value = (decimal)(value.Outline.Color[3] / 255.0);
             }
         }
 
