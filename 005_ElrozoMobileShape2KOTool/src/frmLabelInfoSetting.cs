@@ -65,7 +65,7 @@ namespace Elrozo.Mobile.Shape2KOTool
                 if (labelInfo.Symbol != null)
                 {
                     if (labelInfo.Symbol.Font != null)
-                        this.lbFontAndSize.Font = new System.Drawing.Font(labelInfo.Symbol.Font.Family, labelInfo.Symbol.Font.Size, (FontStyle)((labelInfo.Symbol.Font.Decoration == "underline" ? 4 : 0) | (labelInfo.Symbol.Font.Weight == "bold" ? 1 : 0)));
+                        this.lbFontAndSize.Font = new System.Drawing.Font(labelInfo.Symbol.Font.Family, labelInfo.Symbol.Font.Size, (labelInfo.Symbol.Font.Decoration == "underline" ? FontStyle.Underline : FontStyle.Regular) | (labelInfo.Symbol.Font.Weight == "bold" ? FontStyle.Bold : FontStyle.Regular));
 
                     if (labelInfo.Symbol.Color != null)
                         this.lbFontAndSize.ForeColor = CommonMethod.GetColorFromInt4Color(labelInfo.Symbol.Color);
