@@ -586,7 +586,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
                 cIMVectorMarker.ColorLocked = true;
                 cIMVectorMarker.DominantSizeAxis3D = "Z";
                 cIMVectorMarker.Enable = true;
-                cIMVectorMarker.Size = (symbol as AMarkSymbol).Size;
+                cIMVectorMarker.Size = symbol.Size;
             }
             else if (symbol is CMarkerSymbol)
             {
@@ -594,7 +594,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
                 cIMVectorMarker.ColorLocked = true;
                 cIMVectorMarker.DominantSizeAxis3D = "Z";
                 cIMVectorMarker.Enable = true;
-                cIMVectorMarker.Size = (symbol as CMarkerSymbol).Size;
+                cIMVectorMarker.Size = symbol.Size;
             }
             return cIMVectorMarker;
         }
