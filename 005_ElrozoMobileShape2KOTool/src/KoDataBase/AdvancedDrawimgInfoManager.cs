@@ -50,8 +50,7 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
                 };
                 // The default and every class symbol go through the overload matching their kind,
                 // so each one is built as a polygon, line or point symbol.
-                CIMSymbolReference CIMSymbol_default = GetCIMSymbolReferenceForSymbol(uniqueValueRenderers.DefaultSymbol);
-                uniqueValueRenderer.DefaultSymbol = CIMSymbol_default;
+                uniqueValueRenderer.DefaultSymbol = GetCIMSymbolReferenceForSymbol(uniqueValueRenderers.DefaultSymbol);
                 for (int j = 0; j < uniqueValueRenderers.UniqueValueInfos.Count; j++)
                 {
                     UniqueValueInfo uniqueValueInfos = uniqueValueRenderers.UniqueValueInfos[j];
