@@ -36,31 +36,31 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
             }
             else if (itemInfoRender is UniqueValueRenderer)
             {
-                UniqueValueRenderer uniqueValueRenderers = itemInfoRender as UniqueValueRenderer;
+                UniqueValueRenderer sourceRenderer = itemInfoRender as UniqueValueRenderer;
                 // A new renderer is built rather than reusing the input, so the source's CIM-free
                 // symbols never reach the JSON; only the field and label settings are carried
                 // over.
                 UniqueValueRenderer uniqueValueRenderer = new UniqueValueRenderer()
                 {
-                    Field1 = uniqueValueRenderers.Field1,
-                    Field2 = uniqueValueRenderers.Field2,
-                    Field3 = uniqueValueRenderers.Field3,
-                    DefaultLabel = uniqueValueRenderers.DefaultLabel,
-                    FieldDelimiter = uniqueValueRenderers.FieldDelimiter
+                    Field1 = sourceRenderer.Field1,
+                    Field2 = sourceRenderer.Field2,
+                    Field3 = sourceRenderer.Field3,
+                    DefaultLabel = sourceRenderer.DefaultLabel,
+                    FieldDelimiter = sourceRenderer.FieldDelimiter
                 };
                 // The default and every class symbol go through the overload matching their kind,
                 // so each one is built as a polygon, line or point symbol.
-                uniqueValueRenderer.DefaultSymbol = GetCIMSymbolReferenceForSymbol(uniqueValueRenderers.DefaultSymbol);
-                for (int j = 0; j < uniqueValueRenderers.UniqueValueInfos.Count; j++)
+                uniqueValueRenderer.DefaultSymbol = GetCIMSymbolReferenceForSymbol(sourceRenderer.DefaultSymbol);
+                for (int j = 0; j < sourceRenderer.UniqueValueInfos.Count; j++)
                 {
-                    UniqueValueInfo uniqueValueInfos = uniqueValueRenderers.UniqueValueInfos[j];
+                    UniqueValueInfo sourceInfo = sourceRenderer.UniqueValueInfos[j];
                     UniqueValueInfo uniqueValueInfo = new UniqueValueInfo()
                     {
-                        Label = uniqueValueInfos.Label,
-                        Description = uniqueValueInfos.Description,
-                        Value = uniqueValueInfos.Value
+                        Label = sourceInfo.Label,
+                        Description = sourceInfo.Description,
+                        Value = sourceInfo.Value
                     };
-                    CIMSymbolReference cIMSymbolReference = GetCIMSymbolReferenceForSymbol(uniqueValueInfos.Symbol);
+                    CIMSymbolReference cIMSymbolReference = GetCIMSymbolReferenceForSymbol(sourceInfo.Symbol);
                     // The default symbol keeps "Symbol_1", so class symbols are numbered from 2 in
                     // list order: the first class gets "Symbol_2" and the third gets "Symbol_4".
                     // Keep this offset if the default naming changes.
