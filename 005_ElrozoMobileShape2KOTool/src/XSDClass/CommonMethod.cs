@@ -34,8 +34,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                 ns.Add("xs", "http://www.w3.org/2001/XMLSchema");
                 ns.Add("typens", "http://www.esri.com/schemas/ArcGIS/10.1");
                 serializer.Serialize(stream, obj, ns);
-                string outData = Encoding.UTF8.GetString(stream.ToArray());
-                result = outData;
+                result = Encoding.UTF8.GetString(stream.ToArray());
             }
             return result;
         }
@@ -559,8 +558,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                     DefaultLabel = Inforender.DefaultLabel,
                     FieldDelimiter = Inforender.FieldDelimiter
                 };
-                var defaultSymbol = GetCIMSymbolReference(Inforender.DefaultSymbol as FSymbol);
-                advrender.DefaultSymbol = defaultSymbol;
+                advrender.DefaultSymbol = GetCIMSymbolReference(Inforender.DefaultSymbol as FSymbol);
                 for (int i = 0; i < Inforender.UniqueValueInfos.Count; i++)
                 {
                     var item = Inforender.UniqueValueInfos[i];
