@@ -725,55 +725,55 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                 UniqueValueRenderer uniqueRender = itemInfo.DrawingInfo.Renderer as UniqueValueRenderer;
                 foreach (var item in uniqueRender.UniqueValueInfos)
                 {
-                    var temp = new UniqueType
+                    var uniqueType = new UniqueType
                     {
                         Id = item.Value,
                         Name = item.Value,
                     }; //类型
                     // Each unique value gets its own template, built with the default value of
                     // every field.
-                    var tem = GetTemplate(itemInfo); //模板
+                    var template = GetTemplate(itemInfo); //模板
                     if (uniqueRender.DefaultSymbol is MSymbol)
                     {
-                        tem.DrawingTool = "esriFeatureEditToolPoint";
+                        template.DrawingTool = "esriFeatureEditToolPoint";
                     }
                     else if (uniqueRender.DefaultSymbol is FSymbol)
                     {
-                        tem.DrawingTool = "esriFeatureEditToolPolygon";
+                        template.DrawingTool = "esriFeatureEditToolPolygon";
                     }
                     else if (uniqueRender.DefaultSymbol is LSymbol)
                     {
-                        tem.DrawingTool = "esriFeatureEditToolLine";
+                        template.DrawingTool = "esriFeatureEditToolLine";
                     }
-                    tem.Name = item.Value;
+                    template.Name = item.Value;
                     // The template presets the type-id field to this value, so new features take
                     // that type.
-                    tem.SetAttributeValue(itemInfo.TypeIdField, item.Value);
-                    temp.Templates.Add(tem);
-                    itemInfo.Types.Add(temp);
+                    template.SetAttributeValue(itemInfo.TypeIdField, item.Value);
+                    uniqueType.Templates.Add(template);
+                    itemInfo.Types.Add(uniqueType);
                 }
                 // The default templates are dropped because the types carry the templates.
                 itemInfo.Templates.Clear(); //清空默认模板
             }
             else if (itemInfo.DrawingInfo.Renderer is SimpleRenderer) //简单渲染器
             {
-                var tem = GetTemplate(itemInfo); //模板
+                var template = GetTemplate(itemInfo); //模板
                 var symbol = (itemInfo.DrawingInfo.Renderer as SimpleRenderer).Symbol;
                 if (symbol is MSymbol)
                 {
-                    tem.DrawingTool = "esriFeatureEditToolPoint";
+                    template.DrawingTool = "esriFeatureEditToolPoint";
                 }
                 else if (symbol is FSymbol)
                 {
-                    tem.DrawingTool = "esriFeatureEditToolPolygon";
+                    template.DrawingTool = "esriFeatureEditToolPolygon";
                 }
                 else if (symbol is LSymbol)
                 {
-                    tem.DrawingTool = "esriFeatureEditToolLine";
+                    template.DrawingTool = "esriFeatureEditToolLine";
                 }
-                tem.Name = itemInfo.Name;
+                template.Name = itemInfo.Name;
                 itemInfo.Templates.Clear();
-                itemInfo.Templates.Add(tem);
+                itemInfo.Templates.Add(template);
                 itemInfo.Types.Clear();
             }
         }
