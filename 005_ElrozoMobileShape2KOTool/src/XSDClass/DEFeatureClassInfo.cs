@@ -123,8 +123,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
 
             // Works on the edited document, not the input string, so the removed attributes never
             // reach the serializer.
-            DEFeatureClassInfo ret = CommonMethod.DeSerializerFromXml<DEFeatureClassInfo>(doc.OuterXml);
-            return ret;
+            return CommonMethod.DeSerializerFromXml<DEFeatureClassInfo>(doc.OuterXml);
         }
 
         /// <summary>
