@@ -142,11 +142,11 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
             {
                 if (s == "")
                 {
-                    s = "//" + xtype.ToString();
+                    s = "//" + xtype;
                 }
                 else
                 {
-                    s += " | //" + xtype.ToString();
+                    s += " | //" + xtype;
                 }
             }
             XmlNodeList nodes = doc.SelectNodes(s);
