@@ -135,21 +135,21 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
             string xml = CommonMethod.SerializerToXmlNoHeder<DEFeatureClassInfo>(this);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xml);
-            string s = "";
+            string xpath = "";
             // Builds an XPath union such as "//DEFeatureClassInfo | //GPFieldInfoExs | ..."
             // covering every key; the dictionary is never empty, so the path is never empty.
             foreach (string xtype in XSITypeDic.Keys)
             {
-                if (s == "")
+                if (xpath == "")
                 {
-                    s = "//" + xtype;
+                    xpath = "//" + xtype;
                 }
                 else
                 {
-                    s += " | //" + xtype;
+                    xpath += " | //" + xtype;
                 }
             }
-            XmlNodeList nodes = doc.SelectNodes(s);
+            XmlNodeList nodes = doc.SelectNodes(xpath);
             foreach (XmlNode node in nodes)
             {
                 XmlAttribute attr = doc.CreateAttribute("xsi", "type", "http://www.w3.org/2001/XMLSchema-instance");
