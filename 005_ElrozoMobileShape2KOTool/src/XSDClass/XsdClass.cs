@@ -160,9 +160,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
             JObject jObject = JObject.FromObject(value, serializer);
             writer.WriteStartObject();
 
-            var jps = jObject.Properties();
-
-            foreach (var jp in jps)
+            foreach (var jp in jObject.Properties())
             {
                 // Lower-cases only the first letter, e.g. "BorderLineColor" becomes
                 // "borderLineColor"; an empty property name would throw here.
@@ -186,7 +184,6 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
         /// </summary>
         public static Type GetNewType(string type)
         {
-            Type rt = null;
             switch (type)
             {
                 case "esriSFS":
@@ -263,7 +260,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
 
 
 
-            return rt;
+            return null;
 
         }
 
