@@ -196,8 +196,7 @@ namespace Elrozo.Mobile.Shape2KOTool
             // 1 is added to the field lengths in FillHeadInfos and subtracted from the length
             // here.
             int RecordStart = fileInfo.HeaderLength + 1 + (RecordNum - 1) * (GetRecordLength());
-            string tempStr = CurrentEncoding.GetString(dbfBuffer, RecordStart, GetRecordLength() - 1);
-            return tempStr;
+            return CurrentEncoding.GetString(dbfBuffer, RecordStart, GetRecordLength() - 1);
         }
 
         string GetRecordFieldValue(int RecordNum, int FieldNum)
@@ -216,8 +215,7 @@ namespace Elrozo.Mobile.Shape2KOTool
                 RecordStart += GetFieldLength(i);
                 i++;
             }
-            string tempStr = CurrentEncoding.GetString(dbfBuffer, RecordStart, GetFieldLength(FieldNum));
-            return tempStr;
+            return CurrentEncoding.GetString(dbfBuffer, RecordStart, GetFieldLength(FieldNum));
         }
         void FillHeaderInfo(ref Header dbfInfoHeader, byte[] buffer, int position)
         {
