@@ -350,7 +350,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
         {
             // Counts whole seconds from the 1970 epoch, with no time-zone conversion applied to
             // either value. 10,000,000 ticks make one second.
-            return (dateTime.Ticks - DateTime.Parse("1970-01-01 00:00:00").Ticks) / 10000000;
+            return (dateTime.Ticks - DateTime.Parse("1970-01-01 00:00:00").Ticks) / TimeSpan.TicksPerSecond;
         }
         public static Image GetImageFromBase64(string base64)
         {
