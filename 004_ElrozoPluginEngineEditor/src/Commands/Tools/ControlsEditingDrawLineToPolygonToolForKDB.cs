@@ -706,6 +706,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     PointElement = new List<IElement>();
                     IsDrawing = false;
                     IsContinueDraw = false;
+                    IsEnterClickNum = 0;
                 }
                 // Space
                 else if (keyCode == 32)
@@ -713,7 +714,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     if (!IsSpaceDown)
                     {
                         // Holding Space lends the mouse to the pan tool. OnKeyUp switches the tool
-                        // back only while a drawing is active.
+                        // back.
                         base.Deactivate();
                         IsSpaceDown = true;
                     }
@@ -842,7 +843,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             base.OnKeyUp(keyCode, Shift);
             if (keyCode == 32)
             {
-                if (IsSpaceDown && IsDrawing)
+                if (IsSpaceDown)
                 {
                     m_hookHelper.ActiveView.Refresh();
                     base.OnClick();
