@@ -184,9 +184,9 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         featureBuffer.set_Value(iXZQDM, xzqdm);                     
                     // SJLY = '2' marks the row as self-reported. GetMaxJCBH and the renumber tool
                     // both select on this value.
-                    int i_TBDLMJ = fc.FindField("SJLY");
-                    if (i_TBDLMJ != -1)
-                        featureBuffer.set_Value(i_TBDLMJ, "2");
+                    int i_SJLY = fc.FindField("SJLY");
+                    if (i_SJLY != -1)
+                        featureBuffer.set_Value(i_SJLY, "2");
                     int i_SFWY = fc.FindField("SFWY");
                     if (i_SFWY != -1)
                         featureBuffer.set_Value(i_SFWY, "1");
