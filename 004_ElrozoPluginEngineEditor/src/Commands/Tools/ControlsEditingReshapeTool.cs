@@ -97,12 +97,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         {
             if (Button == 1)
             {
-                var pty = m_pDisplayFeedbackMethod;
+                var currentMethod = m_pDisplayFeedbackMethod;
                 // A new sketch geometry is created on the first click after a finish or at start.
                 // Its type follows the feedback mode.
                 if (m_pGeometry == null)
                 {
-                    switch (pty)
+                    switch (currentMethod)
                     {
                         case DisplayFeedbackMethod.esriDrawPolyline:
                             NewPolyline();
@@ -114,7 +114,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             break;
                     }
                 }
-                if (pty != DisplayFeedbackMethod.esriArcByCenterlPoint)
+                if (currentMethod != DisplayFeedbackMethod.esriArcByCenterlPoint)
                 {
                     //开启了追踪线
                     if (EditorSettingClass.Instance.IsTraceing && (m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolygon || m_pDisplayFeedbackMethod == DisplayFeedbackMethod.esriDrawPolyline))
@@ -130,7 +130,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         if (pSnappingResult == null && m_pTraceFeedback == null)
                         {
                             m_pTraceFeedback = null;
-                            switch (pty)
+                            switch (currentMethod)
                             {
                                 case DisplayFeedbackMethod.esriDrawPolygon:
                                     AddToFeedback(m_pPointCatched);
@@ -149,12 +149,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             IPolyline pPolyline = AddToTraceFeedBack(m_pPointCatched);
                             if (pPolyline != null && !pPolyline.IsEmpty)
                             {
-                                if (pty == DisplayFeedbackMethod.esriDrawPolygon)
+                                if (currentMethod == DisplayFeedbackMethod.esriDrawPolygon)
                                 {
                                     AddPolylineToPolygon(pPolyline);
                                     AddToFeedback(pPolyline);
                                 }
-                                else if (pty == DisplayFeedbackMethod.esriDrawPolyline)
+                                else if (currentMethod == DisplayFeedbackMethod.esriDrawPolyline)
                                 {
                                     AddPolylineToPolyline(pPolyline);
                                     AddToFeedback(pPolyline);
@@ -172,12 +172,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             IPolyline pPolyline = AddToTraceFeedBack(m_pPointCatched);
                             if (pPolyline != null && !pPolyline.IsEmpty)
                             {
-                                if (pty == DisplayFeedbackMethod.esriDrawPolygon)
+                                if (currentMethod == DisplayFeedbackMethod.esriDrawPolygon)
                                 {
                                     AddPolylineToPolygon(pPolyline);
                                     AddToFeedback(pPolyline);
                                 }
-                                else if (pty == DisplayFeedbackMethod.esriDrawPolyline)
+                                else if (currentMethod == DisplayFeedbackMethod.esriDrawPolyline)
                                 {
                                     AddPolylineToPolyline(pPolyline);
                                     AddToFeedback(pPolyline);
@@ -188,7 +188,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     else
                     {
                         m_pTraceFeedback = null;
-                        switch (pty)
+                        switch (currentMethod)
                         {
                             case DisplayFeedbackMethod.esriDrawPolygon:
                                 AddToFeedback(m_pPointCatched);
@@ -209,14 +209,14 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     if (m_nArcPointCount == 0)
                     {
                         //弧段第一个点单击确定
-                        IPointCollection pty1 = m_pGeometry as IPointCollection;
+                        IPointCollection pPointCol = m_pGeometry as IPointCollection;
                         // When the sketch already has points, the arc starts at its last vertex,
                         // so the arc stays connected to the sketch. That vertex and the clicked
                         // point both go into the arc feedback.
-                        int n = pty1 == null ? 0 : pty1.PointCount;
+                        int n = pPointCol == null ? 0 : pPointCol.PointCount;
                         if (n >= 1)
                         {
-                            var from = pty1.get_Point(n - 1);
+                            var from = pPointCol.get_Point(n - 1);
                             AddToArcFeedback(from);
                             AddToArcFeedback(m_pPointCatched);
                         }
@@ -295,9 +295,9 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             #endregion
             try
             {
-                var ptypp = m_pDisplayFeedbackMethod;
+                var currentMethod = m_pDisplayFeedbackMethod;
                 //指针
-                switch (ptypp)
+                switch (currentMethod)
                 {
                     case DisplayFeedbackMethod.esriArcByCenterlPoint:
                         {
@@ -330,7 +330,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             }
                             else
                             {
-                                switch (ptypp)
+                                switch (currentMethod)
                                 {
                                     case DisplayFeedbackMethod.esriDrawPolygon:
                                         {
@@ -398,14 +398,14 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             int count = 0;
             if (m_pGeometry != null && !m_pGeometry.IsEmpty)
             {
-                IGeometryCollection pty = m_pGeometry as IGeometryCollection;
-                var n = pty.GeometryCount;
+                IGeometryCollection pGeometryCollection = m_pGeometry as IGeometryCollection;
+                var n = pGeometryCollection.GeometryCount;
                 if (n > 0)
                 {
                     // Right click drops the live feedback and replays the points of the last part,
                     // so the sketch restarts from the points already committed. Only the last part
                     // is replayed.
-                    pPointCollection = pty.get_Geometry(pty.GeometryCount - 1) as IPointCollection;
+                    pPointCollection = pGeometryCollection.get_Geometry(pGeometryCollection.GeometryCount - 1) as IPointCollection;
                     m_pRing = pPointCollection as IRing;
                     count = pPointCollection.PointCount;
                 }
@@ -478,10 +478,10 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             }
             else if (m_pGeometry is IPolyline)
             {
-                IPolyline pTyp = m_pGeometry as IPolyline;
+                IPolyline pPolyline = m_pGeometry as IPolyline;
                 // SimplifyNetwork cleans the line without reorienting its paths, so the sketch
                 // direction is kept for Reshape.
-                pTyp.SimplifyNetwork();
+                pPolyline.SimplifyNetwork();
                 if (!m_pGeometry.IsEmpty)
                 {
                     DrawAndReshape();
