@@ -213,12 +213,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     //画圆弧
                     if (m_nArcPointCount == 0)
                     {
-                        IPointCollection pollin = m_pGeometry as IPointCollection;
-                        int count = pollin == null ? 0 : pollin.PointCount;
+                        IPointCollection pPointCol = m_pGeometry as IPointCollection;
+                        int count = pPointCol == null ? 0 : pPointCol.PointCount;
                         if (count >= 1)
                         {
-                            IPoint vertexView = pollin.get_Point(count - 1);
-                            AddToArcFeedback(vertexView);
+                            IPoint lastVertex = pPointCol.get_Point(count - 1);
+                            AddToArcFeedback(lastVertex);
                             AddToArcFeedback(m_pPointCatched);
                         }
                         else
