@@ -133,10 +133,10 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 }
                 else
                 {
-                    IMapControlDefault a = m_hookHelper.Hook as IMapControlDefault;
-                    if (editorTool.Enabled == false && a != null && a.CurrentTool == this)
+                    IMapControlDefault mapControl = m_hookHelper.Hook as IMapControlDefault;
+                    if (editorTool.Enabled == false && mapControl != null && mapControl.CurrentTool == this)
                     {
-                        a.CurrentTool = null;
+                        mapControl.CurrentTool = null;
                     }
                     return editorTool.Enabled;
                 }
@@ -550,7 +550,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             if (editSketch.Geometry != null && !editSketch.Geometry.IsEmpty)
             {
                 IPoint tempPoint = new PointClass();
-                double double_0 = ConvertPixelsToMapUnits(0);
+                double tolerance = ConvertPixelsToMapUnits(0);
                 double cacheDistance = 0;
                 int iPartIndex = 0, iSegmentIndex = 0;
                 bool bolRight = false;
@@ -571,7 +571,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     // A vertex hit returns the vertex location itself, which snaps the cursor to
                     // it. A boundary-only hit returns the input point unchanged, and no hit
                     // returns null, which leaves the caller's point as it was.
-                    if (pHitTest.HitTest(pPoint, double_0, esriGeometryHitPartType.esriGeometryPartVertex, tempPoint, ref cacheDistance,
+                    if (pHitTest.HitTest(pPoint, tolerance, esriGeometryHitPartType.esriGeometryPartVertex, tempPoint, ref cacheDistance,
                         ref iSegmentIndex, ref iPartIndex, ref bolRight))
                     {
                         strDescription = "";
@@ -579,7 +579,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     }
                     else
                     {
-                        if (pHitTest.HitTest(pPoint, double_0, esriGeometryHitPartType.esriGeometryPartBoundary, tempPoint, ref cacheDistance,
+                        if (pHitTest.HitTest(pPoint, tolerance, esriGeometryHitPartType.esriGeometryPartBoundary, tempPoint, ref cacheDistance,
                             ref iSegmentIndex, ref iPartIndex, ref bolRight))
                         {
                             strDescription = "";
