@@ -811,7 +811,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         return;
                     }
 
-                    #region func2 是否是 同一个要素 重复编辑
+                    #region 是否是 同一个要素 重复编辑
                     // Offers the overlap picker only for a plain selection click, never while
                     // vertices are being edited.
                     if (!isEditVertex)
