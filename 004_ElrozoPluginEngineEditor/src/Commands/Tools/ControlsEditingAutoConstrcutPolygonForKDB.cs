@@ -308,12 +308,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             #endregion
             #region 草图追踪
             //草图追踪代码
-            string strstr = "";
+            string snappingInfo = "";
             IPoint pointSnaped = null;
             if (m_pSnappingEnv != null && m_pSnappingEnv.Enabled && SnappingSketchFeedback.Enabled)
             {
                 this.RefreshForeground(null);
-                pointSnaped = SnappingSketch(m_pPointCatched, ref strstr);
+                pointSnaped = SnappingSketch(m_pPointCatched, ref snappingInfo);
                 if (pointSnaped != null)
                 {
                     // A sketch snap point overrides the ordinary snap because it is applied
@@ -390,7 +390,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             //草图追踪代码
             if (pointSnaped != null)
             {
-                m_pSnappingSketchFeedback.Update(pointSnaped, strstr);
+                m_pSnappingSketchFeedback.Update(pointSnaped, snappingInfo);
             }
             #endregion
         }
