@@ -519,7 +519,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
                 Platform.Instance.SetCurrentKeyDown(keyCode);
                 // F7 继续画
-                if (keyCode == 118)
+                if (keyCode == (int)Keys.F7)
                 {
                     //自动捕捉画线
                     try
@@ -528,7 +528,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         // the cursor.
                         if (TempCenterPoint == null || TempWidht <= 0)
                         {
-                            OnKeyDown(119, Shift);
+                            OnKeyDown((int)Keys.F8, Shift);
                             return;
                         }
                         IsAuto = true;
@@ -560,7 +560,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                             // being rejected by the 3 m minimum.
                             if (tPolyline.Length < 3)
                             {
-                                OnKeyDown(120, 0);
+                                OnKeyDown((int)Keys.F9, 0);
                             }
                             LeftClick(tMpMouseX, tMpMouseY);
                             m_hookHelper.ActiveView.ScreenDisplay.DisplayTransformation.FromMapPoint(MiddleLine.Line.Point[MiddleLine.Line.PointCount - 1], out tMpMouseX, out tMpMouseY);
@@ -576,7 +576,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
                 }
                 // F8 临时手动捕捉
-                else if (keyCode == 119)
+                else if (keyCode == (int)Keys.F8)
                 {
                     try
                     {
@@ -593,7 +593,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         // vertex is dropped first. The new click then replaces it.
                         if (tMouseX != -1 && tMouseY != -1 && Math.Abs(MousePoint.X - tMouseX) < 30 && Math.Abs(MousePoint.Y - tMouseY) < 30)
                         {
-                            OnKeyDown(120, 0);
+                            OnKeyDown((int)Keys.F9, 0);
                         }
 
                         LeftClick(MousePoint.X, MousePoint.Y);
@@ -607,7 +607,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     }
                 }
                 //  F9 结束 ESC 27
-                else if (keyCode == 120 || keyCode == 27)
+                else if (keyCode == (int)Keys.F9 || keyCode == (int)Keys.Escape)
                 {
                     try
                     {
@@ -698,7 +698,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     }
                 }
                 // Back
-                else if (keyCode == 8)
+                else if (keyCode == (int)Keys.Back)
                 {
                     MiddleLine.Reset();
                     LeftLine.Reset();
@@ -709,7 +709,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     IsEnterClickNum = 0;
                 }
                 // Space
-                else if (keyCode == 32)
+                else if (keyCode == (int)Keys.Space)
                 {
                     if (!IsSpaceDown)
                     {
@@ -720,7 +720,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     }
                     m_cursor = System.Windows.Forms.Cursors.Hand;
                 }
-                else if (keyCode == 57)
+                else if (keyCode == (int)Keys.D9)
                 {
                     // Key 9 lowers the detection tolerance in 0.05 steps and key 0 raises it. The
                     // value stays within 0.05 to 0.5, and detection re-runs after each change.
@@ -736,7 +736,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                         drawParam.ToloranceScale = 0.05;
                     }
                 }
-                else if (keyCode == 48)
+                else if (keyCode == (int)Keys.D0)
                 {
                     if (drawParam.ToloranceScale < 0.5)
                     {
@@ -753,7 +753,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
                 }
                 // Crtl
-                else if (keyCode == 17)
+                else if (keyCode == (int)Keys.ControlKey)
                 {
                     if (!IsCtrlDown)
                     {
@@ -764,12 +764,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     }
                 }
                 // Shift
-                else if (keyCode == 16)
+                else if (keyCode == (int)Keys.ShiftKey)
                 {
                     IsShiftDown = true;
                 }
                 // Enter
-                else if (keyCode == 13)
+                else if (keyCode == (int)Keys.Enter)
                 {
                     if (MiddleLine.Line.PointCount > 1)
                     {
@@ -791,7 +791,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     }
                 }
                 // Insert
-                else if (keyCode == 45)
+                else if (keyCode == (int)Keys.Insert)
                 {
                     if (SnapElementPointIndex == -1)
                     {
@@ -841,7 +841,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         {
             Platform.Instance.SetCurrentKeyDown(-1);
             base.OnKeyUp(keyCode, Shift);
-            if (keyCode == 32)
+            if (keyCode == (int)Keys.Space)
             {
                 if (IsSpaceDown)
                 {
@@ -851,14 +851,14 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     m_cursor = System.Windows.Forms.Cursors.Cross;
                 }
             }
-            if (keyCode == 17)
+            if (keyCode == (int)Keys.ControlKey)
             {
                 (m_hookHelper.Hook as IMapControlDefault).AutoMouseWheel = true;
                 (m_hookHelper.Hook as IMapControlDefault).AutoKeyboardScrolling = true;
                 DelElement(ref TextElement);
                 IsCtrlDown = false;
             }
-            if (keyCode == 16)
+            if (keyCode == (int)Keys.ShiftKey)
             {
                 IsShiftDown = false;
             }
@@ -1005,7 +1005,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 else if (Button == 2)
                 {
                     // The right mouse button acts exactly like F7.
-                    OnKeyDown(118, Shift);
+                    OnKeyDown((int)Keys.F7, Shift);
                 }
             }
             catch (Exception exp)
@@ -3503,13 +3503,13 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     {
                         if (e.Delta > 0)
                         {
-                            OnKeyDown(48, 0);
+                            OnKeyDown((int)Keys.D0, 0);
                         }
                         if (e.Delta < 0)
                         {
-                            OnKeyDown(57, 0);
+                            OnKeyDown((int)Keys.D9, 0);
                         }
-                        OnKeyDown(80, 0);
+                        OnKeyDown((int)Keys.P, 0);
                     }
                     else
                     {
