@@ -62,7 +62,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             // Sends key code 8 (Backspace) with no modifier keys to the current map tool, which
             // removes the sketch. Nothing happens if the hook is not an IMapControl4 or no tool is
             // current; the null reference then throws.
-            pMapControl.CurrentTool.OnKeyDown(8, 0);
+            pMapControl.CurrentTool.OnKeyDown((int)Keys.Back, 0);
         }
         public override string Caption
         {
@@ -127,7 +127,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             IMapControl4 pMapControl = m_hookHelper.Hook as IMapControl4;
             // Sends key code 13 (Enter) to the current tool first, then a double click, so the
             // sketch is finished whether the tool ends sketches on Enter or on a double click.
-            pMapControl.CurrentTool.OnKeyDown(13, 0);
+            pMapControl.CurrentTool.OnKeyDown((int)Keys.Enter, 0);
             pMapControl.CurrentTool.OnDblClick();
         }
         public override string Caption
@@ -198,7 +198,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             {
                 // Enter is sent twice. The existing comment says the extra press is needed so that
                 // text also leaves its edit state; a single press only finishes the sketch.
-                pMapControl.CurrentTool.OnKeyDown(13, 0);
+                pMapControl.CurrentTool.OnKeyDown((int)Keys.Enter, 0);
             }
 
         }
