@@ -2087,7 +2087,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         /// </summary>
         /// <param name="pPoint">鼠标点</param>
         /// <returns>索引id</returns>
-        private int SnapElement(IPoint pPoint, out int p)
+        private int SnapElement(IPoint pPoint, out int pointLine)
         {
             int tRetValue = -1;
             try
@@ -2171,16 +2171,16 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     if (tArcL1 > tArcR1)
                     {
-                        // The out value p uses the codes of SnapElementPointLine: 0 for the
+                        // The out value pointLine uses the codes of SnapElementPointLine: 0 for the
                         // centre, 1 for the left line and -1 for the right line.
-                        p = -1;
+                        pointLine = -1;
                         tArc = tArcR1;
                         tRetValue = tMinI3;
 
                     }
                     else
                     {
-                        p = 1;
+                        pointLine = 1;
                         tArc = tArcL1;
                         tRetValue = tMinI2;
                     }
@@ -2189,13 +2189,13 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     if (tArc1 > tArcR1)
                     {
-                        p = -1;
+                        pointLine = -1;
                         tArc = tArcR1;
                         tRetValue = tMinI3;
                     }
                     else
                     {
-                        p = 0;
+                        pointLine = 0;
                         tArc = tArc1;
                         tRetValue = tMinI1;
                     }
@@ -2211,7 +2211,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 KGIS.Framework.Utils.LogAPI.Debug("画线物面（线状地物面）工具 过程中 在捕捉Element上的点并返回点的索引 时异常，异常信息如下：");
                 KGIS.Framework.Utils.LogAPI.Debug(exp);
                 KGIS.Framework.Utils.LogAPI.Debug("画线物面（线状地物面）工具 过程中 在捕捉Element上的点并返回点的索引 时异常信息结束");
-                p = 0;
+                pointLine = 0;
                 return -1;
             }
             return tRetValue;
