@@ -3045,7 +3045,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
             return pSnapElementPointIndex;
         }
-        private int SnapElement(IPoint pPoint, out int p)
+        private int SnapElement(IPoint pPoint, out int pointLine)
         {
             int pSnapElementPointIndex = -1;
 
@@ -3131,13 +3131,13 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     if (distance3 > distance1)
                     {
-                        p = -1;
+                        pointLine = -1;
                         distance = distance1;
                         pSnapElementPointIndex = index3;
                     }
                     else
                     {
-                        p = 1;
+                        pointLine = 1;
                         distance = distance3;
                         pSnapElementPointIndex = index2;
                     }
@@ -3146,13 +3146,13 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     if (distance2 > distance1)
                     {
-                        p = -1;
+                        pointLine = -1;
                         distance = distance1;
                         pSnapElementPointIndex = index3;
                     }
                     else
                     {
-                        p = 0;
+                        pointLine = 0;
                         distance = distance2;
                         pSnapElementPointIndex = index1;
                     }
@@ -3168,7 +3168,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             }
             catch (Exception ex)
             {
-                p = 0;
+                pointLine = 0;
                 LogAPI.Debug("画双线期间 捕捉Element上的点并返回点的索引 时异常，异常信息如下：");
                 LogAPI.Debug(ex);
                 LogAPI.Debug("画双线期间 捕捉Element上的点并返回点的索引 时异常信息结束");
