@@ -3052,13 +3052,13 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
             try
             {
                 double distance = -1;
-                double distance1 = -1;
-                double distance2 = -1;
-                double distance3 = -1;
+                double rightDistance = -1;
+                double middleDistance = -1;
+                double leftDistance = -1;
 
-                int index1 = -1;
-                int index2 = -1;
-                int index3 = -1;
+                int middleIndex = -1;
+                int leftIndex = -1;
+                int rightIndex = -1;
 
                 for (int i = 0; i < this.MiddleLine.Line.PointCount; i++)
                 {
@@ -3067,17 +3067,17 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     pPolyline1.ToPoint = pPoint;
                     pPolyline1.SpatialReference = pPoint.SpatialReference;
 
-                    if (distance2 == -1)
+                    if (middleDistance == -1)
                     {
-                        distance2 = pPolyline1.Length;
-                        index1 = i;
+                        middleDistance = pPolyline1.Length;
+                        middleIndex = i;
                     }
                     else
                     {
-                        if (distance2 > pPolyline1.Length)
+                        if (middleDistance > pPolyline1.Length)
                         {
-                            distance2 = pPolyline1.Length;
-                            index1 = i;
+                            middleDistance = pPolyline1.Length;
+                            middleIndex = i;
                         }
                     }
                 }
@@ -3088,17 +3088,17 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     pPolyline1.ToPoint = pPoint;
                     pPolyline1.SpatialReference = pPoint.SpatialReference;
 
-                    if (distance3 == -1)
+                    if (leftDistance == -1)
                     {
-                        distance3 = pPolyline1.Length;
-                        index2 = i;
+                        leftDistance = pPolyline1.Length;
+                        leftIndex = i;
                     }
                     else
                     {
-                        if (distance3 > pPolyline1.Length)
+                        if (leftDistance > pPolyline1.Length)
                         {
-                            distance3 = pPolyline1.Length;
-                            index2 = i;
+                            leftDistance = pPolyline1.Length;
+                            leftIndex = i;
                         }
                     }
                 }
@@ -3109,17 +3109,17 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     pPolyline1.ToPoint = pPoint;
                     pPolyline1.SpatialReference = pPoint.SpatialReference;
 
-                    if (distance1 == -1)
+                    if (rightDistance == -1)
                     {
-                        distance1 = pPolyline1.Length;
-                        index3 = i;
+                        rightDistance = pPolyline1.Length;
+                        rightIndex = i;
                     }
                     else
                     {
-                        if (distance1 > pPolyline1.Length)
+                        if (rightDistance > pPolyline1.Length)
                         {
-                            distance1 = pPolyline1.Length;
-                            index3 = i;
+                            rightDistance = pPolyline1.Length;
+                            rightIndex = i;
                         }
                     }
                 }
@@ -3127,34 +3127,34 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
 
                 // Chooses the closest of the middle (0), left (1) and right (-1) vertices. A
                 // nearest distance over 3 map units means no snap and returns -1.
-                if (distance2 > distance3)
+                if (middleDistance > leftDistance)
                 {
-                    if (distance3 > distance1)
+                    if (leftDistance > rightDistance)
                     {
                         pointLine = -1;
-                        distance = distance1;
-                        pSnapElementPointIndex = index3;
+                        distance = rightDistance;
+                        pSnapElementPointIndex = rightIndex;
                     }
                     else
                     {
                         pointLine = 1;
-                        distance = distance3;
-                        pSnapElementPointIndex = index2;
+                        distance = leftDistance;
+                        pSnapElementPointIndex = leftIndex;
                     }
                 }
                 else
                 {
-                    if (distance2 > distance1)
+                    if (middleDistance > rightDistance)
                     {
                         pointLine = -1;
-                        distance = distance1;
-                        pSnapElementPointIndex = index3;
+                        distance = rightDistance;
+                        pSnapElementPointIndex = rightIndex;
                     }
                     else
                     {
                         pointLine = 0;
-                        distance = distance2;
-                        pSnapElementPointIndex = index1;
+                        distance = middleDistance;
+                        pSnapElementPointIndex = middleIndex;
                     }
                 }
 
