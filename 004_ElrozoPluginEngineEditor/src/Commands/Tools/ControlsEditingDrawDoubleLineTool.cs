@@ -2793,14 +2793,10 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         /// </summary>
         private IPolyline GetSubCurve(IPolyline inpolyLine, IPoint pnt1, IPoint pnt2)
         {
-            IPoint pPoint1 = pnt1;
-            IPoint pPoint2 = pnt2;
+            double dDist1 = GetDistAlong(inpolyLine, pnt1);
+            double dDist2 = GetDistAlong(inpolyLine, pnt2);
 
-            double dDist1 = GetDistAlong(inpolyLine, pPoint1);
-            double dDist2 = GetDistAlong(inpolyLine, pPoint2);
-
-            IPolyline pPolygon = inpolyLine as IPolyline;
-            ICurve pCurve = pPolygon as ICurve;
+            ICurve pCurve = inpolyLine as ICurve;
             ICurve pSubCurve;
 
             // Cuts inpolyLine between the positions nearest to pnt1 and pnt2, and wraps a single
