@@ -1846,13 +1846,13 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         /// <returns></returns>
         private ESRI.ArcGIS.Geometry.IPolyline BuildLine(ESRI.ArcGIS.Geometry.IPolyline pLine, ESRI.ArcGIS.Geometry.IPoint p1, ESRI.ArcGIS.Geometry.IPoint p2)
         {
-            bool hasM;
+            bool splitHappened;
             int newpartindex, newsegmentindex;
             //将坐标点加载到指定的pLine中
-            pLine.SplitAtPoint(p1, true, false, out hasM, out newpartindex, out newsegmentindex);
+            pLine.SplitAtPoint(p1, true, false, out splitHappened, out newpartindex, out newsegmentindex);
             int pointIndex1 = newsegmentindex;
 
-            pLine.SplitAtPoint(p2, true, false, out hasM, out newpartindex, out newsegmentindex);
+            pLine.SplitAtPoint(p2, true, false, out splitHappened, out newpartindex, out newsegmentindex);
             int pointIndex2 = newsegmentindex;
 
             IPointCollection pointCol = new PolylineClass();
@@ -2226,19 +2226,19 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         private IPolyline GetSubCurve(IPolyline LineCurve, IPoint SplitePoint1, IPoint SplitePoint2)
         {
             IPolyline repolyline = null;
-            bool hasM;
+            bool splitHappened;
             int newpartindex, newsegmentindex;
             // SplitAtPoint inserts vertices at both points. The segments between the two new
             // indices are copied in index order, whichever point comes first.
-            LineCurve.SplitAtPoint(SplitePoint1, true, false, out hasM, out newpartindex, out newsegmentindex);
+            LineCurve.SplitAtPoint(SplitePoint1, true, false, out splitHappened, out newpartindex, out newsegmentindex);
             int pointIndex1 = newsegmentindex;
 
             int pointIndex2;
-            LineCurve.SplitAtPoint(SplitePoint2, true, false, out hasM, out newpartindex, out newsegmentindex);
+            LineCurve.SplitAtPoint(SplitePoint2, true, false, out splitHappened, out newpartindex, out newsegmentindex);
             pointIndex2 = newsegmentindex;
-            // A line is built only when hasM is set by the second split. Otherwise the result is
+            // A line is built only when splitHappened is set by the second split. Otherwise the result is
             // null.
-            if (hasM)
+            if (splitHappened)
             {
                 IPolyline tPolyline = new PolylineClass();
                 ISegmentCollection tOldcol = (ISegmentCollection)(LineCurve);
