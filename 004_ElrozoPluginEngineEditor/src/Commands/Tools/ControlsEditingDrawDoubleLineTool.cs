@@ -2839,16 +2839,16 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         //裁剪图形取范围里的线条
         private IPolyline BuildLine(IPolyline pLine, IPoint p1, IPoint p2)
         {
-            bool testBool;
-            int ilefrtSeg;
-            int iRightSeg;
+            bool splitHappened;
+            int newPartIndex;
+            int newSegmentIndex;
 
             // Splits at both points and keeps the vertices between the two split indices, in
             // ascending order.
-            pLine.SplitAtPoint(p1, true, false, out testBool, out ilefrtSeg, out iRightSeg);
-            int i1 = iRightSeg;
-            pLine.SplitAtPoint(p2, true, false, out testBool, out ilefrtSeg, out iRightSeg);
-            int i2 = iRightSeg;
+            pLine.SplitAtPoint(p1, true, false, out splitHappened, out newPartIndex, out newSegmentIndex);
+            int i1 = newSegmentIndex;
+            pLine.SplitAtPoint(p2, true, false, out splitHappened, out newPartIndex, out newSegmentIndex);
+            int i2 = newSegmentIndex;
 
             if (i1 > i2)
             {
