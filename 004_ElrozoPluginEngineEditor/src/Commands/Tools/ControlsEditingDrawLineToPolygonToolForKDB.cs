@@ -484,7 +484,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                 {
                     return false;
                 }
-                if (string.IsNullOrWhiteSpace((ProjInfo as Elrozo.PluginServiceInterface.ProjectInfo).GetProjDBPath()))
+                if (string.IsNullOrWhiteSpace(ProjInfo.GetProjDBPath()))
                 {
                     return false;
                 }
