@@ -102,9 +102,8 @@ namespace Elrozo.Plugin.MapView.Commands
                 // logs that. The desktop window is Windows' own (user32): elsewhere it is skipped.
                 if (Environment.OSVersion.Platform == PlatformID.Win32NT)
                 {
-                    int desktopHandler = ((IntPtr)ControlMapScaleListCommandClass.GetDesktopWindow()).ToInt32();
-                    IActiveView InActiveView = this.m_hookHelper.ActiveView;
-                    InActiveView.Activate(desktopHandler);
+                    int desktopHandler = ControlMapScaleListCommandClass.GetDesktopWindow().ToInt32();
+                    this.m_hookHelper.ActiveView.Activate(desktopHandler);
                 }
 
                 this.SetComboxText(m_hookHelper.ActiveView.FocusMap.MapScale);
