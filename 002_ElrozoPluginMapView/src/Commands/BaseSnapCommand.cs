@@ -52,7 +52,7 @@ namespace Elrozo.Plugin.MapView.Commands
                     if (!(layers.Count == snapEnv.SnapAgentCount))
                     {
                         //当图层数目发生变化时，重新设置
-                        esriGeometryHitPartType hitPartTypeTempValue = (esriGeometryHitPartType)(snapEnv.get_SnapAgent(0) as IEngineFeatureSnapAgent).HitType;
+                        esriGeometryHitPartType hitPartTypeTempValue = (snapEnv.get_SnapAgent(0) as IEngineFeatureSnapAgent).HitType;
 
                         //清除上个空间图层的捕捉代理
                         snapEnv.ClearSnapAgents();
@@ -131,7 +131,7 @@ namespace Elrozo.Plugin.MapView.Commands
                         IEngineFeatureSnapAgent firstSnapAgent = snapEnv.SnapAgentCount > 0 ? snapEnv.get_SnapAgent(0) as IEngineFeatureSnapAgent : null;
                         if (firstSnapAgent != null)
                         {
-                            hitPartTypeTempValue = (esriGeometryHitPartType)(firstSnapAgent.HitType | HitPartType);
+                            hitPartTypeTempValue = firstSnapAgent.HitType | HitPartType;
                         }
 
                         //首先更新所有捕捉代理，清空捕捉代理目标图层
