@@ -26,11 +26,10 @@ namespace Elrozo.Plugin.MapView.Commands
             try
             {
                 object customFocusMap = m_hookHelper.GetCustomProperty();
-                ESRI.ArcGIS.Carto.IFeatureLayer customPro = customFocusMap as ESRI.ArcGIS.Carto.IFeatureLayer;
 
                 // Throws when the focused item is not a feature layer; the exception is only
                 // logged.
-                featureLayer = customPro as IFeatureLayer;
+                featureLayer = customFocusMap as IFeatureLayer;
                 string PanelName = "属性表_" + featureLayer.Name;
                 // Panels are matched by title, so two layers with the same name share one panel.
                 uCAttribute_Form = listPanel.FirstOrDefault(f => f.Title == PanelName);
