@@ -34,7 +34,7 @@ namespace Elrozo.Plugin.MapView.Commands
         public override void OnClick()
         {
             IFeatureLayer selectedLayer = null;
-            IFeatureClass copyfc = null;
+            IFeatureClass featureClass = null;
             IWorkspace ws = null;
             ITable table = null;
             try
@@ -94,10 +94,10 @@ namespace Elrozo.Plugin.MapView.Commands
 
                         ProgressHelper.ShowProcessBar("正在删除数据，请稍候...", true);
 
-                        copyfc = selectedLayer.FeatureClass;
+                        featureClass = selectedLayer.FeatureClass;
                         // Annotation classes are emptied with a raw SQL delete on the workspace
                         // instead of a filtered row delete.
-                        if (copyfc.FeatureType == esriFeatureType.esriFTAnnotation)
+                        if (featureClass.FeatureType == esriFeatureType.esriFTAnnotation)
                         {
                             ws = (selectedLayer as IDataset).Workspace;
                             ws.ExecuteSQL(string.Format("delete from {0}", (selectedLayer.FeatureClass as IDataset).Name));
@@ -107,7 +107,7 @@ namespace Elrozo.Plugin.MapView.Commands
                             // For these three layer names, when an SJLY field exists, only rows
                             // with the matching SJLY code are deleted; every other layer loses all
                             // its rows.
-                            int field = copyfc.FindField("SJLY");
+                            int field = featureClass.FindField("SJLY");
                             IQueryFilter queryFilter = new QueryFilterClass();
                             if (selectedLayer.Name == "国家监测图斑" && (field != -1))
                             {
@@ -126,7 +126,7 @@ namespace Elrozo.Plugin.MapView.Commands
                                 queryFilter.WhereClause = string.Format("1=1");
                             }
 
-                            table = (ITable)copyfc;
+                            table = (ITable)featureClass;
                             table.DeleteSearchedRows(queryFilter);
                         }
                         // The map is refreshed through the stock refresh command so the deleted
@@ -166,7 +166,7 @@ namespace Elrozo.Plugin.MapView.Commands
                 // All the COM references, including the map's own layer object, are released on
                 // every exit path.
                 if (selectedLayer != null) ComReleaser.ReleaseCOMObject(selectedLayer);
-                if (copyfc != null) ComReleaser.ReleaseCOMObject(copyfc);
+                if (featureClass != null) ComReleaser.ReleaseCOMObject(featureClass);
                 if (ws != null) ComReleaser.ReleaseCOMObject(ws);
                 if (table != null) ComReleaser.ReleaseCOMObject(table);
             }
