@@ -40,7 +40,7 @@ namespace Elrozo.Plugin.MapView.Commands
         /// <summary>
         /// 矩形对象
         /// </summary>
-        private INewEnvelopeFeedback m_NewPolygonFeedback;
+        private INewEnvelopeFeedback m_NewEnvelopeFeedback;
 
         /// <summary>
         /// 测量新窗体
@@ -143,8 +143,8 @@ namespace Elrozo.Plugin.MapView.Commands
                 {
                     // The rectangle feedback is rebuilt on every click so it always draws on the
                     // current focus map's display.
-                    m_NewPolygonFeedback = new NewEnvelopeFeedback();
-                    m_NewPolygonFeedback.Display = (m_hookHelper.FocusMap as IActiveView).ScreenDisplay;
+                    m_NewEnvelopeFeedback = new NewEnvelopeFeedback();
+                    m_NewEnvelopeFeedback.Display = (m_hookHelper.FocusMap as IActiveView).ScreenDisplay;
                     // Only one measurement window at a time; a second click reuses the open one.
                     if (main != null)
                         return;
@@ -369,9 +369,9 @@ namespace Elrozo.Plugin.MapView.Commands
                     // Mode 2 starts a drag rectangle; OnMouseUp stops it and identifies features
                     // under it.
                     pPointPt = (m_hookHelper.FocusMap as IActiveView).ScreenDisplay.DisplayTransformation.ToMapPoint(X, Y);
-                    if (m_NewPolygonFeedback != null)
+                    if (m_NewEnvelopeFeedback != null)
                     {
-                        m_NewPolygonFeedback.Start(pPointPt);
+                        m_NewEnvelopeFeedback.Start(pPointPt);
                     }
                 }
             }
@@ -506,9 +506,9 @@ namespace Elrozo.Plugin.MapView.Commands
                 else
                 {
                     // In every mode other than 0 the drag rectangle also follows the cursor.
-                    if (m_NewPolygonFeedback != null)
+                    if (m_NewEnvelopeFeedback != null)
                     {
-                        m_NewPolygonFeedback.MoveTo(pMovePt);
+                        m_NewEnvelopeFeedback.MoveTo(pMovePt);
                     }
                     if (pNewPolygonFeedback == null)
                     {
@@ -610,7 +610,7 @@ namespace Elrozo.Plugin.MapView.Commands
                 }
 
                 // The rectangle's geometry is used as the identify shape.
-                IGeometry p = m_NewPolygonFeedback.Stop();
+                IGeometry p = m_NewEnvelopeFeedback.Stop();
                 List<IFeatureLayer> list = MapsManager.Instance.MapService.GetAllVisibleLayerInMap<IFeatureLayer>();
                 List<IFeature> feature = Identify(p, list, 5);
                 if (feature == null || feature.Count < 1)
