@@ -28,7 +28,7 @@ namespace Elrozo.Plugin.MapView.Commands
         /// <summary>
         /// 捕捉一个区域 矩形
         /// </summary>
-        private INewEnvelopeFeedback m_NewPolygonFeedback;
+        private INewEnvelopeFeedback m_NewEnvelopeFeedback;
         private IPoint fromPoint = null;
         private IPoint toPoint = null;
 
@@ -50,8 +50,8 @@ namespace Elrozo.Plugin.MapView.Commands
 
                 // The feedback is created only on OnClick; without it, drags draw nothing and
                 // OnMouseUp's Stop call throws into the catch.
-                this.m_NewPolygonFeedback = new NewEnvelopeFeedback();
-                this.m_NewPolygonFeedback.Display = this.m_hookHelper.ActiveView.ScreenDisplay;
+                this.m_NewEnvelopeFeedback = new NewEnvelopeFeedback();
+                this.m_NewEnvelopeFeedback.Display = this.m_hookHelper.ActiveView.ScreenDisplay;
 
                 base.OnClick();
             }
@@ -126,9 +126,9 @@ namespace Elrozo.Plugin.MapView.Commands
             {
                 //得到屏幕坐标并转换为地图坐标  
                 fromPoint = this.m_hookHelper.ActiveView.ScreenDisplay.DisplayTransformation.ToMapPoint(x, y);
-                if (this.m_NewPolygonFeedback != null)
+                if (this.m_NewEnvelopeFeedback != null)
                 {
-                    this.m_NewPolygonFeedback.Start(fromPoint);
+                    this.m_NewEnvelopeFeedback.Start(fromPoint);
                 }
             }
             base.OnMouseDown(button, shift, x, y);
@@ -140,9 +140,9 @@ namespace Elrozo.Plugin.MapView.Commands
             {
                 //得到屏幕坐标并转换为地图坐标  
                 toPoint = this.m_hookHelper.ActiveView.ScreenDisplay.DisplayTransformation.ToMapPoint(x, y);
-                if (this.m_NewPolygonFeedback != null)
+                if (this.m_NewEnvelopeFeedback != null)
                 {
-                    this.m_NewPolygonFeedback.MoveTo(toPoint);
+                    this.m_NewEnvelopeFeedback.MoveTo(toPoint);
                 }
             }
             base.OnMouseMove(button, shift, x, y);
@@ -161,7 +161,7 @@ namespace Elrozo.Plugin.MapView.Commands
 
                     // A plain click gives an empty rectangle, so the release point is used as a
                     // point query instead.
-                    IGeometry pGeometry = m_NewPolygonFeedback.Stop();
+                    IGeometry pGeometry = m_NewEnvelopeFeedback.Stop();
                     if (pGeometry == null || pGeometry.IsEmpty)
                     {
                         if (toPoint == null || toPoint.IsEmpty)
