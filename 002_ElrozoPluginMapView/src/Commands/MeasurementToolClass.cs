@@ -270,24 +270,24 @@ namespace Elrozo.Plugin.MapView.Commands
         /// <summary>
         /// 操作功能
         /// </summary>
-        /// <param name="ss">
+        /// <param name="mode">
         /// 0:测量线
         /// 1:测量面
         /// 2：捕捉要素 </param>
-        public void ActionUpdate(int ss)
+        public void ActionUpdate(int mode)
         {
             try
             {
-                pMouseOperate = ss;
-                if (ss == 0)
+                pMouseOperate = mode;
+                if (mode == 0)
                 {
                     DeletePolyg();
                 }
-                else if (ss == 1)
+                else if (mode == 1)
                 {
                     DeletePoint();
                 }
-                else if (ss == 2)
+                else if (mode == 2)
                 {
                     DeletePoint();
                 }
