@@ -109,7 +109,7 @@ namespace Elrozo.Plugin.MapView.Commands
         /// Length from the last clicked polygon vertex to the cursor; it is recomputed on each move
         /// in polygon mode and cleared by DeletePolyg.
         /// </summary>
-        private double DsumLength = 0.0;
+        private double dPolygonSegmentLength = 0.0;
 
         /// <summary>
         /// Set by OnDblClick and cleared by the next display update, which then shows 0 instead of
@@ -431,7 +431,7 @@ namespace Elrozo.Plugin.MapView.Commands
                 // Empties the committed vertices but keeps the same collection object, which
                 // OnMouseMove copies from.
                 pAreaPointCol.RemovePoints(0, pAreaPointCol.PointCount);
-                DsumLength = 0.0;
+                dPolygonSegmentLength = 0.0;
                 pArea = null;
                 pPolygon = null;
                 sMapUnits = "";
@@ -540,7 +540,7 @@ namespace Elrozo.Plugin.MapView.Commands
                         IPointCollection pointCollection = new PolylineClass();
                         pointCollection.AddPoint(pMovePt, ref missing, ref missing);
                         pointCollection.AddPoint(pPointPt, ref missing, ref missing);
-                        DsumLength = (pointCollection as IPolyline).Length;
+                        dPolygonSegmentLength = (pointCollection as IPolyline).Length;
                     }
 
                     //计算移动点返回到起始点的决定点
