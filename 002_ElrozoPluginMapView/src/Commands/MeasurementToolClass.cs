@@ -610,10 +610,10 @@ namespace Elrozo.Plugin.MapView.Commands
                 }
 
                 // The rectangle's geometry is used as the identify shape.
-                IGeometry p = m_NewEnvelopeFeedback.Stop();
+                IGeometry rectangle = m_NewEnvelopeFeedback.Stop();
                 List<IFeatureLayer> list = MapsManager.Instance.MapService.GetAllVisibleLayerInMap<IFeatureLayer>();
-                List<IFeature> feature = Identify(p, list, 5);
-                if (feature == null || feature.Count < 1)
+                List<IFeature> features = Identify(rectangle, list, 5);
+                if (features == null || features.Count < 1)
                 {
                     main.Txt_SumArea.Text = "";
                     main.Txt_Length.Text = "";
@@ -622,7 +622,7 @@ namespace Elrozo.Plugin.MapView.Commands
                 {
                     // The first feature decides whether an area or a length is shown. The rest are
                     // cast to the same type, and a mixed type throws into the catch.
-                    pArea = (feature[0].Shape) as IArea;
+                    pArea = (features[0].Shape) as IArea;
                     if (pArea != null)
                     {
                         double dAreaVaule = Math.Round((pArea.Area).ToDouble(), 3);
@@ -632,9 +632,9 @@ namespace Elrozo.Plugin.MapView.Commands
                             bDoubleClickMark = false;
                         }
                         // Each area is rounded to 3 decimals before it is added.
-                        for (int i = 1; i < feature.Count; i++)
+                        for (int i = 1; i < features.Count; i++)
                         {
-                            dAreaVaule += Math.Round((feature[i].Shape as IArea).Area.ToDouble(), 3);
+                            dAreaVaule += Math.Round((features[i].Shape as IArea).Area.ToDouble(), 3);
                         }
                         sMapUnits = "平方米";
                         if (dAreaVaule > 10000 && dAreaVaule <= 1000000)
@@ -651,25 +651,25 @@ namespace Elrozo.Plugin.MapView.Commands
                         main.Txt_SumArea.Text = string.Format("{0}{1}", dAreaVaule, sMapUnits);
                         ShowResultGrid(true);
                     }
-                    else if (feature[0].Shape is IPolyline)
+                    else if (features[0].Shape is IPolyline)
                     {
-                        double dAreaVaule = Math.Round(((feature[0].Shape) as IPolyline).Length, 6);
+                        double dLengthValue = Math.Round(((features[0].Shape) as IPolyline).Length, 6);
                         if (bDoubleClickMark)
                         {
-                            dAreaVaule = 0;
+                            dLengthValue = 0;
                             bDoubleClickMark = false;
                         }
-                        for (int i = 1; i < feature.Count; i++)
+                        for (int i = 1; i < features.Count; i++)
                         {
-                            dAreaVaule += (feature[i].Shape as IPolyline).Length;
+                            dLengthValue += (features[i].Shape as IPolyline).Length;
                         }
                         sMapUnits = "米";
-                        if (dAreaVaule > 1000)
+                        if (dLengthValue > 1000)
                         {
                             sMapUnits = "千米";
-                            dAreaVaule = Math.Round((dAreaVaule / 1000).ToDouble(), 6);
+                            dLengthValue = Math.Round((dLengthValue / 1000).ToDouble(), 6);
                         }
-                        main.Txt_Length.Text = string.Format("{0}{1}", dAreaVaule, sMapUnits);
+                        main.Txt_Length.Text = string.Format("{0}{1}", dLengthValue, sMapUnits);
                         ShowResultGrid(false);
                     }
                     else
