@@ -762,13 +762,13 @@ namespace Elrozo.Plugin.MapView.Commands
         /// <summary>
         /// 公开方法
         /// </summary>
-        /// <param name="m_hookHelper"></param>
+        /// <param name="hookHelper"></param>
         /// <param name="geoArray"></param>
-        public static void FlashShapeArray(IHookHelper m_hookHelper, IArray geoArray)
+        public static void FlashShapeArray(IHookHelper hookHelper, IArray geoArray)
         {
             // DoEvents lets pending paints finish before the flash, so the redraw does not wipe
             // the flash straight away.
-            IHookActions pHookActions = m_hookHelper as IHookActions;
+            IHookActions pHookActions = hookHelper as IHookActions;
             Application.DoEvents();
 
             pHookActions.DoActionOnMultiple(geoArray, esriHookActions.esriHookActionsFlash);
