@@ -291,9 +291,9 @@ namespace Elrozo.Plugin.MapView.Commands
 
 
 
-        public static void FlashShapeArray(IHookHelper m_hookHelper, IArray geoArray)
+        public static void FlashShapeArray(IHookHelper hookHelper, IArray geoArray)
         {
-            IHookActions pHookAction = m_hookHelper as IHookActions;
+            IHookActions pHookAction = hookHelper as IHookActions;
             // Pending window messages are processed first so the panel is painted before the flash
             // blocks the UI.
             Application.DoEvents();
