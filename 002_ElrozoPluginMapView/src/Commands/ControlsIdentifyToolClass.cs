@@ -226,7 +226,7 @@ namespace Elrozo.Plugin.MapView.Commands
         /// </summary>
         public Dictionary<string, List<IFeature>> Identify(IGeometry pGeo, List<IFeatureLayer> pLayers, int buffer = 5)
         {
-            Dictionary<string, List<IFeature>> pID = new Dictionary<string, List<IFeature>>();
+            Dictionary<string, List<IFeature>> featuresByLayer = new Dictionary<string, List<IFeature>>();
             IArray geoArray = new ESRI.ArcGIS.esriSystem.Array();
             try
             {
@@ -245,8 +245,8 @@ namespace Elrozo.Plugin.MapView.Commands
                         }
                         if (pArrayFeats.Count == 0)
                         { continue; }
-                        if (!pID.Keys.Contains(pLayer.Name))
-                            pID.Add(pLayer.Name, new List<IFeature>());
+                        if (!featuresByLayer.Keys.Contains(pLayer.Name))
+                            featuresByLayer.Add(pLayer.Name, new List<IFeature>());
                         for (int i = 0; i < pArrayFeats.Count; i++)
                         {
                             IRowIdentifyObject pRowIdentify = pArrayFeats.get_Element(i) as IRowIdentifyObject;
@@ -258,7 +258,7 @@ namespace Elrozo.Plugin.MapView.Commands
                             // A row that is not a feature gives null here, and the ShapeCopy call
                             // below then throws, ending the whole query.
                             IFeature pFeature = pRowIdentify.Row as IFeature;
-                            pID[pLayer.Name].Add(pFeature);
+                            featuresByLayer[pLayer.Name].Add(pFeature);
 
                             if (!pFeature.ShapeCopy.IsEmpty)
                             {
@@ -285,7 +285,7 @@ namespace Elrozo.Plugin.MapView.Commands
                 // keeps the original.
                 throw ex;
             }
-            return pID;
+            return featuresByLayer;
         }
 
 
