@@ -76,9 +76,8 @@ namespace Elrozo.Plugin.MapView.Views.GoToXYUi
                 IPoint pPoint = new PointClass();
                 pPoint.X = X;
                 pPoint.Y = Y;
-                IGeometry pGeometry = pPoint as IGeometry;
                 ESRI.ArcGIS.esriSystem.IArray pArray = new ESRI.ArcGIS.esriSystem.ArrayClass();
-                pArray.Add(pGeometry);
+                pArray.Add(pPoint);
 
                 IHookActions pHook = m_hookHelper as IHookActions;
                 // Zoom runs before centring because zooming to a single point changes the extent.
@@ -131,10 +130,8 @@ namespace Elrozo.Plugin.MapView.Views.GoToXYUi
         {
             try
             {
-                bool blIsC = false;
                 Regex WithoutNoSumR = new Regex("[^0-9.-]+");
-                blIsC = WithoutNoSumR.IsMatch(e.Text);
-                e.Handled = blIsC;
+                e.Handled = WithoutNoSumR.IsMatch(e.Text);
 
             }
             catch (Exception ex)
@@ -149,10 +146,8 @@ namespace Elrozo.Plugin.MapView.Views.GoToXYUi
         {
             try
             {
-                bool blIsC = false;
                 Regex WithoutNoSumR = new Regex("[^0-9.-]+");
-                blIsC = WithoutNoSumR.IsMatch(e.Text);
-                e.Handled = blIsC;
+                e.Handled = WithoutNoSumR.IsMatch(e.Text);
             }
             catch (Exception ex)
             {
