@@ -130,8 +130,8 @@ namespace Elrozo.Plugin.MapView.Views.GoToXYUi
         {
             try
             {
-                Regex WithoutNoSumR = new Regex("[^0-9.-]+");
-                e.Handled = WithoutNoSumR.IsMatch(e.Text);
+                Regex nonNumeric = new Regex("[^0-9.-]+");
+                e.Handled = nonNumeric.IsMatch(e.Text);
 
             }
             catch (Exception ex)
@@ -146,8 +146,8 @@ namespace Elrozo.Plugin.MapView.Views.GoToXYUi
         {
             try
             {
-                Regex WithoutNoSumR = new Regex("[^0-9.-]+");
-                e.Handled = WithoutNoSumR.IsMatch(e.Text);
+                Regex nonNumeric = new Regex("[^0-9.-]+");
+                e.Handled = nonNumeric.IsMatch(e.Text);
             }
             catch (Exception ex)
             {
