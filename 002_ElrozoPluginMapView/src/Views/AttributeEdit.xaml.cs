@@ -417,8 +417,7 @@ namespace Elrozo.Plugin.MapView.Views
             var props = typeof(T).GetProperties();
             List<T> data = new List<T>();
             T t = default(T);
-            var enumerable = dt.Rows;
-            foreach (DataRow r in enumerable)
+            foreach (DataRow r in dt.Rows)
             {
                 t = Activator.CreateInstance<T>();
 
@@ -551,8 +550,7 @@ namespace Elrozo.Plugin.MapView.Views
                     {
                         if (this.LinkageCfg != null && this.LinkageCfg.Length > 0)
                         {
-                            var dicDatas = new List<Model.PropertyGridDataStruct>();
-                            dicDatas = this.MyPropertyGrid.ItemsSource as List<Model.PropertyGridDataStruct>;
+                            var dicDatas = this.MyPropertyGrid.ItemsSource as List<Model.PropertyGridDataStruct>;
                             //存在联动属性设置
                             var linkages = LinkageCfg.Where(w => w.SourcePropertyName == property.Key || w.SourcePropertyAliasName == property.Key);
                             if (linkages != null)
