@@ -162,7 +162,7 @@ namespace Elrozo.Plugin.MapView
                 {
                     ControlsMapPanToolClass t = new ControlsMapPanToolClass();
                     t.OnCreate(axMapControl.Object);
-                    axMapControl.CurrentTool = t as ITool;
+                    axMapControl.CurrentTool = t;
                 }
             }
             else if (e.button == 4)
@@ -413,8 +413,7 @@ namespace Elrozo.Plugin.MapView
                         else
                         {
                             Shortcut shortcut = GetObj<Shortcut>(itemEntity.ShortcutKeys.Replace("+", "").Trim());
-                            BarShortcut s = new BarShortcut(shortcut);
-                            item.ItemShortcut = s;
+                            item.ItemShortcut = new BarShortcut(shortcut);
                         }
                     }
                     else
@@ -1557,7 +1556,7 @@ namespace Elrozo.Plugin.MapView
 
                 string[] oidList = OIDs.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-                ILayer pFLayer = this.GetFeatureLayerByName(layerName) != null ? (ILayer)this.GetFeatureLayerByName(layerName) : (ILayer)this.GetFeatureLayerByLayerName(layerName.ToUpper());
+                ILayer pFLayer = this.GetFeatureLayerByName(layerName) != null ? this.GetFeatureLayerByName(layerName) : this.GetFeatureLayerByLayerName(layerName.ToUpper());
 
                 if (!(pFLayer is IFeatureLayer))
                     return;
