@@ -574,18 +574,18 @@ namespace Elrozo.Plugin.MapView.Views
 
                 int[] rows = this.gridView1.GetSelectedRows();
                 List<int> ids = new List<int>();
-                string roundkey = "OBJECTID";
+                string keyField = "OBJECTID";
                 // Falls back to FID when the table has no OBJECTID column but has a FID column.
                 // The same rule is repeated wherever the key field is chosen.
-                if (!Data.Columns.Contains(roundkey) && Data.Columns.Contains("FID"))
+                if (!Data.Columns.Contains(keyField) && Data.Columns.Contains("FID"))
                 {
-                    roundkey = "FID";
+                    keyField = "FID";
                 }
                 for (int i = 0; i < rows.Length; i++)
                 {
                     // OIDs are read from the DataTable by row handle, so the result depends on the
                     // grid order matching the DataTable order.
-                    id = int.Parse(Data.Rows[rows[i]][roundkey].ToString());
+                    id = int.Parse(Data.Rows[rows[i]][keyField].ToString());
                     if (!ids.Contains(id))
                         ids.Add(id);
                 }
@@ -689,11 +689,11 @@ namespace Elrozo.Plugin.MapView.Views
         {
             try
             {
-                string roundkey = "OBJECTID";
+                string keyField = "OBJECTID";
 
                 if (!Data.Columns.Contains("OBJECTID") && Data.Columns.Contains("FID"))
                 {
-                    roundkey = "FID";
+                    keyField = "FID";
                 }
                 Filteredids.Clear();
                 // The returned list holds DataRowView objects in the grid's current filtered and
@@ -704,7 +704,7 @@ namespace Elrozo.Plugin.MapView.Views
 
                 foreach (DataRowView item in filterids)
                 {
-                    Filteredids.Add(Convert.ToInt32(item.Row[roundkey].ToString()));
+                    Filteredids.Add(Convert.ToInt32(item.Row[keyField].ToString()));
                 }
 
             }
@@ -907,15 +907,15 @@ namespace Elrozo.Plugin.MapView.Views
                     }
 
                 }
-                string roundkey = "OBJECTID";
-                if (!Data.Columns.Contains(roundkey) && Data.Columns.Contains("FID"))
+                string keyField = "OBJECTID";
+                if (!Data.Columns.Contains(keyField) && Data.Columns.Contains("FID"))
                 {
-                    roundkey = "FID";
+                    keyField = "FID";
                 }
                 // When the first remaining unselected OID belongs to row 0, row 0 is unselected.
                 // An empty ids or Data throws here, and the catch below absorbs it, which also
                 // skips the counter update.
-                if (ids[0] == Convert.ToInt32(Data.Rows[0][roundkey].ToString()))
+                if (ids[0] == Convert.ToInt32(Data.Rows[0][keyField].ToString()))
                 {
                     this.gridView1.UnselectRow(0);
                 }
@@ -1120,16 +1120,16 @@ namespace Elrozo.Plugin.MapView.Views
                 // StartOperation and StopOperation wrap all the deletes into one edit operation
                 // labelled "删除要素", which is undone as one step.
                 this.engineEditor.StartOperation();
-                string roundkey = "OBJECTID";
-                if (!Data.Columns.Contains(roundkey) && Data.Columns.Contains("FID"))
+                string keyField = "OBJECTID";
+                if (!Data.Columns.Contains(keyField) && Data.Columns.Contains("FID"))
                 {
-                    roundkey = "FID";
+                    keyField = "FID";
                 }
                 while ((pid = pIDs.Next()) >= 0)
                 {
                     // Each selected OID is fetched with its own query, and the feature is deleted
                     // through a non-recycling cursor.
-                    pQueryFilter.WhereClause = string.Format("{0}={1}", roundkey, pid);
+                    pQueryFilter.WhereClause = string.Format("{0}={1}", keyField, pid);
                     fc = _curFeatureLayer.Search(pQueryFilter, false);
                     pFeature = fc.NextFeature();
                     pFeature.Delete();
@@ -1300,14 +1300,14 @@ namespace Elrozo.Plugin.MapView.Views
             }
             else
             {
-                string roundkey = "OBJECTID";
-                if (!Data.Columns.Contains(roundkey) && Data.Columns.Contains("FID"))
+                string keyField = "OBJECTID";
+                if (!Data.Columns.Contains(keyField) && Data.Columns.Contains("FID"))
                 {
-                    roundkey = "FID";
+                    keyField = "FID";
                 }
                 // The selected OIDs become an IN list. For example, "3,7," trimmed gives OBJECTID
                 // in(3,7).
-                queryFilter.WhereClause = roundkey + " in(" + strlist.ToString().Trim(',') + ")";
+                queryFilter.WhereClause = keyField + " in(" + strlist.ToString().Trim(',') + ")";
                 Data.Rows.Clear();
                 SetDataSourse(pFeature, pDataRow, queryFilter);
                 gridControl1.RefreshDataSource();
@@ -1316,7 +1316,7 @@ namespace Elrozo.Plugin.MapView.Views
                 List<int> ids = new List<int>();
                 for (int i = 0; i < Data.Rows.Count; i++)
                 {
-                    ids.Add(Convert.ToInt32(Data.Rows[i][roundkey].ToString()));
+                    ids.Add(Convert.ToInt32(Data.Rows[i][keyField].ToString()));
                 }
 
                 ISelectionSet pSelectionSet1 = (this._curFeatureLayer as IFeatureSelection).SelectionSet;
