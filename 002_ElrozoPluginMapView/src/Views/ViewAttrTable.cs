@@ -1451,7 +1451,7 @@ namespace Elrozo.Plugin.MapView.Views
         public event System.EventHandler CloseViewHandler;
 
         #region 操作判断函数
-        public void theout(object source, ElapsedEventArgs e)
+        public void Timer_Elapsed(object source, ElapsedEventArgs e)
         {
             //判断启动编辑的状态
             if (engineEditor.EditState == esriEngineEditState.esriEngineStateEditing)
@@ -1480,7 +1480,7 @@ namespace Elrozo.Plugin.MapView.Views
             }
             // Every 1500 ms the timer re-checks the edit state and enables the delete button only
             // while editing. Elapsed is raised on a pool thread.
-            timer.Elapsed += new ElapsedEventHandler(theout);//到达时间的时候执行事件；
+            timer.Elapsed += new ElapsedEventHandler(Timer_Elapsed);//到达时间的时候执行事件；
             timer.AutoReset = true;//设置是执行一次（false）还是一直执行(true)；
             timer.Enabled = true;
 
