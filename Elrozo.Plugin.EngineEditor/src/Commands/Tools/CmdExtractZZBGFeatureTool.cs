@@ -238,19 +238,28 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                     {
                         int max = 0;
                         int value = 0;
-                        string s1 = pRow.get_Value(fid).ToString();
-                        string s2 = s1.Substring(8);
-                        try
+                        // Every row is read and the largest sequence kept, as the JCBH strings
+                        // sort by region code first; a number too short to hold a sequence, such
+                        // as an empty one, is passed over.
+                        while (pRow != null)
                         {
-                            value = Convert.ToInt32(s2);
-                        }
-                        catch (Exception ex)
-                        {
-                            return result;
-                        }
-                     
+                            string s1 = pRow.get_Value(fid).ToString();
+                            if (s1.Length > 8)
+                            {
+                                string s2 = s1.Substring(8);
+                                try
+                                {
+                                    value = Convert.ToInt32(s2);
+                                }
+                                catch (Exception ex)
+                                {
+                                    return result;
+                                }
 
-                        if (value > max) max = value;
+                                if (value > max) max = value;
+                            }
+                            pRow = myCursor.NextRow();
+                        }
                         max++;
                         maxXH = max;
                     }
