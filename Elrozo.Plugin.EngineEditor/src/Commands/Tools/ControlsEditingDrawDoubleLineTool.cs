@@ -1135,31 +1135,24 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         public void DrawComplete()
         {
             // Two edge features, plus two closing segments when IsAutoClose is set, are created in
-            // one edit operation so a single undo removes them all. An early return aborts the
-            // operation.
-            m_editor.StartOperation();
+            // one edit operation so a single undo removes them all. The operation starts after the
+            // checks, so an early return leaves none open.
             try
             {
 
                 if (this.LeftLine.Line.PointCount < 2 || this.RightLine.Line.PointCount < 2)
                 {
-                    m_editor.AbortOperation();
                     return;
                 }
 
                 IFeatureLayer pLayer = this.m_editor.TargetLayer as IFeatureLayer;
                 if (pLayer == null)
-                {
-                    m_editor.AbortOperation();
                     return;
-                }
                 IFeatureClass pFeatureClass = pLayer.FeatureClass;
                 if (pFeatureClass == null)
-                {
-                    m_editor.AbortOperation();
                     return;
-                }
 
+                m_editor.StartOperation();
                 IFeatureSelection pFeatureSelection = pLayer as IFeatureSelection;
                 pFeatureSelection.Clear();
 
