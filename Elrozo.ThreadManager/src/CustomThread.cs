@@ -72,25 +72,20 @@ namespace Elrozo.ThreadManager
                             complatFun?.Invoke(parameter);
                         }
                     }
-                    // Resets before marking the task complete, so the loop blocks again on the
-                    // next WaitOne.
-                    _event.Reset();
-                    IsSuspend = true;
-                    Task.IsComplete = true;
-                    IsActive = false;
-                    // Wakes the pool's scheduling loop so it can hand out waiting tasks.
-                    _PoolEvent?.Set();
                 }
                 catch (Exception)
                 {
                     // A task that throws leaves the thread suspended for the next task, as a
                     // completed one does.
-                    _event.Reset();
-                    IsSuspend = true;
-                    Task.IsComplete = true;
-                    IsActive = false;
-                    _PoolEvent?.Set();
                 }
+                // Resets before marking the task complete, so the loop blocks again on the
+                // next WaitOne.
+                _event.Reset();
+                IsSuspend = true;
+                Task.IsComplete = true;
+                IsActive = false;
+                // Wakes the pool's scheduling loop so it can hand out waiting tasks.
+                _PoolEvent?.Set();
             }
         }
     }
