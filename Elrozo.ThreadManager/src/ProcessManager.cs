@@ -54,20 +54,14 @@ namespace Elrozo.ThreadManager
             {
                 cutomProcess = FindWorker();
             }
-            if (cutomProcess != null)
+            try
             {
-                try
-                {
-                    // Runs synchronously on the caller's thread until the worker prints the end
-                    // marker; exceptions are swallowed here.
-                    cutomProcess.ExeTask(pParm, ProcessCallback);
-                }
-                catch (Exception)
-                {
-                }
+                // Runs synchronously on the caller's thread until the worker prints the end
+                // marker; exceptions are swallowed here.
+                cutomProcess.ExeTask(pParm, ProcessCallback);
             }
-            else 
-            { 
+            catch (Exception)
+            {
             }
         }
         /// <summary>
