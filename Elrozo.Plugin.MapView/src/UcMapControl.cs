@@ -1568,15 +1568,14 @@ namespace Elrozo.Plugin.MapView
                 {
                     // Missing features and features with empty shapes are skipped, so they neither
                     // get selected nor count toward the zoom.
-                    int oid = Convert.ToInt32(oidStr);
                     IFeature fea = null;
                     try
                     {
-                        fea = (pFLayer as IFeatureLayer).FeatureClass.GetFeature(oid);
+                        fea = (pFLayer as IFeatureLayer).FeatureClass.GetFeature(Convert.ToInt32(oidStr));
                     }
                     catch (COMException)
                     {
-                        fea = null;
+                        // An id with no feature leaves fea null.
                     }
                     if (fea != null && !fea.Shape.IsEmpty)
                     {
