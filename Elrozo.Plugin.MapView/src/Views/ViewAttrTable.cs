@@ -104,8 +104,10 @@ namespace Elrozo.Plugin.MapView.Views
                         int OID = Convert.ToInt32(pFeature.get_Value(fieldIndex));
                         string selectFilter = string.Format("OBJECTID={0}", OID);
                         DataRow[] pDataRow = Data.Select(selectFilter);
-                        // The first row with this OID is updated. A message for an OID that is not
-                        // loaded makes Select return an empty array.
+                        // The first row with this OID is updated; a feature that is not loaded,
+                        // such as a new one, has no row to update.
+                        if (pDataRow.Length == 0)
+                            return;
                         DataRow datarow = pDataRow[0];
                         for (int i = 0; i < pFeature.Fields.FieldCount; i++)
                         {
@@ -128,6 +130,8 @@ namespace Elrozo.Plugin.MapView.Views
                         int oid = Convert.ToInt32(pDataRow["OBJECTID"]);
                         string selectFilter = string.Format("OBJECTID={0}", oid);
                         DataRow[] values = Data.Select(selectFilter);
+                        if (values.Length == 0)
+                            return;
                         for (int i = 0; i < pDataRow.Table.Columns.Count; i++)
                         {
                             string name = pDataRow.Table.Columns[i].ColumnName;
@@ -583,9 +587,9 @@ namespace Elrozo.Plugin.MapView.Views
                 }
                 for (int i = 0; i < rows.Length; i++)
                 {
-                    // OIDs are read from the DataTable by row handle, so the result depends on the
-                    // grid order matching the DataTable order.
-                    id = int.Parse(Data.Rows[rows[i]][keyField].ToString());
+                    // A row handle is the row's place in the grid's sorted order, so it is turned
+                    // into its DataTable index first.
+                    id = int.Parse(Data.Rows[this.gridView1.ViewRowHandleToDataSourceIndex(rows[i])][keyField].ToString());
                     if (!ids.Contains(id))
                         ids.Add(id);
                 }
@@ -644,10 +648,10 @@ namespace Elrozo.Plugin.MapView.Views
                     {
                         foreach (var item in diff)
                         {
-                            // Position in objectids is used as the row handle. That holds only
-                            // while objectids is read in the same order as the grid rows and no
-                            // sort is applied. IndexOf gives -1 for an OID that is not loaded.
-                            int Index = objectids.IndexOf(item);//属性表集合中数据的索引位置
+                            // Position in objectids is the DataTable index, which is turned into
+                            // the row handle of the grid's sorted order. IndexOf gives -1 for an
+                            // OID that is not loaded.
+                            int Index = this.gridView1.GetRowHandle(objectids.IndexOf(item));//属性表集合中数据的索引位置
                             if (pids.Contains(item) && !this.gridView1.IsRowSelected(Index))
                             {
                                 this.gridView1.SelectRow(Index);
@@ -662,7 +666,7 @@ namespace Elrozo.Plugin.MapView.Views
                         foreach (var item in diff)
                         {
                             int index;
-                            index = index = objectids.IndexOf(item);
+                            index = index = this.gridView1.GetRowHandle(objectids.IndexOf(item));
                             if (!pids.Contains(item) && this.gridView1.IsRowSelected(index))
                             {
                                 this.gridView1.UnselectRow(index);
@@ -856,11 +860,12 @@ namespace Elrozo.Plugin.MapView.Views
         System.Timers.Timer timer = new System.Timers.Timer(1500);
         private void gridControl1_ControlRemoved(object sender, ControlEventArgs e)
         {
-            // When the panel closes, the edit-state timer stops and the map handler is detached,
-            // so neither runs against a closed panel.
+            // When the panel closes, the edit-state timer stops and the map and platform handlers
+            // are detached, so none runs against a closed panel.
             timer.Stop();
             timer.Dispose();
             MapsManager.Instance.MapService.OnSelectionChanged -= AxMapControl_OnSelectionChanged;
+            Platform.Instance.NotifyMsgEven2 -= Instance_NotifyMsgEven2;
         }
 
         /// <summary>
@@ -1479,7 +1484,8 @@ namespace Elrozo.Plugin.MapView.Views
                 this.DeleteSelected.Enabled = false;
             }
             // Every 1500 ms the timer re-checks the edit state and enables the delete button only
-            // while editing. Elapsed is raised on a pool thread.
+            // while editing. Elapsed is raised on the table's UI thread.
+            timer.SynchronizingObject = this;
             timer.Elapsed += new ElapsedEventHandler(Timer_Elapsed);//到达时间的时候执行事件；
             timer.AutoReset = true;//设置是执行一次（false）还是一直执行(true)；
             timer.Enabled = true;

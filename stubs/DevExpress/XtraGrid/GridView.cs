@@ -165,6 +165,17 @@ namespace DevExpress.XtraGrid.Views.Grid
             return row == null ? -1 : rowHandle;
         }
 
+        /// <summary>
+        /// The row handle of the DataTable's row at that index, or -1 when it is not shown.
+        /// </summary>
+        public int GetRowHandle(int dataSourceIndex)
+        {
+            for (int rowHandle = 0; rowHandle < RowCount; rowHandle++)
+                if (ViewRowHandleToDataSourceIndex(rowHandle) == dataSourceIndex)
+                    return rowHandle;
+            return -1;
+        }
+
         public GridHitInfo CalcHitInfo(int x, int y) => new GridHitInfo { InRowCell = grid.HitTest(x, y).Type == DataGridViewHitTestType.Cell };
 
         public RowVisibleState IsRowVisible(int rowHandle)

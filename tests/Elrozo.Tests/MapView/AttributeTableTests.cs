@@ -14,6 +14,7 @@ using Elrozo.Plugin.MapView.Commands;
 using Elrozo.Plugin.MapView.Views;
 using Elrozo.Tests.Support;
 using KGIS.Framework.Platform;
+using KGIS.Framework.Utils.Interface;
 using Xunit;
 
 namespace Elrozo.Tests.MapView
@@ -135,6 +136,12 @@ namespace Elrozo.Tests.MapView
                 Map.SelectFeature("DLTB", "0,2", false);
                 Application.DoEvents();
                 Assert.Equal(new[] { 0, 2 }, SelectedRows(table));
+
+                // Sorted by DLBM from high to low, FID 0 is the last row.
+                Grid(table).Sort(Grid(table).Columns["DLBM"], System.ComponentModel.ListSortDirection.Descending);
+                Map.SelectFeature("DLTB", "0", false);
+                Application.DoEvents();
+                Assert.Equal(new[] { 2 }, SelectedRows(table));
             }
             finally
             {
@@ -199,7 +206,18 @@ namespace Elrozo.Tests.MapView
             {
                 ClickRow(table, 1);
                 Press(table, "删除");
-                Assert.Equal(1, Map.GetFeatureLayerByName("DLTBBG").FeatureClass.FeatureCount(null));
+                IFeatureClass parcels = Map.GetFeatureLayerByName("DLTBBG").FeatureClass;
+                Assert.Equal(1, parcels.FeatureCount(null));
+                Assert.Equal(new[] { new[] { "1", "0101", "水田", "10000", "1", "JC001" } }, Rows(table));
+
+                // An edited feature, or its row, that the table has not loaded leaves it as it is.
+                IFeature added = parcels.CreateFeature();
+                added.set_Value(parcels.FindField("OBJECTID"), 3);
+                Platform.Instance.SendMsg(new NotifyMsgPackage { MsgType = "RefreshViewAttrTable", Content = added });
+                var edited = new System.Data.DataTable();
+                edited.Columns.Add("OBJECTID", typeof(int));
+                edited.Columns.Add("DLBM");
+                Platform.Instance.SendMsg(new NotifyMsgPackage { MsgType = "RefreshViewAttrTable", Content = edited.Rows.Add(3, "0102") });
                 Assert.Equal(new[] { new[] { "1", "0101", "水田", "10000", "1", "JC001" } }, Rows(table));
             }
             finally
