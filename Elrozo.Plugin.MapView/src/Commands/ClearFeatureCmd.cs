@@ -161,15 +161,6 @@ namespace Elrozo.Plugin.MapView.Commands
                 MessageHelper.ShowTips("清除图层数据异常：" + E);
                 LogAPI.Debug("清除图层数据异常：" + E);
             }
-            finally
-            {
-                // All the COM references, including the map's own layer object, are released on
-                // every exit path.
-                if (selectedLayer != null) ComReleaser.ReleaseCOMObject(selectedLayer);
-                if (featureClass != null) ComReleaser.ReleaseCOMObject(featureClass);
-                if (ws != null) ComReleaser.ReleaseCOMObject(ws);
-                if (table != null) ComReleaser.ReleaseCOMObject(table);
-            }
         }
         public override bool Enabled
         {

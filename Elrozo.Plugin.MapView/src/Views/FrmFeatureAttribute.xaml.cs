@@ -652,26 +652,17 @@ namespace Elrozo.Plugin.MapView.Views
                 LogAPI.Debug(ex);
                 LogAPI.Debug("要素属性中 删除要素 时异常信息结束");
                 // AbortOperation runs on any failure, even on the direct-workspace path where no
-                // editor operation was started.
+                // editor operation was started; that path's own session is ended unsaved.
                 pEngineEditor.AbortOperation();
+                if (pWorkspaceEdit != null && pWorkspaceEdit.IsBeingEdited())
+                {
+                    pWorkspaceEdit.AbortEditOperation();
+                    pWorkspaceEdit.StopEditing(false);
+                }
                 MessageHelper.Show("删除要素失败：" + ex.Message);
             }
             finally
             {
-                if (fc != null)
-                {
-                    // The feature class is released here even though the group item's Tag still
-                    // holds it; a later ClearData then releases the same object a second time.
-                    ComReleaser.ReleaseCOMObject(fc);
-                }
-                if (pDataset != null)
-                {
-                    ComReleaser.ReleaseCOMObject(pDataset);
-                }
-                if (workspace != null)
-                {
-                    ComReleaser.ReleaseCOMObject(workspace);
-                }
                 // The view is refreshed even when the user cancels, so the map always redraws
                 // after the menu closes.
                 m_hookHelper.ActiveView.Refresh();

@@ -25,6 +25,7 @@ namespace ESRI.ArcGIS.Geodatabase
     {
         void StartEditing(bool withUndoRedo);
         void StopEditing(bool saveEdits);
+        bool IsBeingEdited();
         void StartEditOperation();
         void StopEditOperation();
         void AbortEditOperation();

@@ -122,6 +122,8 @@ namespace ESRI.ArcGIS.Geodatabase
                 featureClass.EndSession(saveEdits);
         }
 
+        public bool IsBeingEdited() => IsEditing;
+
         public void StartEditOperation()
         {
             if (!IsEditing || operation != null)
