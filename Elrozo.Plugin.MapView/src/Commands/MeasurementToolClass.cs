@@ -621,16 +621,13 @@ namespace Elrozo.Plugin.MapView.Commands
                 else
                 {
                     // The first feature decides whether an area or a length is shown. The rest are
-                    // cast to the same type, and a mixed type throws into the catch.
+                    // cast to the same type, and a mixed type throws into the catch. The picked
+                    // features are summed afresh, so an earlier double click zeroes nothing here.
+                    bDoubleClickMark = false;
                     pArea = (features[0].Shape) as IArea;
                     if (pArea != null)
                     {
                         double dAreaVaule = Math.Round((pArea.Area).ToDouble(), 3);
-                        if (bDoubleClickMark)
-                        {
-                            dAreaVaule = 0;
-                            bDoubleClickMark = false;
-                        }
                         // Each area is rounded to 3 decimals before it is added.
                         for (int i = 1; i < features.Count; i++)
                         {
@@ -654,11 +651,6 @@ namespace Elrozo.Plugin.MapView.Commands
                     else if (features[0].Shape is IPolyline)
                     {
                         double dLengthValue = Math.Round(((features[0].Shape) as IPolyline).Length, 6);
-                        if (bDoubleClickMark)
-                        {
-                            dLengthValue = 0;
-                            bDoubleClickMark = false;
-                        }
                         for (int i = 1; i < features.Count; i++)
                         {
                             dLengthValue += (features[i].Shape as IPolyline).Length;

@@ -201,6 +201,12 @@ namespace Elrozo.Tests.MapView
             {
                 MapToolbar.Drag(MouseButtons.Left, At(38500500, 3001600), At(38502500, 3000500));
                 Assert.Equal("2平方千米", window.Txt_SumArea.Text);
+
+                // A double click before picking takes no feature out of the sum.
+                foreach (string e in new[] { "OnMouseDown", "OnMouseUp", "OnMouseDown", "OnMouseDoubleClick", "OnMouseUp" })
+                    MapToolbar.Mouse(e, MouseButtons.Left, At(38501500, 3000500));
+                MapToolbar.Drag(MouseButtons.Left, At(38500500, 3001600), At(38502500, 3000500));
+                Assert.Equal("2平方千米", window.Txt_SumArea.Text);
             });
         }
         [Fact]
