@@ -240,6 +240,13 @@ namespace Elrozo.Tests.EngineEditor
             ISelectionSet selected = ((IFeatureSelection)parcels).SelectionSet;
             Assert.Equal(1, selected.Count);
             Assert.Equal(all[2].OID, selected.IDs.Next());
+
+            // A shape that wholly covers a parcel takes its place: the parcels still cover
+            // the two squares once.
+            Sketch(tool, 70, 10, 70, 70, 130, 70, 130, 10);
+            var after = Features(parcels);
+            Assert.DoesNotContain(all[2].OID, after.Select(f => f.OID));
+            Assert.Equal(20000, after.Sum(f => ((IArea)f.Shape).Area), 3);
         }
 
         [Fact]

@@ -99,6 +99,12 @@ namespace Elrozo.Tests.EngineEditor
         {
             OpenProject();
             IFeatureLayer changes = HostFixture.Form.MapControl.GetFeatureLayerByLayerName("自主变更图斑");
+            // A number whose tail is not a number is passed over.
+            IFeature typed = changes.FeatureClass.CreateFeature();
+            typed.Shape = Features(changes)[2].ShapeCopy;
+            typed.set_Value(typed.Fields.FindField("SJLY"), "2");
+            typed.set_Value(typed.Fields.FindField("JCBH"), "360102DF00009-1");
+            typed.Store();
             MessageHelper.Answers.Enqueue(DialogResult.OK);
             MessageHelper.Shown.Clear();
             try
@@ -111,7 +117,7 @@ namespace Elrozo.Tests.EngineEditor
             }
 
             Assert.Equal(new[] { "更新成功！" }, MessageHelper.Shown);
-            Assert.Equal(new[] { "360102DF00003", "360102DF00004", "360102DF00002" }, Features(changes).Select(f => Value(f, "JCBH")));
+            Assert.Equal(new[] { "360102DF00003", "360102DF00004", "360102DF00002", "360102DF00009-1" }, Features(changes).Select(f => Value(f, "JCBH")));
         }
     }
 }

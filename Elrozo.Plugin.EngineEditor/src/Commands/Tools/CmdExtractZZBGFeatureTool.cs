@@ -253,7 +253,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                                 }
                                 catch (Exception ex)
                                 {
-                                    return result;
+                                    // A sequence that is not a number is passed over too.
+                                    value = 0;
                                 }
 
                                 if (value > max) max = value;

@@ -109,7 +109,7 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
         /// <summary>
         /// Builds a number of the form XZQDM + "DF" + 5-digit sequence. For example, xzqdm "110105"
         /// with sequence 12 gives "110105DF00012". Sequences of 100000 or more are not padded and
-        /// become longer. If the existing maximum cannot be parsed, "" is returned.
+        /// become longer. A JCBH whose sequence is not a number is passed over.
         /// </summary>
         private string GetMaxJCBH(IFeatureClass fc, string xzqdm)
         {
@@ -161,7 +161,8 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                                 }
                                 catch (Exception ex)
                                 {
-                                    return result;
+                                    // A sequence that is not a number is passed over too.
+                                    value = 0;
                                 }
 
                                 if (value > max) max = value;

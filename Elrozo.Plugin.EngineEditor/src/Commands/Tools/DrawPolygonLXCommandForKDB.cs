@@ -659,11 +659,12 @@ namespace Elrozo.Plugin.EngineEditor.Commands.Tools
                                         tOverlaidFeature.Simplify();
                                         // The drawn shape is subtracted from a copy of each
                                         // overlapped parcel. A parcel lying wholly inside the
-                                        // shape becomes empty and is skipped, so it is left
-                                        // unchanged, not deleted.
+                                        // shape becomes empty and is deleted, as the new feature
+                                        // takes its place.
                                         IGeometry pOverlaidGeometry = tOverlaidFeature.Difference(drawGeometry);
                                         if (pOverlaidGeometry.IsEmpty)
                                         {
+                                            feature.Delete();
                                             continue;
                                         }
                                         // The remaining part replaces the parcel's shape. If the
