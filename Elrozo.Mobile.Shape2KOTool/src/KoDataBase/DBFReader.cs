@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -144,11 +145,12 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
                     break;
                 case 'F':
                 case 'N':
-                    // Decimal 0 maps to Int32, matching the Convert.ToInt32 in GetNextRecord. Any
-                    // field with decimals maps to Double.
+                    // Decimal 0 maps to Int32 up to ten digits, the width integer fields are
+                    // written with, and to Int64 for wider fields. Any field with decimals maps to
+                    // Double.
                     if (pDBFFieldInfo.Decimal == 0)
                     {
-                        fieldType = typeof(Int32);
+                        fieldType = pDBFFieldInfo.Length <= 10 ? typeof(Int32) : typeof(Int64);
                     }
                     else
                     {
@@ -312,10 +314,11 @@ namespace Elrozo.Mobile.Shape2KOTool.KoDataBase
                         { newRow[fieldInfo.FieldName] = 0; }
                         else if (fieldInfo.Decimal == 0)
                         {
-                            newRow[fieldInfo.FieldName] = Convert.ToInt32(valueStr1);
+                            newRow[fieldInfo.FieldName] = Convert.ToInt64(valueStr1, CultureInfo.InvariantCulture);
                         }
                         else {
-                            newRow[fieldInfo.FieldName] = Convert.ToDouble(valueStr1);
+                            // The file writes numbers with a dot, whatever the system's culture.
+                            newRow[fieldInfo.FieldName] = Convert.ToDouble(valueStr1, CultureInfo.InvariantCulture);
                         }
                         break;
                     case 'L':

@@ -392,8 +392,8 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
             {
                 return "";
             }
-            // Graphics.FromImage throws for indexed pixel formats such as 8bpp.
-            Bitmap bitmap = new Bitmap(img.Width, img.Height, PixelFormat.Format8bppIndexed);
+            // Graphics.FromImage cannot draw on indexed pixel formats, so the copy is 24bpp.
+            Bitmap bitmap = new Bitmap(img.Width, img.Height, PixelFormat.Format24bppRgb);
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
@@ -504,7 +504,7 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
                     }
                 }
                 //图片资料会对齐(Scan0/4)，对一掐字节造成影响，所以要先设置字节再复制
-                Marshal.Copy(scan, 0, (IntPtr)((int)data.Scan0 + data.Stride * y), scan.Length);//第二个参数是增量
+                Marshal.Copy(scan, 0, data.Scan0 + data.Stride * y, scan.Length);//第二个参数是增量
             }
             bmp.UnlockBits(data);
             return bmp;

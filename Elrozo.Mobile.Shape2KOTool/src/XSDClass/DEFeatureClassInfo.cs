@@ -71,9 +71,8 @@ namespace Elrozo.Mobile.Shape2KOTool.XSDClass
             DSID = 5;
             RequiredGeodatabaseClientVersion = "10.0";
             OIDFieldName = "OBJECTID";
-            // Every instance gets a fresh braced upper-case GUID, so two new definitions never
-            // share a CLSID unless one is overwritten after construction.
-            CLSID = "{" + System.Guid.NewGuid().ToString().ToUpper() + "}";
+            // The class identifier of a simple feature, which the rows of a feature class are.
+            CLSID = "{52353152-891A-11D0-BEC6-00805F7C4268}";
             EXTCLSID = "";
             GlobalIDFieldName = "";
             RasterFieldName = "";

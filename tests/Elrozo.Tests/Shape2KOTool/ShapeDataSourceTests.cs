@@ -8,6 +8,7 @@ using System.Threading;
 using Elrozo.Mobile.Shape2KOTool;
 using Elrozo.Mobile.Shape2KOTool.KoDataBase;
 using Elrozo.Mobile.Shape2KOTool.XSDClass;
+using Elrozo.Tests.Support;
 using NetTopologySuite.IO.Esri;
 using NetTopologySuite.IO.Esri.Shapefiles.Writers;
 using Xunit;
@@ -84,6 +85,22 @@ namespace Elrozo.Tests.Shape2KOTool
             Assert.Equal(true, row["OK"]);
             Assert.Equal(1, row["OBJECTID"]);
             source.Close();
+
+            // Where the culture writes a decimal comma the numbers read as the file writes them,
+            // and an integer field wider than ten digits holds values beyond Int32.
+            string wide = TestData.Shapefile(Path.Combine(TestData.NewFolder(), "wide.shp"), "AREA:F BIG:L",
+                new object[] { "POLYGON ((0 0, 0 1, 1 1, 1 0, 0 0))", 1.5, 3000000000L });
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5, OpenSample().GetNextRecord()["AREA"]);
+                Assert.Equal(3000000000L, OpenSample(wide).GetNextRecord()["BIG"]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -27,7 +27,8 @@ namespace Elrozo.Tests.Support
 
         /// <summary>
         /// Writes path.shp (.shx, .dbf, .prj) with the fields "NAME:C20 TBMJ:F BSM:N" (C text,
-        /// N integer, F double); each row is a WKT geometry followed by the field values.
+        /// N integer, L long integer, F double); each row is a WKT geometry followed by the field
+        /// values.
         /// </summary>
         public static string Shapefile(string path, string fields, params object[][] rows)
         {
@@ -39,6 +40,7 @@ namespace Elrozo.Tests.Support
                 {
                     case 'C': return (DbfField)new DbfCharacterField(p[0], int.Parse(p[1].Substring(1)));
                     case 'N': return new DbfNumericInt32Field(p[0]);
+                    case 'L': return new DbfNumericInt64Field(p[0]);
                     default: return new DbfFloatField(p[0]);
                 }
             }).ToArray();
