@@ -906,7 +906,7 @@ namespace Elrozo.Plugin.MapView.Views
                 {
                     if (ids.Contains(id))
                     {
-                        this.gridView1.SelectRow(GetOidArrayRowIndex(objectids, id));
+                        this.gridView1.SelectRow(this.gridView1.GetRowHandle(GetOidArrayRowIndex(objectids, id)));
                         ids.Remove(id);
                         SelectCount++;
                     }
@@ -917,12 +917,12 @@ namespace Elrozo.Plugin.MapView.Views
                 {
                     keyField = "FID";
                 }
-                // When the first remaining unselected OID belongs to row 0, row 0 is unselected.
-                // An empty ids or Data throws here, and the catch below absorbs it, which also
-                // skips the counter update.
+                // When the first remaining unselected OID belongs to the DataTable's row 0, that
+                // row is unselected. An empty ids or Data throws here, and the catch below absorbs
+                // it, which also skips the counter update.
                 if (ids[0] == Convert.ToInt32(Data.Rows[0][keyField].ToString()))
                 {
-                    this.gridView1.UnselectRow(0);
+                    this.gridView1.UnselectRow(this.gridView1.GetRowHandle(0));
                 }
 
                 this.barEditItem3.EditValue = "(" + pSelectionSet.Count.ToString() + "/" + Data.Rows.Count.ToString() + "已选择)";
@@ -1035,9 +1035,9 @@ namespace Elrozo.Plugin.MapView.Views
 
                 for (int i = 0; i < oids1.Count; i++)
                 {
-                    // A row handle is taken from the position in objectids. An OID missing from
-                    // that list gives -1.
-                    this.gridView1.SelectRow(objectids.IndexOf(oids1[i]));
+                    // The position in objectids is the DataTable index, turned into the row handle
+                    // of the grid's sorted order. An OID missing from that list gives -1.
+                    this.gridView1.SelectRow(this.gridView1.GetRowHandle(objectids.IndexOf(oids1[i])));
                 }
 
                 this._hookHelper.ActiveView.PartialRefresh(esriViewDrawPhase.esriViewGeoSelection, null, this._hookHelper.ActiveView.Extent);
@@ -1259,14 +1259,15 @@ namespace Elrozo.Plugin.MapView.Views
                 GetAllObjectid();
                 this.gridControl1.RefreshDataSource();
 
-                // The OIDs saved before the reload are re-applied to the map and grid. An OID that
-                // is no longer loaded maps to row handle -1.
+                // The OIDs saved before the reload are re-applied to the map and grid, each row by
+                // its handle in the grid's sorted order. An OID that is no longer loaded maps to
+                // row handle -1.
                 if (oids.Count > 0)
                 {
                     pSelectionSet.AddList(oids.Count, ref oids.ToArray()[0]);
                     foreach (var item in oids)
                     {
-                        this.gridView1.SelectRow(GetOidArrayRowIndex(objectids, item));
+                        this.gridView1.SelectRow(this.gridView1.GetRowHandle(GetOidArrayRowIndex(objectids, item)));
                     }
                 }
                 this.barEditItem3.EditValue = "(" + this.gridView1.GetSelectedRows().Length.ToString() + "/" + Data.Rows.Count.ToString() + "已选择)";

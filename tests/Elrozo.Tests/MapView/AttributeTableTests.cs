@@ -142,6 +142,12 @@ namespace Elrozo.Tests.MapView
                 Map.SelectFeature("DLTB", "0", false);
                 Application.DoEvents();
                 Assert.Equal(new[] { 2 }, SelectedRows(table));
+                Press(table, "刷新");
+                Assert.Equal(new[] { 2 }, SelectedRows(table));
+                Assert.Equal(new[] { 0 }, MapSelection("parcels"));
+                Press(table, "切换选择");
+                Assert.Equal(new[] { 0, 1 }, SelectedRows(table));
+                Assert.Equal(new[] { 1, 2 }, MapSelection("parcels"));
             }
             finally
             {
