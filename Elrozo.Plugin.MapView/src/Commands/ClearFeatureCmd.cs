@@ -1,6 +1,5 @@
 namespace Elrozo.Plugin.MapView.Commands
 {
-    using ESRI.ArcGIS.ADF;
     using ESRI.ArcGIS.ADF.BaseClasses;
     using ESRI.ArcGIS.Carto;
     using ESRI.ArcGIS.Controls;
